@@ -1,0 +1,7 @@
+using FindPairs;
+using Holoville.HOTween;
+using UnityEngine;
+
+public class FPM
+{
+}

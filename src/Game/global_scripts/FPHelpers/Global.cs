@@ -1,0 +1,6 @@
+using Holoville.HOTween;
+using UnityEngine;
+
+public class Global
+{
+}

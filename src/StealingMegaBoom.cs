@@ -1,0 +1,77 @@
+using System;
+using Holoville.HOTween;
+using Holoville.HOTween.Core;
+using UnityEngine;
+
+public class StealingMegaBoom : MegaBoom
+{
+	private tk2dSprite[] sprs;
+
+	private Pooled pool;
+
+	private BlinkingFlashInvisible blink;
+
+	public float alpha = 1f;
+
+	public override void init()
+	{
+		this.pool = base.GetComponent<Pooled>();
+		this.blink = base.GetComponentInChildren<BlinkingFlashInvisible>();
+		this.sprs = base.GetComponentsInChildren<tk2dSprite>();
+		base.init();
+		this.colIdentity = "stealingMegaBoom";
+	}
+
+	protected override void commonInit()
+	{
+		this.alpha = 1f;
+		int num = this.sprs.Length;
+		while (num-- > 0)
+		{
+			tk2dSprite tk2dSprite = this.sprs[num];
+			if (tk2dSprite.name.IndexOf("center") == -1)
+			{
+				tk2dSprite.transform.localScale = new Vector3(1f, 0.1f, 1f);
+				this.pup.Tween(tk2dSprite.transform, 0.1f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutBack).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom0)), "showArea" + tk2dSprite.name);
+				tk2dSprite.color = new Color(1f, 1f, 1f, 1f);
+			}
+			else
+			{
+				tk2dSprite.transform.localScale = new Vector3(1f, 1f, 1f);
+			}
+		}
+		this.pup.WaitToDo(new Action(this.collide), 2, null, 0, true);
+		this.pup.WaitToDo(new Action(this.unCollide), 6, null, 0, true);
+		this.blink.Blink(100, 1, 0);
+		base.commonInit();
+	}
+
+	private void finishBoom0()
+	{
+		this.pup.WaitToDo(new Action(this.finishBoom00), 70, null, 0, true);
+	}
+
+	private void finishBoom00()
+	{
+		int num = this.sprs.Length;
+		while (num-- > 0)
+		{
+			tk2dSprite tk2dSprite = this.sprs[num];
+			if (tk2dSprite.name.IndexOf("center") == -1)
+			{
+				this.pup.Tween(tk2dSprite.transform, 0.15f, new TweenParms().Prop("localScale", new Vector3(1f, 0f, 1f)).Ease(EaseType.EaseOutQuart).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom)), "showArea" + tk2dSprite.name);
+				tk2dSprite.color = new Color(1f, 1f, 1f, 1f);
+			}
+			else
+			{
+				this.pup.Tween(tk2dSprite.transform, 0.15f, new TweenParms().Prop("localScale", new Vector3(0f, 0f, 1f)).Ease(EaseType.EaseOutQuart).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom)), "showArea" + tk2dSprite.name);
+			}
+		}
+		this.blink.stop();
+	}
+
+	private void finishBoom()
+	{
+		this.pool.pool();
+	}
+}
