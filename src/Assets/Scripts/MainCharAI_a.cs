@@ -296,9 +296,9 @@ public class MainCharAI : MainChar {
                             }
                         } else {
                             if (looksStraight) {
-                                myGoat.goScale(new Vector3(-1, 1, 1));
+                                ((Powerup)myGoat).goScale(new Vector3(-1, 1, 1));
                             } else {
-                                myGoat.goScale(new Vector3(1, 1, 1));
+                                ((Powerup)myGoat).goScale(new Vector3(1, 1, 1));
                             }
 
                         }
@@ -1576,9 +1576,9 @@ public class MainCharAI : MainChar {
                                 }
                             } else {
                                 if (xN > 0) {
-                                    myGoat.goScale(new Vector3(-1, 1, 1));
+                                    ((Powerup)myGoat).goScale(new Vector3(-1, 1, 1));
                                 } else {
-                                    myGoat.goScale(new Vector3(1, 1, 1));
+                                    ((Powerup)myGoat).goScale(new Vector3(1, 1, 1));
                                 }
 
                             }

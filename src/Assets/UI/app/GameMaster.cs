@@ -37,7 +37,7 @@ public static class GameMaster {
     }
     public static int whichPlayerPressed;
     public static void init(Initializer initializer,SessionStats mainStats) {
-        Master.caller.CancelListen("dummyToLoadTheGoddamnedMaster", delegate
+        Master.caller.CancelListen("dummyToLoadTheGoddamnedMaster", delegate ()
         {
 
         });

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class BasicCollectible : MonoBehaviour
+{
+    public string colIdentity;
+
+    protected virtual void collect(MonoBehaviour toucher)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Propeller : MonoBehaviour
+{
+    public int dir;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class OneWayAreaSwitch : MonoBehaviour
+{
+    public void turnOn()
+    {
+    }
+
+    public void reset()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MovingElement : MonoBehaviour
+{
+    public Caller caller = new Caller();
+}

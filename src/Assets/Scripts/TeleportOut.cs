@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TeleportOut : MonoBehaviour
+{
+    public static int currentDest;
+}

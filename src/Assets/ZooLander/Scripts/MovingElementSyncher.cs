@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MovingElementSyncher : MonoBehaviour
+{
+    public void moveTo(float f)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ICollidable
+{
+    Collider getCollider(string type);
+}

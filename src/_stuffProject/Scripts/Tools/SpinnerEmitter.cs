@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SpinnerEmitter : MonoBehaviour
+{
+    public void stopEmit()
+    {
+    }
+}
