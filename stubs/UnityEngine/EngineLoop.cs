@@ -27,7 +27,6 @@ namespace UnityEngine
         static List<GameObject> deferred = new List<GameObject>();
         static Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
         static Dictionary<KeyValuePair<Type, string>, List<MethodInfo>> methodCache = new Dictionary<KeyValuePair<Type, string>, List<MethodInfo>>();
-        static int ids = 1000000;
 
         static EngineLoop() { defaultLayers(); }
 
@@ -77,7 +76,6 @@ namespace UnityEngine
             foreach (Transform k in g.tr.kids) markDestroyed(k.go);
         }
 
-        internal static int newId() { return ids++; }
         internal static void register(GameObject g) { all.Add(g); }
 
         internal static void makeAsset(GameObject g)
@@ -146,7 +144,7 @@ namespace UnityEngine
         static void broadcast(string name)
         {
             foreach (Behaviour b in liveBehaviours())
-                if (b.en && b.on && !b.destroyed && live(b.go)) call(b, name, null, false);
+                if (b.started && b.en && b.on && !b.destroyed && live(b.go)) call(b, name, null, false);
         }
 
         static void runStarts()
@@ -313,22 +311,32 @@ namespace UnityEngine
             if (scenes.TryGetValue(name, out builder) && builder != null) build(builder);
         }
 
+        // A type by name across the loaded assemblies (and those the program references).
         internal static Type findType(string name)
         {
             Type t;
             if (typeCache.TryGetValue(name, out t)) return t;
+            t = searchType(name);
+            if (t == null && Assembly.GetEntryAssembly() != null)
+            {
+                foreach (AssemblyName an in Assembly.GetEntryAssembly().GetReferencedAssemblies())
+                    try { Assembly.Load(an); } catch (Exception) { }
+                t = searchType(name);
+            }
+            if (t != null) typeCache[name] = t;
+            return t;
+        }
+
+        static Type searchType(string name)
+        {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
-                t = a.GetType(name, false);
-                if (t == null)
-                {
-                    try { foreach (Type x in a.GetTypes()) if (x.Name == name) { t = x; break; } }
-                    catch (ReflectionTypeLoadException) { }
-                }
-                if (t != null) break;
+                Type t = a.GetType(name, false);
+                if (t != null) return t;
+                try { foreach (Type x in a.GetTypes()) if (x.Name == name) return x; }
+                catch (ReflectionTypeLoadException) { }
             }
-            typeCache[name] = t;
-            return t;
+            return null;
         }
     }
 

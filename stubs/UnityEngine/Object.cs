@@ -23,7 +23,7 @@ namespace UnityEngine
 #pragma warning disable 660, 661
     public class Object
     {
-        static int nextId = 1;
+        internal static int nextId = 1;
         [NonSerialized] internal int id = nextId++;
         [NonSerialized] internal bool destroyed;
         [NonSerialized] internal string objName = "";
@@ -285,7 +285,7 @@ namespace UnityEngine
             if (src == null)
             {
                 Object o = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-                o.id = EngineLoop.newId();
+                o.id = Object.nextId++;
                 o.objName = original.objName + "(Clone)";
                 return o;
             }

@@ -236,7 +236,8 @@ namespace UnityEngine
             }
 
             Dictionary<Collider, Rigidbody> owner = new Dictionary<Collider, Rigidbody>();
-            foreach (Collider c in cols) owner[c] = c.attachedRigidbody;
+            Dictionary<Collider, Bounds> still = new Dictionary<Collider, Bounds>();   // colliders without a body do not move here
+            foreach (Collider c in cols) { owner[c] = c.attachedRigidbody; if (owner[c] == null) still[c] = c.bounds; }
             Dictionary<KeyValuePair<Collider, Collider>, ContactPoint> now = new Dictionary<KeyValuePair<Collider, Collider>, ContactPoint>();
             List<KeyValuePair<Collider, Collider>> triggers = new List<KeyValuePair<Collider, Collider>>();
             foreach (Collider a in cols)
@@ -252,7 +253,7 @@ namespace UnityEngine
                     if (rb2 == rb || !usable(a) || !usable(b)) continue;
                     if (rb2 != null && a.id > b.id) continue;   // body against body: once a pair
                     if (ignored.Contains(new KeyValuePair<Collider, Collider>(a, b)) || layerIgnored[a.go.layer & 31, b.go.layer & 31]) continue;
-                    Bounds bb = b.bounds;
+                    Bounds bb = rb2 == null ? still[b] : b.bounds;
                     if (a.isTrigger || b.isTrigger)
                     {
                         if (ba.Intersects(bb)) triggers.Add(new KeyValuePair<Collider, Collider>(a, b));
@@ -272,7 +273,7 @@ namespace UnityEngine
                     Collider b = kv.Value;
                     Rigidbody rb2 = owner[b];
                     ba = a.bounds;
-                    Bounds bb = b.bounds;
+                    Bounds bb = rb2 == null ? still[b] : b.bounds;
                     Vector3 amin = ba.min, amax = ba.max, bmin = bb.min, bmax = bb.max;
                     int axis = 0;
                     float pen = float.MaxValue;

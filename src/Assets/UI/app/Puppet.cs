@@ -322,7 +322,7 @@ public class Puppet : MonoBehaviour
         }
         if (error != null)
         {
-            throw new Exception("Puppet job failed: " + error.Message, error);
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
     }
 
