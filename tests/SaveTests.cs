@@ -5,15 +5,11 @@ using Xunit;
 
 public class SaveTests
 {
-    // The game is started here, in this process, as the host starts it: the only test that does.
     [Fact]
     public void settingsAndProgressGoRoundThePlayerPrefsAndResetToDefaults()
     {
-        string prefs = HostRun.newPrefs();
-        Environment.SetEnvironmentVariable("TOTO_PREFS", prefs);
-        Skeleton.register();
-        Application.LoadLevel(Skeleton.boot);
-        EngineLoop.step(60);
+        Play.start(60);
+        string prefs = Play.prefs;
         Assert.Empty(EngineLoop.errors);
         Assert.False(Master.stats.progressionStats.setScreen);
         Assert.Equal(1f, Master.stats.settingsStats.camAdj);
