@@ -1,7 +1,8 @@
 // The start: stands in for Unity's player. It registers the scenes and prefabs (Skeleton), loads the boot
 // scene and steps the loop until Application.Quit() or the frame count given on its command line. Pad
 // presses come from standard input, one line a press: "frame player button" or "frame player axis value";
-// a press lasts one frame. It prints the pages shown whenever they change, and exits 1 if the game threw.
+// a press lasts one frame. It prints the pages shown whenever they change and, once a second while a match runs,
+// each goat's player, position and points; it exits 1 if the game threw.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -53,6 +54,10 @@ public static class Program
                 }
             }
             EngineLoop.step();
+            if (EngineLoop.frame % 60 == 0 && PointsOrb.chars.Length > 0 && GameMaster.gameState == ActiveState.Play)
+            {
+                Console.WriteLine(EngineLoop.frame + ": goats " + goats());
+            }
             string now = Skeleton.shown();
             if (now != last)
             {
@@ -61,5 +66,19 @@ public static class Program
             }
         }
         return EngineLoop.errors.Count > 0 ? 1 : 0;
+    }
+
+    // While a match runs: each goat's player, position and points.
+    static string goats()
+    {
+        List<string> l = new List<string>();
+        foreach (MainChar m in PointsOrb.chars)
+        {
+            if (m != null)
+            {
+                l.Add("P" + m.mp.myPlayer + " (" + (int)m.transform.position.x + "," + (int)m.transform.position.y + ") " + m.points + "pts");
+            }
+        }
+        return string.Join(" | ", l);
     }
 }

@@ -23,6 +23,7 @@ public static class Skeleton
         "hud", "pop_blow", "pop_go", "pop_go_collector", "pop_finish", "pop_finish2", "pop_hiScore", "pop_Winner",
         "sc_confirmQuit", "sc_debrief", "sc_debriefCollector", "sc_debriefWall", "sc_noPageForBomb", "sc_pause",
         "sc_winner0", "sc_winner1", "sc_winner2", "sc_winner3",
+        "sc_tuto_Goat Chase", "sc_tuto_Team Goat", "sc_tuto_Explosive Goat", "sc_tuto_Collector",
     };
 
     public static List<Page> pages = new List<Page>();
@@ -37,6 +38,7 @@ public static class Skeleton
         stats.AddComponent<SettingsStats>();
         stats.AddComponent<ProgressionStats>();
         stats.AddComponent<PrefabIdentifier>().Components = new List<string> { "SettingsStats", "ProgressionStats" };
+        LevelSkeleton.register();
     }
 
     static GameObject node(string name, Transform parent)
@@ -85,6 +87,7 @@ public static class Skeleton
             byName[p] = page(p, root);
         }
         byName["hud"].group = "hud";
+        LevelSkeleton.hud(byName["hud"].transform);
         byName["sc_modeSelect"].onShowFunction = "onShowGameMode";
         byName["sc_levelSelect"].onShowFunction = "onShowLevelSelect";
         byName["sc_levelSelect"].onHideFunction = "onHideLevelSelect";
@@ -93,6 +96,10 @@ public static class Skeleton
         timeline(byName["pop_finish"], "CamShake", 20);
         timeline(byName["pop_Winner"], "CamShake", 20);
         controllerPage(byName["sc_AdjustScreen"], InputType.Confirm, "endAdjustment");
+        foreach (string mode in new string[] { "Goat Chase", "Team Goat", "Explosive Goat", "Collector" })
+        {
+            controllerPage(byName["sc_tuto_" + mode], InputType.Confirm, "closeMe");
+        }
         Transform flashes = add<UI>("pageFlashh", byName["sc_AdjustScreen"].transform).transform;
         for (int i = 0; i < 2; i++)
         {

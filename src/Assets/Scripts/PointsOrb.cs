@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class PointsOrb : MonoBehaviour
 {
-    public static MainChar[] chars;
+    public static MainChar[] chars = new MainChar[0];
 
     public MainChar target;
     public int pts;

@@ -1,11 +1,21 @@
 using UnityEngine;
 
-public class FollowingEffect : MonoBehaviour
+public class FollowingEffect : MonoBehaviour, IPoolable
 {
     public Puppet pup;
     public Transform toFollow;
     public Vector3 diff;
     public tk2dSprite spr;
+
+    public void init()
+    {
+        pup = GetComponent<Puppet>();
+        spr = GetComponent<tk2dSprite>();
+    }
+
+    public void similiInit()
+    {
+    }
 
     public virtual void init2(Transform toFol, float range)
     {
@@ -15,6 +25,7 @@ public class FollowingEffect : MonoBehaviour
 
     public void finishEffect()
     {
+        pup.Pool();
     }
 
     public void onFinishGame()
