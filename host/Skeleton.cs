@@ -106,6 +106,7 @@ public static class Skeleton
             add<UI>(t, byName["sc_modeSelect"].transform);
         }
         add<lockedGraphic>("lock", byName["sc_modeSelect"].transform);
+        BuySkeleton.build(byName);
         add<Slider>("sound", byName["sc_settings"].transform).function = "onSoundSliderChange";
         add<UI>("bt_showTuto", byName["sc_settings"].transform).gameObject.AddComponent<MeshRenderer>();
         add<UI>("bt_selectLevel", byName["sc_settings_classicGame"].transform).gameObject.AddComponent<MeshRenderer>();

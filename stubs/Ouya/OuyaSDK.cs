@@ -36,6 +36,8 @@ public static class OuyaSDK
 
     // The receipts the store holds for this console. Only tests fill it; the game never does.
     public static List<Receipt> ownedReceipts = new List<Receipt>();
+    // Set only by a test's own call (payNextPurchase): the next purchase request is paid, once.
+    static bool paysNext;
 
     static IRequestReceiptsListener receiptsListener;
     static IRequestPurchaseListener purchaseListener;
@@ -51,11 +53,25 @@ public static class OuyaSDK
         answer(delegate { if (receiptsListener != null) receiptsListener.RequestReceiptsOnSuccess(receipts); });
     }
 
-    // Nobody pays here: the store dialog is closed unpaid.
+    // Nobody pays here: the store dialog is closed unpaid, unless a test paid for this one request.
     public static void requestPurchase(Purchasable purchasable)
     {
+        if (paysNext)
+        {
+            paysNext = false;
+            Receipt receipt = new Receipt();
+            receipt.identifier = purchasable.productId;
+            ownedReceipts.Add(receipt);
+            Product product = new Product();
+            product.identifier = purchasable.productId;
+            answer(delegate { if (purchaseListener != null) purchaseListener.RequestPurchaseOnSuccess(product); });
+            return;
+        }
         answer(delegate { if (purchaseListener != null) purchaseListener.RequestPurchaseOnCancel(); });
     }
+
+    // For tests only: the player pays at the next purchase request.
+    public static void payNextPurchase() { paysNext = true; }
 
     static void answer(Action a)
     {
