@@ -37,6 +37,7 @@ public static class Skeleton
         stats.AddComponent<SettingsStats>();
         stats.AddComponent<ProgressionStats>();
         stats.AddComponent<PrefabIdentifier>().Components = new List<string> { "SettingsStats", "ProgressionStats" };
+        EffectPrefabs.register();
     }
 
     static GameObject node(string name, Transform parent)
