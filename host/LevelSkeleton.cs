@@ -26,7 +26,6 @@ public static class LevelSkeleton
         EngineLoop.scenes["dummy"] = null;
         EngineLoop.build(delegate
         {
-            pooled("raysMiniChangeColor", typeof(tk2dSprite), typeof(MiniRaysChangeColor));
             goat("MainChars/MainChar", typeof(MainChar));
             goat("MainChars/AI Char", typeof(MainCharAI));
         });
@@ -63,18 +62,6 @@ public static class LevelSkeleton
             node("SpawnPoint" + (i + 1), null, 200 + i * 290, -660).AddComponent<SpawnPoint>();
         }
         node("Initializer", null, 0, 0).AddComponent<Initializer>();
-    }
-
-    // A pool prefab: a Puppet of the play state and the given components.
-    static void pooled(string path, params System.Type[] types)
-    {
-        GameObject g = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-        g.AddComponent<Puppet>().activeState = ActiveState.Play;
-        foreach (System.Type t in types)
-        {
-            g.AddComponent(t);
-        }
-        EngineLoop.resources[path] = g;
     }
 
     // Built whole, then made a prefab (so that nothing in it wakes).
