@@ -1,7 +1,8 @@
 // The start: stands in for Unity's player. It registers the scenes and prefabs (Skeleton), loads the boot
 // scene and steps the loop until Application.Quit() or the frame count given on its command line. Pad
 // presses come from standard input, one line a press: "frame player button" or "frame player axis value";
-// a press lasts one frame. It prints the pages shown whenever they change, and exits 1 if the game threw.
+// a press lasts one frame; player 0 presses a button of no pad (Unity's input button "quit"). It prints the
+// pages shown whenever they change, and "quit" when the game quits, and exits 1 if the game threw.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -40,7 +41,7 @@ public static class Program
             {
                 if (int.Parse(w[0]) == EngineLoop.frame + 1)
                 {
-                    string name = "P" + w[1] + " " + w[2];
+                    string name = w[1] == "0" ? w[2] : "P" + w[1] + " " + w[2];
                     if (w.Length > 3)
                     {
                         Input.SetAxis(name, float.Parse(w[3], System.Globalization.CultureInfo.InvariantCulture));
@@ -59,6 +60,10 @@ public static class Program
                 Console.WriteLine(EngineLoop.frame + ": " + now);
                 last = now;
             }
+        }
+        if (EngineLoop.quit)
+        {
+            Console.WriteLine(EngineLoop.frame + ": quit");
         }
         return EngineLoop.errors.Count > 0 ? 1 : 0;
     }

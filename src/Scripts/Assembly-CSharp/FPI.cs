@@ -3489,6 +3489,7 @@ public class FPI
 
     public void closeClassicSettings(UI bt = null)
     {
+        uncheckDirection(bt);
         surveyClassic();
         UI.getPage("sc_settings_classicGame").hide(false);
         UI.getPage("pressToSettings").show(false, false);
@@ -3522,6 +3523,7 @@ public class FPI
 
     public void closeExplosSettings(UI bt = null)
     {
+        uncheckDirection(bt);
         surveyExplos();
         UI.getPage("sc_settings_explosiveGame").hide(false);
         UI.getPage("pressToSettings").show(false, false);

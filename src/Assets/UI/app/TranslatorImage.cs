@@ -2,15 +2,24 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // A localised sprite: shows "<name>_<language>" on its tk2dSprite, and follows Translator.language.
+// spriteName is the base name it starts with (scene data), until SetSprite gives another.
 public class TranslatorImage : MonoBehaviour
 {
-    private string spriteName;
+    public string spriteName;
 
     private static List<TranslatorImage> all = new List<TranslatorImage>();
 
     void Awake()
     {
         all.Add(this);
+    }
+
+    void Start()
+    {
+        if (!string.IsNullOrEmpty(spriteName))
+        {
+            SetSprite(spriteName);
+        }
     }
 
     void OnDestroy()

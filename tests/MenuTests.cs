@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+    static void press(string name, float axis = 0)
+    {
+        if (axis != 0)
+        {
+            Input.SetAxis(name, axis);
+        }
+        else
+        {
+            Input.SetButton(name, true);
+        }
+        EngineLoop.step(1);
+        Input.SetAxis(name, 0);
+        Input.SetButton(name, false);
+        EngineLoop.step(4);
+    }
+
+    // On the title, Y opens the settings; the sound slider moves right, down to the language, right to
+    // French; MENU, bound to nothing there, changes nothing; A closes and saves. A new run starts with them.
+    [Fact]
+    public void theSettingsOpenFromTheTitleAndANewRunStartsWithThem()
+    {
+        string prefs = HostRun.newPrefs();
+        HostRun r = HostRun.run(400, "100 1 O\n260 1 Y\n300 1 LX 1\n301 1 LX 1\n302 1 LX 1\n320 1 LY 1\n340 1 LX 1\n350 1 MENU\n360 1 A\n", prefs);
+        Assert.True(r.exitCode == 0, r.output);
+        Assert.Contains("\n260: MainInterfaceParallax sc_splash pop_introToto pressBackSettings sc_settings DarkBG2\n360: ", r.output);
+        Assert.Contains("\n360: MainInterfaceParallax sc_splash pop_introToto pressStartSplash pressToSettings\n", r.output);
+        string saved = File.ReadAllText(prefs);
+        Assert.Contains("SoundBalance\\u0022:0.55", saved);
+        Assert.Contains("language\\u0022:2", saved);
+
+        // Left on the language goes back to English only when the run started in French.
+        HostRun again = HostRun.run(300, "200 1 Y\n220 1 LY 1\n240 1 LX -1\n260 1 A\n", prefs);
+        Assert.True(again.exitCode == 0, again.output);
+        saved = File.ReadAllText(prefs);
+        Assert.Contains("SoundBalance\\u0022:0.55", saved);
+        Assert.Contains("language\\u0022:1", saved);
+        File.Delete(prefs);
+    }
+
+    [Fact]
+    public void theMatchRulesPageOpenedFromTheLevelSelectSetsTheSessionRules()
+    {
+        Play.start(100);
+        press("P1 O");
+        EngineLoop.step(130);
+        // the level select's own pad commands (another job's) are not needed here; showGameParameters uses its ControllerPage
+        Page levelSelect = UI.getPage("sc_levelSelect");
+        if (levelSelect.GetComponent<ControllerPage>() == null)
+        {
+            typeof(Skeleton).GetMethod("controllerPage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { levelSelect, InputType.Other2, "nothing" });
+        }
+        FPI.sessionStats.currentMode = "Goat Chase";
+        GameObject up = new GameObject("settingsUp");
+        up.AddComponent<Puppet>();
+        LevelSelectButton button = up.AddComponent<LevelSelectButton>();
+        typeof(LevelSelectButton).GetField("goUp", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(button, true);
+        button.touch(null, Vector3.up);
+        EngineLoop.step(15);
+        Assert.True(UI.getPage("sc_settings_classicGame").shown);
+
+        press("P1 LX", 1);
+        press("P1 LY", 1);
+        press("P1 LY", 1);
+        press("P1 LY", 1);
+        press("P1 LX", 1);
+        press("P1 A");
+        Assert.False(UI.getPage("sc_settings_classicGame").shown);
+        Assert.Equal(3, FPI.sessionStats.numMatchesToWin);
+        Assert.Equal(1, FPI.sessionStats.aiDifficulty);
+        Assert.Equal(1, Master.stats.settingsStats.aiDiff);
+        press("P1 LX", 1);
+        Assert.Equal(3, FPI.sessionStats.numMatchesToWin);
+        Assert.Equal(0, FPI.sessionStats.powerupFrequency);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void theQuitButtonEndsTheGame()
+    {
+        HostRun r = HostRun.run(1000, "100 1 O\n230 0 quit\n", HostRun.newPrefs());
+        Assert.True(r.exitCode == 0, r.output);
+        Assert.Contains("\n230: quit", r.output);
+    }
+}
