@@ -23,18 +23,20 @@ public class MenuTests
     }
 
     // On the title, Y opens the settings; the sound slider moves right, down to the language, right to
-    // French; MENU, bound to nothing there, changes nothing; A closes and saves. A new run starts with them.
+    // French, down to the tutorial, O turns it off; MENU, bound to nothing there, changes nothing; A closes
+    // and saves. A new run starts with them.
     [Fact]
     public void theSettingsOpenFromTheTitleAndANewRunStartsWithThem()
     {
         string prefs = HostRun.newPrefs();
-        HostRun r = HostRun.run(400, "100 1 O\n260 1 Y\n300 1 LX 1\n301 1 LX 1\n302 1 LX 1\n320 1 LY 1\n340 1 LX 1\n350 1 MENU\n360 1 A\n", prefs);
+        HostRun r = HostRun.run(400, "100 1 O\n260 1 Y\n300 1 LX 1\n301 1 LX 1\n302 1 LX 1\n320 1 LY 1\n340 1 LX 1\n344 1 LY 1\n348 1 O\n350 1 MENU\n360 1 A\n", prefs);
         Assert.True(r.exitCode == 0, r.output);
         Assert.Contains("\n260: MainInterfaceParallax sc_splash pop_introToto pressBackSettings sc_settings DarkBG2\n360: ", r.output);
         Assert.Contains("\n360: MainInterfaceParallax sc_splash pop_introToto pressStartSplash pressToSettings\n", r.output);
         string saved = File.ReadAllText(prefs);
         Assert.Contains("SoundBalance\\u0022:0.55", saved);
         Assert.Contains("language\\u0022:2", saved);
+        Assert.Contains("showTuto\\u0022:false", saved);
 
         // Left on the language goes back to English only when the run started in French.
         HostRun again = HostRun.run(300, "200 1 Y\n220 1 LY 1\n240 1 LX -1\n260 1 A\n", prefs);
@@ -42,6 +44,7 @@ public class MenuTests
         saved = File.ReadAllText(prefs);
         Assert.Contains("SoundBalance\\u0022:0.55", saved);
         Assert.Contains("language\\u0022:1", saved);
+        Assert.Contains("showTuto\\u0022:false", saved);
         File.Delete(prefs);
     }
 
@@ -88,5 +91,39 @@ public class MenuTests
         HostRun r = HostRun.run(1000, "100 1 O\n230 0 quit\n", HostRun.newPrefs());
         Assert.True(r.exitCode == 0, r.output);
         Assert.Contains("\n230: quit", r.output);
+    }
+
+    // Nothing arms attract mode's idle timer (resetAttract has no caller): its engage is called here.
+    [Fact]
+    public void attractModeShowsATrailerOnTheAttractPage()
+    {
+        Play.start(100);
+        press("P1 O");
+        EngineLoop.step(130);
+        typeof(FPI).GetMethod("attractModeEngage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(FPI.instance, null);
+        EngineLoop.step(5);
+        Page attract = UI.getPage("attract");
+        Assert.True(attract.shown);
+        Assert.True(attract.transform.Find("trailer1").gameObject.activeSelf);
+        Assert.False(attract.transform.Find("trailer2").gameObject.activeSelf);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    // The join and level select screens (another job's) run FPI.fuckoff each frame; it is started here.
+    [Fact]
+    public void holdingYR1AAndMenuTogetherShowsTheLockedLevels()
+    {
+        Play.start(100);
+        PuppetMaster.SetUpdate((Action)Delegate.CreateDelegate(typeof(Action), FPI.instance, "fuckoff"), "fuckoff");
+        foreach (string b in new string[] { "P2 Y", "P2 R1", "P2 A" })
+        {
+            Input.SetButton(b, true);
+        }
+        EngineLoop.step(2);
+        Assert.False(FPI.unlockLocked);
+        Input.SetButton("P2 MENU", true);
+        EngineLoop.step(1);
+        Assert.True(FPI.unlockLocked);
+        Assert.Empty(EngineLoop.errors);
     }
 }
