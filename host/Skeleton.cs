@@ -118,6 +118,7 @@ public static class Skeleton
         add<Slider>("sound", byName["sc_settings"].transform).function = "onSoundSliderChange";
         add<UI>("bt_showTuto", byName["sc_settings"].transform).gameObject.AddComponent<MeshRenderer>();
         add<UI>("bt_selectLevel", byName["sc_settings_classicGame"].transform).gameObject.AddComponent<MeshRenderer>();
+        JoinSkeleton.build(byName);
         MenuSkeleton.build(byName);
     }
 

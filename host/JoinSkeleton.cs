@@ -1,0 +1,187 @@
+// Scene data of the UI scene for the join room, the mode select and the level select (Unity scene data),
+// blank: the four rooms (sc_enterPlayer1-4 with their buttons, statue and checkmarks), the UI-mode goats (the
+// MainChars prefabs with their Puppet in the Interface state) standing on a floor, the mode selecter with a
+// GameMode child per mode and its button, the carousel and its arrow buttons, and the pages' Start commands.
+// The menu pages sit 2000 apart, as FPI slides MainInterfaceParallax to -2000, -4000, -6000.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class JoinSkeleton
+{
+    public static readonly string[] modes = { "Goat Chase", "Team Goat", "Explosive Goat", "Collector" };
+    // minimum and maximum players, CPU allowed
+    static readonly int[][] modeLimits = { new int[] { 2, 4, 1 }, new int[] { 4, 4, 1 }, new int[] { 2, 4, 1 }, new int[] { 1, 2, 0 } };
+
+    public static void build(Dictionary<string, Page> byName)
+    {
+        bind(byName["pressStartSplash"], InputType.Start, "gotoCharSelect", InputType.Confirm, "gotoCharSelect");
+        bind(byName["pressStartChars"], InputType.Start, "gotoModeSelectFromCharScreen");
+        bind(byName["pressStartMode"], InputType.Start, "gotoLevelSelectFromMode");
+        bind(byName["pressStartLevel"], InputType.Start, "BeginGameFromMainScreen");
+
+        // the title's "press start" belongs to the splash: it stops taking Start once the splash is gone
+        byName["pressStartSplash"].transform.parent = byName["sc_splash"].transform;
+        Transform join = byName["sc_mainMenu"].transform;
+        join.localPosition = new Vector3(2000, 0, 0);
+        floor(join);
+        for (int i = 1; i <= 4; i++)
+        {
+            float x = 160 + 320 * (i - 1);
+            Transform room = node("room" + i, join, x, 0).transform;
+            node("Statue", room, 0, -300).AddComponent<TotoStatue>().gameObject.AddComponent<tk2dSprite>();
+            node("JoinCheckMarkBox", room, 0, -200).AddComponent<JoinCheckmark>();
+            node("JoinCheckMarkBox2", room, 0, -200);
+            GameObject r = node("sc_enterPlayer" + i, room, 0, 0);
+            button("button_enter", r.transform, -90);
+            button("button_enter_cpu", r.transform, 90);
+            node("bg", r.transform, 0, 0).AddComponent<SpriteRenderer>();
+            r.AddComponent<CharSelectRoom>().myIndex = i;
+            goat("MainChars/MainChar", join, i, x, true);
+        }
+
+        Transform mode = byName["sc_modeSelect"].transform;
+        mode.localPosition = new Vector3(4000, 0, 0);
+        goats(mode);
+        node("backgroundMulti", mode, 0, 0).AddComponent<tk2dClippedSprite>();
+        node("vsBlock", node("vs", mode, 0, 0).transform, 0, 0).AddComponent<tk2dClippedSprite>();
+        GameObject selecter = node("modes", mode, 640, -100);
+        selecter.AddComponent<Puppet>().activeState = ActiveState.Interface;
+        for (int m = 0; m < modes.Length; m++)
+        {
+            GameObject g = node(modes[m], selecter.transform, 0, -100 * m);
+            node("background", g.transform, 0, 0).AddComponent<tk2dSprite>().SetSprite("mode_bg_0" + (m + 1));
+            node("name", g.transform, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
+            GameMode gm = g.AddComponent<GameMode>();
+            gm.minimumPlayers = modeLimits[m][0];
+            gm.maximumPlayers = modeLimits[m][1];
+            gm.cpuAllowed = modeLimits[m][2] == 1;
+        }
+        selecter.AddComponent<GameModeSelecter>();
+        set(reacter<PhysicalButton>("button_mode", mode, 160, -480), "function", "selectNextMode");
+
+        Transform level = byName["sc_levelSelect"].transform;
+        level.localPosition = new Vector3(6000, 0, 0);
+        goats(level);
+        set(reacter<LevelSelectButton>("button_left", level, 80, -585), "goLeft", true);
+        reacter<LevelSelectButton>("button_right", level, 240, -585);
+        node("buttonSettings", level, 0, 0);
+        Page car = byName["caroussel"];
+        car.gameObject.AddComponent<Puppet>().activeState = ActiveState.Interface;
+        GameObject item = EngineLoop.prefab("carousselItem");
+        item.AddComponent<Puppet>().activeState = ActiveState.Interface;
+        item.AddComponent<ColorUnifier>();
+        node("levelImg", item.transform, 0, 0).AddComponent<tk2dSprite>();
+        node("levelName", item.transform, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
+        node("myHiScore", node("levelHiScore", item.transform, 0, 0).transform, 0, 0).AddComponent<tk2dTextMesh>();
+        item.AddComponent<CarousselItem>();
+        set(car.gameObject.AddComponent<Caroussel2>(), "originalSymbol", item);
+        node("complement", car.transform, 640, -650).AddComponent<CarousselComplement>();
+        GameObject token = EffectPrefabs.pooled("CarousselComplementItem", ActiveState.Interface);
+        node("goat", token.transform, 0, 0).AddComponent<MeshRenderer>();
+        node("lock", node("token", token.transform, 0, 0).transform, 0, 0).AddComponent<lockedGraphic>();
+        token.transform.Find("token").gameObject.AddComponent<tk2dSprite>();
+        token.AddComponent<CarousselComplementItem>();
+
+        GameObject balloon = EffectPrefabs.pooled("FloatingGoatUI", ActiveState.Interface);
+        Transform pack = node("pack", balloon.transform, 0, 0).transform;
+        node("balloon", pack, 0, 0).AddComponent<MeshRenderer>().gameObject.AddComponent<tk2dSpriteAnimator>();
+        tk2dSpriteAnimation[] cameos = new tk2dSpriteAnimation[3];
+        string[] cameoNames = { "Goat", "GoatBomb", "Target" };
+        for (int i = 0; i < cameos.Length; i++)
+        {
+            cameos[i] = EngineLoop.prefab("FloatingGoatUI/" + cameoNames[i]).AddComponent<tk2dSpriteAnimation>();
+        }
+        node("goat", pack, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<tk2dSpriteAnimator>().Library = cameos[0];
+        set(balloon.AddComponent<BallonGoat>(), "cameoAnimationLibraries", cameos);
+        GameObject pointer = EffectPrefabs.pooled("PlayerPointer", ActiveState.Generic);
+        pointer.AddComponent<PlayerPointer>();
+        GameObject team = EffectPrefabs.pooled("teamSelecter", ActiveState.Interface);
+        team.AddComponent<tk2dSpriteAnimator>();
+        team.AddComponent<TeamSelecter>();
+        team.AddComponent<FollowingGoat>();
+    }
+
+    // The joined goats of a page (its "selEnv"): each pad's goat and each CPU's.
+    static void goats(Transform page)
+    {
+        Transform env = node("selEnv", page, 0, 0).transform;
+        floor(page);
+        for (int p = 1; p <= 4; p++)
+        {
+            goat("MainChars/MainChar", env, p, 160 + 320 * (p - 1), false);
+            goat("MainChars/AI Char", env, p, 160 + 320 * (p - 1), false);
+        }
+    }
+
+    static void floor(Transform page)
+    {
+        node("floor", page, 640, -620).AddComponent<BoxCollider>().size = new Vector3(1280, 40, 400);
+    }
+
+    // A UI-mode goat: the level's goat prefab, its Puppet in the Interface state, the sleeping art added.
+    static void goat(string path, Transform parent, int player, float x, bool join)
+    {
+        GameObject g = (GameObject)Object.Instantiate(Resources.Load(path));
+        g.name = "goat" + player;
+        g.transform.parent = parent;
+        g.transform.localPosition = new Vector3(x, -585, 0);
+        g.GetComponent<Puppet>().activeState = ActiveState.Interface;
+        g.GetComponent<MultiPlayerInterface>().myPlayer = player;
+        MainChar m = g.GetComponent<MainChar>();
+        m.charSelectScreen = join;
+        List<tk2dSpriteAnimation> anims = new List<tk2dSpriteAnimation>(m.anims);
+        while (anims.Count < 9)
+        {
+            anims.Add(anims[anims.Count % 4]);
+        }
+        m.anims = anims.ToArray();
+        m.fonts = new tk2dFontData[] { m.fonts[0], m.fonts[1], m.fonts[2], m.fonts[3], m.fonts[0] };
+        m.colors = new Color[] { m.colors[0], m.colors[1], m.colors[2], m.colors[3], new Color(0.5f, 0.3f, 0.1f) };
+    }
+
+    // A button the goats dash into: a solid box with its Puppet.
+    static T reacter<T>(string name, Transform parent, float x, float y) where T : Component
+    {
+        GameObject b = node(name, parent, x, y);
+        b.AddComponent<Puppet>().activeState = ActiveState.Interface;
+        b.AddComponent<BoxCollider>().size = new Vector3(40, 40, 400);
+        return b.AddComponent<T>();
+    }
+
+    static void button(string name, Transform room, float x)
+    {
+        node("Manette", reacter<CharSelectButton>(name, room, x, -585).transform, 0, 0).AddComponent<tk2dSprite>();
+    }
+
+    static GameObject node(string name, Transform parent, float x, float y)
+    {
+        GameObject g = new GameObject(name);
+        g.transform.parent = parent;
+        g.transform.localPosition = new Vector3(x, y, 0);
+        return g;
+    }
+
+    // A page's pad commands: pairs of trigger and FPI method name, in a selection layer of their own.
+    static void bind(Page p, params object[] commands)
+    {
+        ControllerPage cp = p.gameObject.AddComponent<ControllerPage>();
+        List<InputType> triggers = new List<InputType>();
+        List<string> functions = new List<string>();
+        for (int i = 0; i < commands.Length; i += 2)
+        {
+            triggers.Add((InputType)commands[i]);
+            functions.Add((string)commands[i + 1]);
+        }
+        set(cp, "commandTriggers", triggers);
+        set(cp, "commandFunctions", functions);
+        cp.selectionLayer = 5;
+        p.gameObject.AddComponent<ControllerInterface>();
+        p.gameObject.AddComponent<MultiPlayerInterface>();
+    }
+
+    static void set(object o, string field, object value)
+    {
+        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
+    }
+}
