@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The pointer over a goat of the join room that no one has joined with yet: it shows the pad's number
-// ("pointer_" + graph), follows the goat, and goes back to its pool when the goat joins or leaves.
+// ("pointer_" + graph), follows the goat, and goes back to its pool when the goat joins or leaves the screen.
 public class PlayerPointer : MonoBehaviour, IPoolable
 {
     Transform target;
@@ -32,12 +32,10 @@ public class PlayerPointer : MonoBehaviour, IPoolable
 
     void follow()
     {
-        if (target == null || !target.gameObject.activeInHierarchy)
+        if (target != null)
         {
-            finishEffect();
-            return;
+            transform.position = target.position + offset;
         }
-        transform.position = target.position + offset;
     }
 
     public void finishEffect()
