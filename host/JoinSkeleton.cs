@@ -20,8 +20,11 @@ public static class JoinSkeleton
         bind(byName["pressStartMode"], InputType.Start, "gotoLevelSelectFromMode");
         bind(byName["pressStartLevel"], InputType.Start, "BeginGameFromMainScreen");
 
-        // the title's "press start" belongs to the splash: it stops taking Start once the splash is gone
+        // each "press start" belongs to its screen: it stops taking Start once the screen is gone
         byName["pressStartSplash"].transform.parent = byName["sc_splash"].transform;
+        byName["pressStartChars"].transform.parent = byName["sc_mainMenu"].transform;
+        byName["pressStartMode"].transform.parent = byName["sc_modeSelect"].transform;
+        byName["pressStartLevel"].transform.parent = byName["sc_levelSelect"].transform;
         Transform join = byName["sc_mainMenu"].transform;
         join.localPosition = new Vector3(2000, 0, 0);
         floor(join);

@@ -4,7 +4,8 @@ using UnityEngine;
 // A page of the UI scene: a shown page is an active GameObject, a hidden one is deactivated (after
 // hideFrames, or at once when instant; a receiver of "onHide" may set intercepted and send
 // "onAnimComplete" when its own exit is over). Showing sends "onShow"(instant) to the page's
-// components (ControllerPage, Timeline...), signals "show" on its caller and calls its FPI command.
+// components (ControllerPage, Timeline...), signals "show" on its caller and calls its FPI command. One
+// page of a group is shown at a time (the "press start" prompts): showing it hides the others.
 public class Page : UI
 {
     public bool shown;
@@ -25,6 +26,16 @@ public class Page : UI
         }
         shown = true;
         hideCount++;
+        if (!string.IsNullOrEmpty(group))
+        {
+            foreach (Page other in getGroup(group))
+            {
+                if (other != this)
+                {
+                    other.hide(false);
+                }
+            }
+        }
         intercepted = false;
         if (!overrides(false))
         {
