@@ -29,6 +29,7 @@ public static class LevelSkeleton
             goat("MainChars/MainChar", typeof(MainChar));
             goat("MainChars/AI Char", typeof(MainCharAI));
         });
+        AIPathSkeleton.register();
     }
 
     static GameObject node(string name, Transform parent, float x, float y)

@@ -7,6 +7,13 @@ public class MatchTests
     // What the join, mode and level screens leave behind, then the level select's Start.
     public static List<MainChar> startMatch(string mode, int level, params int[] players)
     {
+        return startMatch(mode, level, new int[0], 3, 400, players);
+    }
+
+    // computers: the players that CPU goats play (what compileComputerPlayers leaves), at aiDifficulty difficulty;
+    // the goats are returned after the given frames (go comes about 200 frames in)
+    public static List<MainChar> startMatch(string mode, int level, int[] computers, int difficulty, int frames, params int[] players)
+    {
         Play.start(90);
         Input.SetButton("P1 O", true);
         EngineLoop.step(1);
@@ -18,10 +25,12 @@ public class MatchTests
             FPI.sessionStats.playerBind[p - 1] = p;
             FPI.instance.addPlayer(p, true);
         }
+        FPI.sessionStats.computerBinds.AddRange(computers);
+        FPI.sessionStats.aiDifficulty = difficulty;
         FPI.sessionStats.currentMode = mode;
         FPI.currentInfo = Caroussel2.currentlySelectedLevel = FPI.levels[level];
         FPI.instance.beginGameplay(null);
-        EngineLoop.step(400);
+        EngineLoop.step(frames);
         Assert.Empty(EngineLoop.errors);
         List<MainChar> goats = new List<MainChar>();
         foreach (MainChar[] team in GameRanker.instance.mainChars.Values)

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class AITests
+{
+    // A CPU goat (player 2) on the floor's right end and a human goat on the left ledge, made as interesting as
+    // AcquireGoat makes a carrier; the other points of interest (the orb, once there) are taken away. Returns how
+    // much nearer the CPU goat is 60 frames after go, and the frame it reaches the human (-1: not within frames).
+    static int chase(int difficulty, int frames, out float progress)
+    {
+        List<MainChar> goats = MatchTests.startMatch("Goat Chase", 1, new int[] { 2 }, difficulty, 100, 1, 2);
+        MainChar human = goats[0], cpu = goats[1];
+        Assert.IsType<MainCharAI>(cpu);
+        bool go = false;
+        GameMaster.caller.Listen("go", () => go = true);
+        while (!go)
+        {
+            EngineLoop.step(1);
+        }
+        foreach (AIidentifier o in AIidentifier.shown.ToArray())
+        {
+            if (o.type != "character" && (o.interestWithGoat != 0 || o.interestWithoutGoat != 0))
+            {
+                o.disappear();
+            }
+        }
+        human.ider.interestWithoutGoat = 120;
+        human.transform.position = new Vector3(300, -305, 0);
+        cpu.transform.position = new Vector3(1180, -675, 0);
+        float start = (cpu.transform.position - human.transform.position).magnitude;
+        progress = 0;
+        for (int f = 1; f <= frames; f++)
+        {
+            EngineLoop.step(1);
+            Vector3 d = cpu.transform.position - human.transform.position;
+            if (f == 60)
+            {
+                progress = start - d.magnitude;
+            }
+            if (d.magnitude < 40)
+            {
+                Assert.True(cpu.transform.position.y > -330 && Mathf.Abs(cpu.transform.position.x - 300) < 120, "on the ledge");
+                Assert.Empty(EngineLoop.errors);
+                return f;
+            }
+        }
+        return -1;
+    }
+
+    [Fact]
+    public void aCpuGoatTakesThePathGraphUpToAGoatOnALedgeAndIsSlowerAtDifficultyZero()
+    {
+        float fast, slow;
+        int reached = chase(3, 400, out fast);
+        Assert.InRange(reached, 1, 400);
+        chase(0, 60, out slow);
+        Assert.True(fast > slow + 30, "difficulty 3 came " + fast + " nearer in 60 frames, difficulty 0 " + slow);
+    }
+}
