@@ -36,6 +36,12 @@ public class AIidentifier : MonoBehaviour
         }
     }
 
+    // a destroyed point (the orb once its goat is taken, a broken block) is no goal any more
+    protected virtual void OnDestroy()
+    {
+        disappear();
+    }
+
     // hangs every point of interest on the nearest path node it sees, then spreads the goats' interest over the
     // path graph, less and less with the distance along the links
     public static void propagate()
