@@ -40,6 +40,7 @@ public static class Skeleton
         stats.AddComponent<PrefabIdentifier>().Components = new List<string> { "SettingsStats", "ProgressionStats" };
         EffectPrefabs.register();
         LevelSkeleton.register();
+        GoatSkeleton.register();
     }
 
     static GameObject node(string name, Transform parent)

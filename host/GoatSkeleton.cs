@@ -1,0 +1,81 @@
+// The goat to carry, the coins, the point pop-ups and the dash slash as pooled prefab skeletons, and the Orb (the
+// goat's pedestal) in the generic level, a jump above the floor, away from the spawn points. Names and components only.
+using UnityEngine;
+
+public static class GoatSkeleton
+{
+    public static void register()
+    {
+        foreach (string path in new string[] { "MainChars/MainChar", "MainChars/AI Char" })
+        {
+            GameObject gate = EngineLoop.prefab(path + "GoatCollider");
+            gate.name = "goatCollider";
+            gate.layer = LayerMask.NameToLayer("goatCollider");
+            trigger(gate, 30);
+            GameObject goat = (GameObject)EngineLoop.resources[path];
+            gate.transform.parent = goat.transform;
+            goat.GetComponent<MainChar>().goatSpeed = 6;
+        }
+        foreach (string n in new string[] { "GoatFollower", "GoatFollowerUnderwater", "GoatFollowerFake", "GoatFollowerTeam" })
+        {
+            GameObject g = EffectPrefabs.pooled(n, ActiveState.Play);
+            g.AddComponent<tk2dSpriteAnimator>();
+            child("top", g, 0, 20);
+            FollowingGoat f = n == "GoatFollowerTeam" ? g.AddComponent<FollowingGoatTeam>() : g.AddComponent<FollowingGoat>();
+            f.team = n == "GoatFollowerTeam";
+            f.fake = n == "GoatFollowerFake";
+        }
+        GameObject coin = EffectPrefabs.pooled("Coin", ActiveState.Play);
+        trigger(coin, 24);
+        coin.AddComponent<PointsOrb>();
+        foreach (string n in new string[] { "goatPts", "simplePts" })
+        {
+            GameObject p = EffectPrefabs.pooled(n, ActiveState.Play);
+            child("text", p, 0, 0).AddComponent<tk2dTextMesh>();
+            p.AddComponent<Timeline>().length = 40;
+            p.AddComponent<FX_Anim>();
+            p.AddComponent<GamePopup>();
+        }
+        GameObject slash = EffectPrefabs.pooled("SlashDash", ActiveState.Play);
+        slash.AddComponent<tk2dSpriteAnimator>();
+        slash.AddComponent<SphereCollider>().isTrigger = true;
+        slash.AddComponent<SlashDash>();
+        foreach (string n in new System.Collections.Generic.List<string>(EngineLoop.scenes.Keys))
+        {
+            System.Action level = EngineLoop.scenes[n];
+            if (level != null && n.StartsWith("level_"))
+            {
+                EngineLoop.scenes[n] = delegate { EngineLoop.build(delegate { level(); orb(); }); };
+            }
+        }
+    }
+
+    static GameObject child(string name, GameObject parent, float x, float y)
+    {
+        GameObject c = new GameObject(name);
+        c.transform.parent = parent.transform;
+        c.transform.localPosition = new Vector3(x, y, 0);
+        return c;
+    }
+
+    static void trigger(GameObject g, float size)
+    {
+        BoxCollider b = g.AddComponent<BoxCollider>();
+        b.size = new Vector3(size, size, 400);
+        b.isTrigger = true;
+    }
+
+    static void orb()
+    {
+        GameObject o = new GameObject("Orb");
+        o.transform.position = new Vector3(700, -600, 0);
+        trigger(o, 40);
+        GameObject goat = child("goatInside", o, 0, 0);
+        goat.AddComponent<tk2dSprite>();
+        goat.AddComponent<tk2dSpriteAnimator>();
+        goat.AddComponent<Puppet>().activeState = ActiveState.Generic;
+        child("bubbleIntro", goat, 0, 0);
+        child("supportingToto", o, 0, 0);
+        o.AddComponent<Orb>().colIdentity = "orb";
+    }
+}

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class GoatTests
+{
+    // Jumps the goat into the orb from the floor beside it.
+    public static void grabTheGoat(MainChar m, string pad)
+    {
+        Vector3 pos = m.transform.position;
+        pos.x = GameObject.Find("Orb").transform.position.x - 30;
+        m.transform.position = pos;
+        Input.SetAxis(pad + " LX", 1);
+        Input.SetButton(pad + " A", true);
+        EngineLoop.step(10);
+        Input.SetButton(pad + " A", false);
+        Input.SetAxis(pad + " LX", 0);
+    }
+
+    [Fact]
+    public void theGoatIsCarriedScoresIsStolenByADashAndScattersCoins()
+    {
+        List<MainChar> goats = MatchTests.startMatch("Goat Chase", 1, 1, 2);
+        MainChar p1 = goats[0], p2 = goats[1];
+        grabTheGoat(p1, "P1");
+        Assert.True(p1.hasTheGoat);
+        Assert.Equal(p1, FollowingGoat.instance.myMaster);
+        Assert.Null(GameObject.Find("Orb"));
+        int pts = p1.points;
+        EngineLoop.step(30);
+        Assert.True(p1.points > pts, "scores every 30 frames");
+        Assert.True(p1.cSpeed < 6 && p1.curSize > 1, "slows and grows");
+
+        pts = p1.points;
+        p2.transform.position = p1.transform.position + new Vector3(-70, 0, 0);
+        EngineLoop.step(2);
+        Input.SetAxis("P2 LX", 1);
+        Input.SetButton("P2 U", true);
+        EngineLoop.step(3);
+        Input.SetButton("P2 U", false);
+        Input.SetAxis("P2 LX", 0);
+        EngineLoop.step(10);
+        Assert.True(p2.hasTheGoat);
+        Assert.False(p1.hasTheGoat);
+        Assert.True(p1.stunned);
+        Assert.Equal(pts, p1.points);
+
+        EngineLoop.step(120);
+        GameObject coin = GameObject.Find("Coin(Clone)");
+        Assert.NotNull(coin);
+        p1.transform.position = coin.transform.position;
+        EngineLoop.step(3);
+        Assert.True(p1.points > pts, "a coin picked up");
+        Assert.Empty(EngineLoop.errors);
+    }
+}
