@@ -50,6 +50,12 @@ public static class GoatSkeleton
         }
     }
 
+    // The finish pop-up's token (its sprite named after the level).
+    public static void ui(System.Collections.Generic.Dictionary<string, Page> pages)
+    {
+        child("token", pages["pop_finish"].gameObject, 0, 0).AddComponent<tk2dSprite>();
+    }
+
     static GameObject child(string name, GameObject parent, float x, float y)
     {
         GameObject c = new GameObject(name);

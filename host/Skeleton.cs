@@ -90,6 +90,7 @@ public static class Skeleton
         }
         byName["hud"].group = "hud";
         LevelSkeleton.hud(byName["hud"].transform);
+        GoatSkeleton.ui(byName);
         byName["sc_modeSelect"].onShowFunction = "onShowGameMode";
         byName["sc_levelSelect"].onShowFunction = "onShowLevelSelect";
         byName["sc_levelSelect"].onHideFunction = "onHideLevelSelect";

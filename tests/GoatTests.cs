@@ -54,3 +54,30 @@ public class GoatTests
         Assert.Empty(EngineLoop.errors);
     }
 }
+
+public class RankingTests
+{
+    [Fact]
+    public void reachingTheTargetFinishesTheGameWithBothScores()
+    {
+        List<MainChar> goats = MatchTests.startMatch("Goat Chase", 1, 1, 2);
+        MainChar p1 = goats[0], p2 = goats[1];
+        FPI.sessionStats.numPointsToGet = 600;
+        GameRanker.instance.start();
+        List<string> said = new List<string>();
+        GameMaster.caller.Listen("GameNearEnd", () => said.Add("GameNearEnd"));
+        GameMaster.caller.Listen("finishGame", () => said.Add("finishGame"));
+        GoatTests.grabTheGoat(p1, "P1");
+        Assert.Equal(0, p1.currentRanking);
+        for (int f = 0; f < 1000 && !said.Contains("finishGame"); f += 10)
+        {
+            EngineLoop.step(10);
+        }
+        Assert.Equal(new string[] { "GameNearEnd", "finishGame" }, said);
+        EngineLoop.step(10);
+        Assert.Equal(600, FPI.points[p1]);
+        Assert.Equal(0, FPI.points[p2]);
+        Assert.True(p1.myStats.pointsTotal >= 600);
+        Assert.Empty(EngineLoop.errors);
+    }
+}

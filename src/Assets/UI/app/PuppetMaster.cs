@@ -15,9 +15,18 @@ public static class PuppetMaster
     private static GameObject holder;
     private static Dictionary<ActiveState, Puppet> puppets = new Dictionary<ActiveState, Puppet>();
 
+    private static int frame = -1;
+    private static ActiveState frameState;
+
+    // A state that runs when a frame begins runs the whole frame, although the frame changes gameState.
     internal static bool runs(ActiveState s)
     {
-        return s == ActiveState.Generic || s == gameState;
+        if (Time.frameCount != frame)
+        {
+            frame = Time.frameCount;
+            frameState = gameState;
+        }
+        return s == ActiveState.Generic || s == gameState || s == frameState;
     }
 
     public static Puppet getStaticPuppet(ActiveState s)
