@@ -17,6 +17,19 @@ public class GoatTests
         Input.SetAxis(pad + " LX", 0);
     }
 
+    // Puts the goat beside the other and dashes it into it.
+    public static void dashInto(MainChar m, string pad, MainChar other)
+    {
+        m.transform.position = other.transform.position + new Vector3(-70, 0, 0);
+        EngineLoop.step(2);
+        Input.SetAxis(pad + " LX", 1);
+        Input.SetButton(pad + " U", true);
+        EngineLoop.step(3);
+        Input.SetButton(pad + " U", false);
+        Input.SetAxis(pad + " LX", 0);
+        EngineLoop.step(10);
+    }
+
     [Fact]
     public void theGoatIsCarriedScoresIsStolenByADashAndScattersCoins()
     {
@@ -32,14 +45,7 @@ public class GoatTests
         Assert.True(p1.cSpeed < 6 && p1.curSize > 1, "slows and grows");
 
         pts = p1.points;
-        p2.transform.position = p1.transform.position + new Vector3(-70, 0, 0);
-        EngineLoop.step(2);
-        Input.SetAxis("P2 LX", 1);
-        Input.SetButton("P2 U", true);
-        EngineLoop.step(3);
-        Input.SetButton("P2 U", false);
-        Input.SetAxis("P2 LX", 0);
-        EngineLoop.step(10);
+        dashInto(p2, "P2", p1);
         Assert.True(p2.hasTheGoat);
         Assert.False(p1.hasTheGoat);
         Assert.True(p1.stunned);
@@ -78,6 +84,36 @@ public class RankingTests
         Assert.Equal(600, FPI.points[p1]);
         Assert.Equal(0, FPI.points[p2]);
         Assert.True(p1.myStats.pointsTotal >= 600);
+        Assert.Empty(EngineLoop.errors);
+    }
+}
+
+public class TeamGoatTests
+{
+    [Fact]
+    public void theTeammateFollowsWithATeamGoatAndTheTeamScoresTheSumOfItsMembers()
+    {
+        List<MainChar> goats = MatchTests.startMatch("Team Goat", 1, 1, 2, 3, 4);
+        MainChar p1 = goats[0], p2 = goats[1], p3 = goats[2], p4 = goats[3];
+        Assert.Equal(p1.allegiance, p3.allegiance);
+        Assert.Equal(p2.allegiance, p4.allegiance);
+        Assert.NotEqual(p1.allegiance, p2.allegiance);
+        GoatTests.grabTheGoat(p1, "P1");
+        EngineLoop.step(40);
+        Assert.True(p3.myGoat.team);
+        GoatTests.dashInto(p2, "P2", p1);
+        Assert.True(p2.hasTheGoat);
+        Assert.Equal(p4, FollowingGoatTeam.inst.myMaster);
+        Assert.Null(p3.myGoat);
+
+        EngineLoop.step(120);
+        p3.transform.position = GameObject.Find("Coin(Clone)").transform.position;
+        EngineLoop.step(3);
+        Assert.True(p1.points > 0 && p3.points > 0);
+        Assert.Same(GameRanker.teamInstance, GameRanker.instance);
+        EngineLoop.step(1);
+        Assert.Equal(p1.points + p3.points, p1.allegianceScore);
+        Assert.Equal(p1.points + p3.points, p3.allegianceScore);
         Assert.Empty(EngineLoop.errors);
     }
 }

@@ -19,6 +19,15 @@ public class MatchTests
             FPI.instance.addPlayer(p, true);
         }
         FPI.sessionStats.currentMode = mode;
+        if (mode == "Team Goat")
+        {
+            // the team screen's pairs: odd players against even players
+            foreach (int p in players)
+            {
+                FPI.charTeams[p] = p % 2 == 1 ? 0 : 1;
+            }
+            typeof(FPI).GetMethod("orderTeams", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(FPI.instance, null);
+        }
         FPI.currentInfo = Caroussel2.currentlySelectedLevel = FPI.levels[level];
         FPI.instance.beginGameplay(null);
         EngineLoop.step(400);
