@@ -35,7 +35,10 @@ public class GoatTests
     {
         List<MainChar> goats = MatchTests.startMatch("Goat Chase", 1, 1, 2);
         MainChar p1 = goats[0], p2 = goats[1];
+        int powers = 0;
+        GameMaster.caller.Listen("startPower", () => powers++);
         grabTheGoat(p1, "P1");
+        Assert.Equal(1, powers);
         Assert.True(p1.hasTheGoat);
         Assert.Equal(p1, FollowingGoat.instance.myMaster);
         Assert.Null(GameObject.Find("Orb"));
