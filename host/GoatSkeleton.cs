@@ -6,6 +6,7 @@ public static class GoatSkeleton
 {
     public static void register()
     {
+        // the goats' carrier collider (on while carrying) and the carrier's walking speed (prefab data)
         foreach (string path in new string[] { "MainChars/MainChar", "MainChars/AI Char" })
         {
             GameObject gate = EngineLoop.prefab(path + "GoatCollider");
