@@ -40,6 +40,7 @@ public static class Skeleton
         stats.AddComponent<PrefabIdentifier>().Components = new List<string> { "SettingsStats", "ProgressionStats" };
         EffectPrefabs.register();
         LevelSkeleton.register();
+        GoatSkeleton.register();
     }
 
     static GameObject node(string name, Transform parent)
@@ -89,6 +90,7 @@ public static class Skeleton
         }
         byName["hud"].group = "hud";
         LevelSkeleton.hud(byName["hud"].transform);
+        GoatSkeleton.ui(byName);
         byName["sc_modeSelect"].onShowFunction = "onShowGameMode";
         byName["sc_levelSelect"].onShowFunction = "onShowLevelSelect";
         byName["sc_levelSelect"].onHideFunction = "onHideLevelSelect";
