@@ -119,6 +119,7 @@ public static class Skeleton
         add<UI>("bt_showTuto", byName["sc_settings"].transform).gameObject.AddComponent<MeshRenderer>();
         add<UI>("bt_selectLevel", byName["sc_settings_classicGame"].transform).gameObject.AddComponent<MeshRenderer>();
         MenuSkeleton.build(byName);
+        DebriefSkeleton.build(byName);
     }
 
     static Page page(string name, Transform parent)

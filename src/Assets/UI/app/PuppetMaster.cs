@@ -15,9 +15,19 @@ public static class PuppetMaster
     private static GameObject holder;
     private static Dictionary<ActiveState, Puppet> puppets = new Dictionary<ActiveState, Puppet>();
 
+    private static int stateFrame = -1;
+    private static ActiveState frameState;
+
+    // The gameState is read once a frame, so that a state set during a frame (a goat freezing the play at the
+    // finish, a pause) holds every puppet alike from the next frame on.
     internal static bool runs(ActiveState s)
     {
-        return s == ActiveState.Generic || s == gameState;
+        if (stateFrame != Time.frameCount)
+        {
+            stateFrame = Time.frameCount;
+            frameState = gameState;
+        }
+        return s == ActiveState.Generic || s == frameState;
     }
 
     public static Puppet getStaticPuppet(ActiveState s)

@@ -67,6 +67,15 @@ public class PlatformingEntity : BasicEntity
         rig.velocity = changeSpds(new Vector3(vX, vY, 0)) * 60;
     }
 
+    // A body whose puppet is held (a pause) stands still; update() gives it its speed back.
+    void FixedUpdate()
+    {
+        if (rig != null && !PuppetMaster.runs(pup.activeState))
+        {
+            rig.velocity = Vector3.zero;
+        }
+    }
+
     // Something under one of the feet, a few pixels down.
     bool groundUnder()
     {

@@ -1,0 +1,156 @@
+// Scene data of the UI scene for the pause, quit and debrief pages: blank placeholders with the names FPI,
+// UIToto and DebriefColumn look up, the page commands FPI's methods imply (by FPI method name), the four debrief
+// goats (UI goats with their UIToto and column) and the rewardStar pool prefab.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class DebriefSkeleton
+{
+    public static void build(Dictionary<string, Page> byName)
+    {
+        // pop_go hides itself and lets the match be paused (FPI.hideGoAfterTime takes the page)
+        foreach (string p in new string[] { "pop_go", "pop_go_collector", "pop_blow" })
+        {
+            byName[p].onShowFunction = "hideGoAfterTime";
+        }
+        bind(byName["sc_pause"], InputType.Cancel, "pressBOnPause", InputType.Confirm, "resume");
+        bind(byName["sc_debrief"], InputType.Start, "endDebrief");
+        bind(byName["sc_noPageForBomb"], InputType.Start, "finishBombDebrief");
+        // the finish and winner pop-ups close at the end of their timelines
+        byName["pop_finish"].gameObject.AddComponent<FinishInterpreter>();
+        byName["pop_Winner"].gameObject.AddComponent<FinishInterpreter>();
+        if (byName["pop_finish"].transform.Find("token") == null)
+        {
+            node("token", byName["pop_finish"].transform).AddComponent<tk2dSprite>();
+        }
+        GameObject finish = node("finish", byName["pop_Winner"].transform);
+        finish.AddComponent<tk2dSprite>();
+        finish.AddComponent<TranslatorImage>();
+
+        // the goats that come down on the columns, placed when the debrief shows (after its columns are reset)
+        Transform wall = byName["sc_debrief"].transform;
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject g = (GameObject)Object.Instantiate(Resources.Load("MainChars/MainChar"));
+            g.name = "debriefToto" + (i + 1);
+            g.transform.parent = wall;
+            g.transform.localPosition = new Vector3(640, -600, 0);
+            g.GetComponent<Puppet>().activeState = ActiveState.Interface;
+            g.GetComponent<MultiPlayerInterface>().myPlayer = i + 1;
+            g.AddComponent<UIToto>().column = column(i, wall.parent);
+        }
+        wall.gameObject.AddComponent<ReactionActivateTotos>().distributeSpan = 220;
+
+        // the balloon goat that the level select gets back when a match is left (a blank one if none is registered)
+        if (Resources.Load("FloatingGoatUI") == null)
+        {
+            GameObject balloon = EffectPrefabs.pooled("FloatingGoatUI", ActiveState.Generic);
+            Transform pack = node("pack", balloon.transform).transform;
+            node("balloon", pack).AddComponent<tk2dSpriteAnimator>().gameObject.AddComponent<MeshRenderer>();
+            tk2dSpriteAnimator goat = node("goat", pack).AddComponent<tk2dSpriteAnimator>();
+            goat.gameObject.AddComponent<tk2dSprite>();
+            List<tk2dSpriteAnimation> cameos = new List<tk2dSpriteAnimation>();
+            foreach (string lib in new string[] { "Goat", "GoatBomb", "Target" })
+            {
+                cameos.Add(EngineLoop.prefab("FloatingGoatUI/" + lib).AddComponent<tk2dSpriteAnimation>());
+            }
+            goat.Library = cameos[0];
+            set(balloon.AddComponent<BallonGoat>(), "cameoAnimationLibraries", cameos.ToArray());
+        }
+        if (byName["sc_levelSelect"].transform.Find("buttonSettings") == null)
+        {
+            node("buttonSettings", byName["sc_levelSelect"].transform);
+        }
+        if (byName["sc_levelSelect"].GetComponentInChildren<CarousselComplement>() == null)
+        {
+            node("CarousselComplement", byName["sc_levelSelect"].transform).AddComponent<CarousselComplement>();
+        }
+        // the mode select that the end of a session goes back to (a blank one if none is there)
+        if (byName["sc_modeSelect"].GetComponentInChildren<GameModeSelecter>() == null)
+        {
+            Transform modes = node("modes", byName["sc_modeSelect"].transform).transform;
+            string[] names = { "Goat Chase", "Team Goat", "Explosive Goat", "Collector" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                GameObject mode = node(names[i], modes);
+                mode.transform.localPosition = new Vector3(0, -100 * i, 0);
+                node("background", mode.transform).AddComponent<tk2dSprite>().SetSprite("mode_bg_0" + (i + 1));
+                node("title", mode.transform).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
+                GameMode m = mode.AddComponent<GameMode>();
+                m.minimumPlayers = i == 1 ? 4 : i == 3 ? 1 : 2;
+                m.maximumPlayers = i == 3 ? 2 : 4;
+            }
+            node("backgroundMulti", byName["sc_modeSelect"].transform).AddComponent<tk2dClippedSprite>();
+            node("vsBlock", node("vs", byName["sc_modeSelect"].transform).transform).AddComponent<tk2dClippedSprite>();
+            modes.gameObject.AddComponent<Puppet>().activeState = ActiveState.Generic;
+            modes.gameObject.AddComponent<GameModeSelecter>();
+        }
+        GameObject star = EffectPrefabs.pooled("rewardStar", ActiveState.Generic);
+        star.AddComponent<RewardStar>();
+        node("spinner", star.transform).AddComponent<SpinnerEmitter>().particle = "sparkle";
+    }
+
+    // ColumnContainer holds the medals page (two medals), the writings (points and one row of star slots per
+    // number of matches to win) and the shadow.
+    static DebriefColumn column(int i, Transform root)
+    {
+        GameObject c = node("DebriefColumn" + (i + 1), root);
+        c.AddComponent<Puppet>().activeState = ActiveState.Generic;
+        Transform container = node("ColumnContainer", c.transform).transform;
+        container.gameObject.AddComponent<ShakerPuppet>();
+        Page medals = node("MedalDisplay", container).AddComponent<Page>();
+        for (int m = 1; m <= 2; m++)
+        {
+            GameObject d = node("medal" + m, medals.transform);
+            node("image", d.transform).AddComponent<tk2dSprite>();
+            GameObject text = node("text", d.transform);
+            text.AddComponent<tk2dSprite>();
+            text.AddComponent<TranslatorImage>();
+            d.AddComponent<MedalDisplay>();
+        }
+        Transform writings = node("writings", container).transform;
+        node("points", writings).AddComponent<tk2dTextMesh>().gameObject.AddComponent<MeshRenderer>();
+        for (int n = 1; n <= 5; n++)
+        {
+            Transform sockets = node("starSockets" + n, writings).transform;
+            for (int s = 1; s <= n; s++)
+            {
+                GameObject slot = node("star" + s, sockets);
+                slot.AddComponent<tk2dSprite>();
+                slot.AddComponent<MeshRenderer>();
+            }
+        }
+        node("shadow", container).AddComponent<SpriteRenderer>().enabled = false;
+        return c.AddComponent<DebriefColumn>();
+    }
+
+    static GameObject node(string name, Transform parent)
+    {
+        GameObject g = new GameObject(name);
+        g.transform.parent = parent;
+        return g;
+    }
+
+    // The page's pad commands: pairs of trigger and FPI method name.
+    static void bind(Page p, params object[] commands)
+    {
+        ControllerPage cp = p.gameObject.AddComponent<ControllerPage>();
+        List<InputType> triggers = new List<InputType>();
+        List<string> functions = new List<string>();
+        for (int i = 0; i < commands.Length; i += 2)
+        {
+            triggers.Add((InputType)commands[i]);
+            functions.Add((string)commands[i + 1]);
+        }
+        set(cp, "commandTriggers", triggers);
+        set(cp, "commandFunctions", functions);
+        p.gameObject.AddComponent<ControllerInterface>();
+        p.gameObject.AddComponent<MultiPlayerInterface>();
+    }
+
+    static void set(object o, string field, object value)
+    {
+        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+    }
+}

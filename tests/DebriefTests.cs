@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class DebriefTests
+{
+    static void press(string button, int frames)
+    {
+        Input.SetButton("P1 " + button, true);
+        EngineLoop.step(frames);
+        Input.SetButton("P1 " + button, false);
+    }
+
+    static bool shown(string page)
+    {
+        return UI.getPage(page).shown;
+    }
+
+    // Player 1 reaches the target score as GameRanker sees it; the debrief runs until Start or the buy nag.
+    static void winMatch(List<MainChar> goats)
+    {
+        EngineLoop.step(100);
+        goats[0].points = FPI.sessionStats.numPointsToGet;
+        for (int n = 0; n < 1500 && !shown("pressStart2") && !shown("buyLevel"); n++)
+        {
+            EngineLoop.step(1);
+        }
+    }
+
+    static List<MainChar> goats()
+    {
+        List<MainChar> l = new List<MainChar>();
+        foreach (MainChar[] team in GameRanker.instance.mainChars.Values)
+        {
+            l.AddRange(team);
+        }
+        l.Sort((a, b) => a.mp.myPlayer.CompareTo(b.mp.myPlayer));
+        return l;
+    }
+
+    [Fact]
+    public void menuPausesTheGoatsAndTheTimerAndHoldingStartOnTheQuitPageLeavesForLevelSelect()
+    {
+        MainChar p1 = MatchTests.startMatch("Goat Chase", 1, 1, 2)[0];
+        EngineLoop.step(100);
+        Input.SetAxis("P1 LX", 1);
+        press("MENU", 2);
+        Assert.True(shown("sc_pause"));
+        float x = p1.transform.position.x;
+        int time = GameMaster.realTime;
+        EngineLoop.step(60);
+        Assert.Equal(x, p1.transform.position.x);
+        Assert.Equal(time, GameMaster.realTime);
+        press("MENU", 2);
+        EngineLoop.step(60);
+        Assert.False(shown("sc_pause"));
+        Assert.True(p1.transform.position.x > x + 50, "walks again");
+        Assert.True(GameMaster.realTime > time, "the clock runs again");
+
+        Input.SetAxis("P1 LX", 0);
+        press("MENU", 2);
+        EngineLoop.step(20);
+        press("A", 2);
+        Assert.True(shown("sc_confirmQuit"));
+        press("MENU", 100);
+        EngineLoop.step(60);
+        Assert.Equal("dummy", Application.loadedLevelName);
+        Assert.True(shown("sc_levelSelect"));
+        Assert.False(shown("sc_pause"));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void twoMatchesWonByPlayerOneCrownItAndStartThenGoesToModeSelect()
+    {
+        List<MainChar> g = MatchTests.startMatch("Goat Chase", 1, 1, 2);
+        FPI.sessionStats.numMatchesToWin = 2;
+        winMatch(g);
+        Assert.True(shown("pressStart2"));
+        Assert.Single(UIToto.points[0]);
+        Assert.Empty(UIToto.points[1]);
+        Assert.Equal("3 000pts", UIToto.totos[0].column.columnWriting.Find("points").GetComponent<tk2dTextMesh>().text);
+        press("MENU", 2);
+        EngineLoop.step(400);
+        Assert.Equal("level_01_toto", Application.loadedLevelName);
+        Assert.False(shown("sc_debrief"));
+
+        winMatch(goats());
+        Assert.Equal(2, UIToto.points[0].Count);
+        Assert.True(FPI.last);
+        Assert.True(shown("pop_Winner") && shown("coloredBG1"), "player 1 is crowned");
+        // the free version nags before the end (J25), and its close ends the debrief as Start does
+        EngineLoop.step(600);
+        press("A", 2);
+        EngineLoop.step(100);
+        Assert.Equal("dummy", Application.loadedLevelName);
+        Assert.True(shown("sc_modeSelect"));
+        Assert.Empty(UIToto.points[0]);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void theSessionWinnerHandsEachPlayerTwoMedalsFromTheirStats()
+    {
+        List<MainChar> g = MatchTests.startMatch("Goat Chase", 1, 1, 2);
+        FPI.sessionStats.numMatchesToWin = 1;
+        g[1].myStats.hitOnWall = 500;
+        winMatch(g);
+        EngineLoop.step(400);
+        for (int p = 0; p < 2; p++)
+        {
+            List<string> medals = new List<string>();
+            foreach (MedalDisplay m in UIToto.totos[p].column.GetComponentsInChildren<MedalDisplay>())
+            {
+                medals.Add(m.transform.Find("image").GetComponent<tk2dSprite>().CurrentSprite.name);
+            }
+            Assert.Equal(2, medals.Count);
+            Assert.DoesNotContain("medal_null", medals);
+            Assert.True(p == 0 || medals.Contains("medal_headbanger"), string.Join(",", medals));
+        }
+        Assert.Empty(EngineLoop.errors);
+    }
+}
