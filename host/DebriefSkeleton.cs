@@ -28,6 +28,22 @@ public static class DebriefSkeleton
         finish.AddComponent<tk2dSprite>();
         finish.AddComponent<TranslatorImage>();
 
+        // Explosive Goat's debrief lines: the bomb ranker's avatars unroll a band of stars
+        Transform bombRanker = byName["hud"].transform.Find("GameRankerBomb");
+        for (int i = 1; bombRanker != null && i <= 4; i++)
+        {
+            Transform avatar = bombRanker.Find("ingameRanking" + i);
+            avatar.gameObject.AddComponent<MeshRenderer>();
+            GameObject band = node("band", avatar);
+            band.AddComponent<tk2dClippedSprite>();
+            band.AddComponent<MeshRenderer>();
+            for (int s = 1; s <= 10; s++)
+            {
+                node("star" + s, band.transform).AddComponent<tk2dSprite>().gameObject.AddComponent<MeshRenderer>();
+            }
+            avatar.gameObject.AddComponent<BombDebriefLine>();
+        }
+
         // the goats that come down on the columns, placed when the debrief shows (after its columns are reset)
         Transform wall = byName["sc_debrief"].transform;
         for (int i = 0; i < 4; i++)
