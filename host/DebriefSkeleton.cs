@@ -55,6 +55,9 @@ public static class DebriefSkeleton
             g.GetComponent<Puppet>().activeState = ActiveState.Interface;
             g.GetComponent<MultiPlayerInterface>().myPlayer = i + 1;
             g.AddComponent<UIToto>().column = column(i, wall.parent);
+            // a computer player's debrief goat takes the art library after the four players' (setAIDebrief)
+            MainChar m = g.GetComponent<MainChar>();
+            m.anims = new tk2dSpriteAnimation[] { m.anims[0], m.anims[1], m.anims[2], m.anims[3], m.anims[0], m.anims[1], m.anims[2], m.anims[3] };
         }
         wall.gameObject.AddComponent<ReactionActivateTotos>().distributeSpan = 220;
 
