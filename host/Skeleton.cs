@@ -122,6 +122,7 @@ public static class Skeleton
         add<UI>("bt_selectLevel", byName["sc_settings_classicGame"].transform).gameObject.AddComponent<MeshRenderer>();
         JoinSkeleton.build(byName);
         MenuSkeleton.build(byName);
+        DebriefSkeleton.build(byName);
     }
 
     static Page page(string name, Transform parent)
