@@ -20,10 +20,6 @@ public static class DebriefSkeleton
         // the finish and winner pop-ups close at the end of their timelines
         byName["pop_finish"].gameObject.AddComponent<FinishInterpreter>();
         byName["pop_Winner"].gameObject.AddComponent<FinishInterpreter>();
-        if (byName["pop_finish"].transform.Find("token") == null)
-        {
-            node("token", byName["pop_finish"].transform).AddComponent<tk2dSprite>();
-        }
         GameObject finish = node("finish", byName["pop_Winner"].transform);
         finish.AddComponent<tk2dSprite>();
         finish.AddComponent<TranslatorImage>();
@@ -61,50 +57,6 @@ public static class DebriefSkeleton
         }
         wall.gameObject.AddComponent<ReactionActivateTotos>().distributeSpan = 220;
 
-        // the balloon goat that the level select gets back when a match is left (a blank one if none is registered)
-        if (Resources.Load("FloatingGoatUI") == null)
-        {
-            GameObject balloon = EffectPrefabs.pooled("FloatingGoatUI", ActiveState.Generic);
-            Transform pack = node("pack", balloon.transform).transform;
-            node("balloon", pack).AddComponent<tk2dSpriteAnimator>().gameObject.AddComponent<MeshRenderer>();
-            tk2dSpriteAnimator goat = node("goat", pack).AddComponent<tk2dSpriteAnimator>();
-            goat.gameObject.AddComponent<tk2dSprite>();
-            List<tk2dSpriteAnimation> cameos = new List<tk2dSpriteAnimation>();
-            foreach (string lib in new string[] { "Goat", "GoatBomb", "Target" })
-            {
-                cameos.Add(EngineLoop.prefab("FloatingGoatUI/" + lib).AddComponent<tk2dSpriteAnimation>());
-            }
-            goat.Library = cameos[0];
-            set(balloon.AddComponent<BallonGoat>(), "cameoAnimationLibraries", cameos.ToArray());
-        }
-        if (byName["sc_levelSelect"].transform.Find("buttonSettings") == null)
-        {
-            node("buttonSettings", byName["sc_levelSelect"].transform);
-        }
-        if (byName["sc_levelSelect"].GetComponentInChildren<CarousselComplement>() == null)
-        {
-            node("CarousselComplement", byName["sc_levelSelect"].transform).AddComponent<CarousselComplement>();
-        }
-        // the mode select that the end of a session goes back to (a blank one if none is there)
-        if (byName["sc_modeSelect"].GetComponentInChildren<GameModeSelecter>() == null)
-        {
-            Transform modes = node("modes", byName["sc_modeSelect"].transform).transform;
-            string[] names = { "Goat Chase", "Team Goat", "Explosive Goat", "Collector" };
-            for (int i = 0; i < names.Length; i++)
-            {
-                GameObject mode = node(names[i], modes);
-                mode.transform.localPosition = new Vector3(0, -100 * i, 0);
-                node("background", mode.transform).AddComponent<tk2dSprite>().SetSprite("mode_bg_0" + (i + 1));
-                node("title", mode.transform).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
-                GameMode m = mode.AddComponent<GameMode>();
-                m.minimumPlayers = i == 1 ? 4 : i == 3 ? 1 : 2;
-                m.maximumPlayers = i == 3 ? 2 : 4;
-            }
-            node("backgroundMulti", byName["sc_modeSelect"].transform).AddComponent<tk2dClippedSprite>();
-            node("vsBlock", node("vs", byName["sc_modeSelect"].transform).transform).AddComponent<tk2dClippedSprite>();
-            modes.gameObject.AddComponent<Puppet>().activeState = ActiveState.Generic;
-            modes.gameObject.AddComponent<GameModeSelecter>();
-        }
         GameObject star = EffectPrefabs.pooled("rewardStar", ActiveState.Generic);
         star.AddComponent<RewardStar>();
         node("spinner", star.transform).AddComponent<SpinnerEmitter>().particle = "sparkle";
