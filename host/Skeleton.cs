@@ -41,6 +41,7 @@ public static class Skeleton
         EffectPrefabs.register();
         LevelSkeleton.register();
         GoatSkeleton.register();
+        CollectorSkeleton.register();
     }
 
     static GameObject node(string name, Transform parent)
@@ -123,6 +124,7 @@ public static class Skeleton
         JoinSkeleton.build(byName);
         MenuSkeleton.build(byName);
         DebriefSkeleton.build(byName);
+        CollectorSkeleton.ui(byName);
     }
 
     static Page page(string name, Transform parent)
