@@ -50,7 +50,13 @@ public static class CollectorSkeleton
         writings.gameObject.AddComponent<UI>();
         node("token", writings, 0, 0).AddComponent<tk2dSprite>();
         node("points", writings, 0, 0).AddComponent<tk2dTextMesh>();
-        DebriefSkeleton.bind(byName["sc_debriefCollector"], InputType.Start, "endDebrief");
+        // Start ends the debrief (FPI.endDebrief: back to the level select)
+        ControllerPage cp = byName["sc_debriefCollector"].gameObject.AddComponent<ControllerPage>();
+        BindingFlags f = BindingFlags.Instance | BindingFlags.NonPublic;
+        typeof(ControllerPage).GetField("commandTriggers", f).SetValue(cp, new List<InputType> { InputType.Start });
+        typeof(ControllerPage).GetField("commandFunctions", f).SetValue(cp, new List<string> { "endDebrief" });
+        byName["sc_debriefCollector"].gameObject.AddComponent<ControllerInterface>();
+        byName["sc_debriefCollector"].gameObject.AddComponent<MultiPlayerInterface>();
 
         GameObject column = node("DebriefColumnCollector", byName["sc_debriefCollector"].transform.parent, 640, -1021);
         column.AddComponent<Puppet>().activeState = ActiveState.Generic;
@@ -59,7 +65,7 @@ public static class CollectorSkeleton
         propeller.AddComponent<PillarPropeller>();
         propeller.SetActive(false);
         DebriefColumnCollector c = column.AddComponent<DebriefColumnCollector>();
-        typeof(DebriefColumnCollector).GetField("propeller", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, propeller);
+        typeof(DebriefColumnCollector).GetField("propeller", f).SetValue(c, propeller);
     }
 
     static GameObject node(string name, Transform parent, float x, float y)

@@ -104,7 +104,7 @@ public static class DebriefSkeleton
     }
 
     // The page's pad commands: pairs of trigger and FPI method name.
-    public static void bind(Page p, params object[] commands)
+    static void bind(Page p, params object[] commands)
     {
         ControllerPage cp = p.gameObject.AddComponent<ControllerPage>();
         List<InputType> triggers = new List<InputType>();
