@@ -1,6 +1,7 @@
 // The AI's data in the generic level and the goat prefabs, which Unity's scenes and prefabs hold: the goats'
 // identifiers are characters; two ledges (ground layer 15, what the AI's rays see) and the path nodes linking the
-// floor, the ledges' sides and tops and the orb's place above the middle.
+// floor, the ledges' sides and tops and the orb's place above the middle, each worth 50 to the goat's carrier
+// (places to flee to).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,7 +41,9 @@ public static class AIPathSkeleton
         {
             GameObject g = new GameObject(i == nodes.Length - 1 ? "orbNode" : "pathNode" + i);
             g.transform.position = new Vector3(nodes[i].x, nodes[i].y, 0);
-            g.AddComponent<AIPathNode>().isNode = true;
+            AIPathNode node = g.AddComponent<AIPathNode>();
+            node.isNode = true;
+            node.interestWithGoat = 50;
         }
     }
 

@@ -1,5 +1,6 @@
 // The goat to carry, the coins, the point pop-ups and the dash slash as pooled prefab skeletons, and the Orb (the
-// goat's pedestal) in the generic level, a jump above the floor, away from the spawn points. Names and components only.
+// goat's pedestal, an "altar" the AI goes for) in the generic level, a jump above the floor, away from the spawn points.
+// Names and components only.
 using UnityEngine;
 
 public static class GoatSkeleton
@@ -84,5 +85,8 @@ public static class GoatSkeleton
         child("bubbleIntro", goat, 0, 0);
         child("supportingToto", o, 0, 0);
         o.AddComponent<Orb>().colIdentity = "orb";
+        AIidentifier ai = o.AddComponent<AIidentifier>();
+        ai.type = "altar";
+        ai.interestWithoutGoat = 150;
     }
 }

@@ -10,7 +10,7 @@ public static class LevelSkeleton
     {
         foreach (string layer in new string[] { "mainChar", "attackCollision", "weakCollision", "goatCollider", "collectorCollision" })
         {
-            EngineLoop.layers[layer] = 8 + EngineLoop.layers.Count;
+            EngineLoop.layers[layer] = 16 + EngineLoop.layers.Count; // past ground (15) and goat gates (18), which the AI casts at
         }
         int goats = LayerMask.NameToLayer("mainChar");
         Physics.IgnoreLayerCollision(goats, goats, true);

@@ -5,19 +5,12 @@ using Xunit;
 public class AITests
 {
     // A CPU goat (player 2) on the floor's right end and a human goat on the left ledge, made as interesting as
-    // AcquireGoat makes a carrier; the other points of interest (the orb, once there) are taken away. Returns how
+    // AcquireGoat makes a carrier; the other points of interest (the orb) are taken away. Returns how
     // much nearer the CPU goat is 60 frames after go, and the frame it reaches the human (-1: not within frames).
     static int chase(int difficulty, int frames, out float progress)
     {
-        List<MainChar> goats = MatchTests.startMatch("Goat Chase", 1, new int[] { 2 }, difficulty, 100, 1, 2);
-        MainChar human = goats[0], cpu = goats[1];
-        Assert.IsType<MainCharAI>(cpu);
-        bool go = false;
-        GameMaster.caller.Listen("go", () => go = true);
-        while (!go)
-        {
-            EngineLoop.step(1);
-        }
+        MainChar human, cpu;
+        begin(difficulty, out human, out cpu);
         foreach (AIidentifier o in AIidentifier.shown.ToArray())
         {
             if (o.type != "character" && (o.interestWithGoat != 0 || o.interestWithoutGoat != 0))
@@ -48,9 +41,57 @@ public class AITests
         return -1;
     }
 
-    [Fact]
-    public void aCpuGoatTakesThePathGraphUpToAGoatOnALedgeAndIsSlowerAtDifficultyZero()
+    // a match of a human goat (player 1) and a CPU goat (player 2), at go
+    static void begin(int difficulty, out MainChar human, out MainChar cpu)
     {
+        List<MainChar> goats = MatchTests.startMatch("Goat Chase", 1, new int[] { 2 }, difficulty, 100, 1, 2);
+        human = goats[0];
+        cpu = goats[1];
+        Assert.IsType<MainCharAI>(cpu);
+        bool go = false;
+        GameMaster.caller.Listen("go", () => go = true);
+        while (!go)
+        {
+            EngineLoop.step(1);
+        }
+    }
+
+    static float apart(MainChar a, MainChar b)
+    {
+        return (a.transform.position - b.transform.position).magnitude;
+    }
+
+    [Fact]
+    public void aCpuGoatTakesTheGoatFromTheOrbAndFromItsCarrierFollowsThePathGraphAndIsSlowerAtDifficultyZero()
+    {
+        // the goat on its orb and the human idle far away: the CPU goat takes the goat, then flees
+        MainChar human, cpu;
+        begin(3, out human, out cpu);
+        human.transform.position = new Vector3(1180, -675, 0);
+        for (int f = 0; f < 200 && !cpu.hasTheGoat; f++)
+        {
+            EngineLoop.step(1);
+        }
+        Assert.Same(cpu, MainChar.theOneWithTheGoat);
+        float d = apart(cpu, human);
+        EngineLoop.step(60);
+        Assert.True(apart(cpu, human) > d + 100, "flees from " + d + " to " + apart(cpu, human));
+        Assert.Empty(EngineLoop.errors);
+
+        // the human carries the goat: the CPU goat comes at it and dashes into it
+        begin(3, out human, out cpu);
+        human.transform.position = GameObject.Find("Orb").transform.position;
+        EngineLoop.step(2);
+        Assert.True(human.hasTheGoat);
+        bool dashedNear = false;
+        for (int f = 0; f < 300 && !cpu.hasTheGoat; f++)
+        {
+            EngineLoop.step(1);
+            dashedNear |= cpu.dashing && apart(cpu, human) < 100;
+        }
+        Assert.True(dashedNear && cpu.hasTheGoat && !human.hasTheGoat);
+        Assert.Empty(EngineLoop.errors);
+
         float fast, slow;
         int reached = chase(3, 400, out fast);
         Assert.InRange(reached, 1, 400);
