@@ -2,7 +2,7 @@ using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
-public class ArrowTeleport : MonoBehaviour
+public class ArrowTeleport : MonoBehaviour, IPoolable
 {
 	private Puppet pup;
 	private tk2dSprite spr;

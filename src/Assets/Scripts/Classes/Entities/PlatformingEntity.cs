@@ -67,10 +67,11 @@ public class PlatformingEntity : BasicEntity
         rig.velocity = changeSpds(new Vector3(vX, vY, 0)) * 60;
     }
 
-    // A body whose puppet is held (a pause) stands still; update() gives it its speed back.
+    // A body whose puppet is held (a pause) stands still; update() gives it its speed back. So does one carried
+    // by another body (a goat in its bubble).
     void FixedUpdate()
     {
-        if (rig != null && !PuppetMaster.runs(pup.activeState))
+        if (rig != null && (!PuppetMaster.runs(pup.activeState) || !physicsAffected && myTrans.parent != null && myTrans.parent.rigidbody != null))
         {
             rig.velocity = Vector3.zero;
         }
