@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // A ball to kick (tag "ball"): a goat's attack touching it tells the goat "attackCollision", and the goat (or its
-// shield) kicks it. An electric ball on it takes the kick itself; a plain ball flies off and slows down.
+// shield) kicks it the given way. An electric ball on it takes the kick itself (a way of length 1, as a bubble's
+// getKicked); a plain ball flies off and slows down.
 public class PartyBall : MonoBehaviour
 {
     public MainChar lastKicker;
@@ -9,14 +10,15 @@ public class PartyBall : MonoBehaviour
     public void getKicked(MainChar by, Vector2 dir)
     {
         lastKicker = by;
+        Vector3 way = new Vector3(dir.x, dir.y, 0).normalized;
         ElectricBall elec = GetComponent<ElectricBall>();
         if (elec != null)
         {
-            elec.getKicked(by, dir);
+            elec.getKicked(by, way);
         }
         else
         {
-            rigidbody.velocity = new Vector3(dir.x, dir.y, 0) * 60;
+            rigidbody.velocity = way * 1000;
         }
     }
 
