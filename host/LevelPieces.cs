@@ -27,6 +27,7 @@ public static class LevelPieces
         egg.AddComponent<BoxCollider>().isTrigger = true;
         egg.AddComponent<FollowingEgg>();
         EffectPrefabs.pooled("ArrowTeleport", ActiveState.Play).AddComponent<ArrowTeleport>();
+        bubble(EffectPrefabs.pooled("ElecBall", ActiveState.Play));
     }
 
     static void pieces(string level)
@@ -56,7 +57,7 @@ public static class LevelPieces
                 bouncer.AddComponent<Bouncer>();
                 break;
             case "level_05_underwater":
-                bubble();
+                bubble(piece("trappingBubble", null, 1100, -350));
                 GameObject ball = piece("electricBall", null, 300, -350);
                 ball.AddComponent<Rigidbody>();
                 ball.AddComponent<SphereCollider>().radius = 25;
@@ -151,13 +152,14 @@ public static class LevelPieces
         b.containCoin = coin;
     }
 
-    static void bubble()
+    // A trapping bubble (the level's, or the electric one given at spawn in underwater Collector).
+    static void bubble(GameObject b)
     {
-        GameObject b = piece("trappingBubble", null, 1100, -350);
         b.AddComponent<Rigidbody>();
         b.AddComponent<SphereCollider>().radius = 40;
-        sphere(piece("collectorCollision", b.transform, 0, 0), 40, "collectorCollision");
-        b.transform.FindChild("collectorCollision").gameObject.AddComponent<ColliderContainer>();
+        GameObject collector = piece("collectorCollision", b.transform, 0, 0);
+        sphere(collector, 40, "collectorCollision");
+        collector.AddComponent<ColliderContainer>();
         box(piece("colliderContainer", b.transform, 0, 0), 70, 70, true, 0);
         piece("bubbleMaker", b.transform, 30, 0);
         b.AddComponent<TrappingBubble>();

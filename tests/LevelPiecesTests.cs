@@ -7,12 +7,12 @@ public class LevelPiecesTests
 {
     // The level started as the level select does; level_10_teleport, not in the list, is put in the selection
     // before the level select's transition reaches it.
-    static List<MainChar> start(string level)
+    static List<MainChar> start(string level, string mode = "Goat Chase")
     {
         int i = System.Array.FindIndex(FPI.levels, l => l.systemName == level);
         if (i >= 0)
         {
-            return MatchTests.startMatch("Goat Chase", i, 1, 2);
+            return MatchTests.startMatch(mode, i, 1, 2);
         }
         MatchTests.startMatch("Goat Chase", 1, new int[0], 3, 0, 1, 2);
         FPI.currentInfo = Caroussel2.currentlySelectedLevel = new LevelInfo(level, level, new int[4], new int[4], true);
@@ -105,6 +105,9 @@ public class LevelPiecesTests
         GoatTests.dashInto(goats[1], "P2", p1);
         Assert.True(goats[1].hasTheGoat);
         Assert.Empty(EngineLoop.errors);
+        // in Collector each goat lands in an electric bubble of its own
+        start("level_05_underwater", "Collector");
+        Assert.NotNull(GameObject.Find("MainChar(Clone)").GetComponent<MainChar>().myBubble);
 
         // breeding nest: the carrier's gem gives coins; when the goat changes hands it hatches and a new one comes
         goats = start("level_13_BreedingNest");
