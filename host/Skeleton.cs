@@ -41,6 +41,7 @@ public static class Skeleton
         EffectPrefabs.register();
         LevelSkeleton.register();
         GoatSkeleton.register();
+        CollectorSkeleton.register();
         LevelPieces.register();
     }
 
@@ -124,6 +125,7 @@ public static class Skeleton
         JoinSkeleton.build(byName);
         MenuSkeleton.build(byName);
         DebriefSkeleton.build(byName);
+        CollectorSkeleton.ui(byName);
     }
 
     static Page page(string name, Transform parent)
