@@ -42,6 +42,7 @@ public static class Skeleton
         LevelSkeleton.register();
         GoatSkeleton.register();
         CollectorSkeleton.register();
+        LevelPieces.register();
     }
 
     static GameObject node(string name, Transform parent)
