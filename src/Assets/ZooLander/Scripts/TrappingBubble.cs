@@ -291,13 +291,6 @@ public class TrappingBubble : BasicEntity{
 		this.transform.position = pos;
 		mainChar.getTrapped(this);
 	}
-	// Another goat's attack touching the bubble tells that goat so ("trappingBubble"): it hits the goat inside.
-	void OnTriggerStay(Collider other){
-		MainChar m = other.attachedRigidbody != null ? other.attachedRigidbody.GetComponent<MainChar>() : null;
-		if(m != null && myGrabbed != null && m != myGrabbed && other.gameObject.layer == LayerMask.NameToLayer("attackCollision")){
-			m.SendMessage("attackCollision", new CollisionInfo(this, colIdentity), SendMessageOptions.DontRequireReceiver);
-		}
-	}
 	internal void almostStop(){
 		rig.velocity*=-0.15f;
 	}

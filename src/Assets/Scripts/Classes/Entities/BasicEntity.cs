@@ -19,6 +19,18 @@ public class BasicEntity : MonoBehaviour
     {
     }
 
+    // The collision protocol: a trigger on the "attackCollision" layer that touches this entity tells its owner
+    // "attackCollision" with this entity as toucher (see PlatformingEntity).
+    void OnTriggerStay(Collider other)
+    {
+        Rigidbody r = other.attachedRigidbody;
+        GameObject owner = r != null ? r.gameObject : other.gameObject;
+        if (other.gameObject.layer == LayerMask.NameToLayer("attackCollision") && owner != gameObject)
+        {
+            owner.SendMessage("attackCollision", new CollisionInfo(this, colIdentity), SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
     public Collider getCollider(string type)
     {
         Collider[] cols = GetComponentsInChildren<Collider>();

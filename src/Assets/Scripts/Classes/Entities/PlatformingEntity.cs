@@ -203,16 +203,6 @@ public class PlatformingEntity : BasicEntity
         }
     }
 
-    void OnTriggerStay(Collider other)
-    {
-        Rigidbody r = other.attachedRigidbody;
-        GameObject owner = r != null ? r.gameObject : other.gameObject;
-        if (other.gameObject.layer == LayerMask.NameToLayer("attackCollision") && owner != gameObject)
-        {
-            owner.SendMessage("attackCollision", new CollisionInfo(this, colIdentity), SendMessageOptions.DontRequireReceiver);
-        }
-    }
-
     protected virtual void attackCollision(CollisionInfo inf)
     {
         if (!inf.answering)
