@@ -41,6 +41,7 @@ public static class Skeleton
         EffectPrefabs.register();
         LevelSkeleton.register();
         GoatSkeleton.register();
+        PowerSkeleton.register();
     }
 
     static GameObject node(string name, Transform parent)

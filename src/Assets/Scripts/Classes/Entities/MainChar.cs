@@ -6398,7 +6398,7 @@ public class MainChar : PlatformingEntity
         ider.interestWithoutGoat = -1;
         ider.interestWithGoat = -300;
         theOneWithTheGoat = null;
-        pup.GetTween("slowDown").Kill();
+        pup.GetTween("slowDown")?.Kill();
         cSpeed = normalSpeed;
         curSize = 1;
 
