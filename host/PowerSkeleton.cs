@@ -69,6 +69,12 @@ public static class PowerSkeleton
         trigger(thieving, new Vector3(120, 120, 400));
         thieving.AddComponent<ThievingAura>();
 
+        GameObject smoke = EffectPrefabs.pooled("swapGhostSmoke", ActiveState.Play);
+        trigger(smoke, new Vector3(120, 120, 400));
+        child("back", smoke).AddComponent<tk2dSprite>();
+        child("top", smoke).AddComponent<tk2dSprite>();
+        smoke.AddComponent<SwapGhostSmoke>();
+
         foreach (string n in new System.Collections.Generic.List<string>(EngineLoop.scenes.Keys))
         {
             System.Action level = EngineLoop.scenes[n];

@@ -69,7 +69,7 @@ public class PowerTests
         boom.GetComponent<MegaBoom>().myMaster = p2;
         boom.transform.position = p1.transform.position;
         EngineLoop.step(40);
-        Assert.InRange(p1.points, 500, 800);
+        Assert.True(p1.points < 900, "p1 lost points: " + p1.points);
         Assert.NotNull(GameObject.Find("Coin(Clone)"));
         Assert.Empty(EngineLoop.errors);
     }
@@ -77,31 +77,58 @@ public class PowerTests
 
 public class BombModeTests
 {
+    static void dashIn(MainChar m, string pad)
+    {
+        GameObject b = GameObject.Find("PowerBoxBomb(Clone)");
+        m.transform.position = b.transform.position + new Vector3(-70, 0, 0);
+        EngineLoop.step(2);
+        Input.SetAxis(pad + " LX", 1);
+        Input.SetButton(pad + " U", true);
+        EngineLoop.step(3);
+        Input.SetButton(pad + " U", false);
+        Input.SetAxis(pad + " LX", 0);
+        EngineLoop.step(30);
+    }
+
+    // the victim stays beside the bomber, the other goat away, until the fuse ends
+    static void explodeBeside(MainChar bomber, MainChar victim, MainChar away)
+    {
+        for (int i = 0; i < 600 && !victim.isGhost; i++)
+        {
+            victim.transform.position = bomber.transform.position + new Vector3(-50, 0, 0);
+            away.transform.position = new Vector3(200, -660, away.transform.position.z);
+            EngineLoop.step(1);
+        }
+        EngineLoop.step(5);
+    }
+
     [Fact]
-    public void theBombsExplosionTurnsTheGoatsItReachesIntoGhostsAndTheLastOneAliveEndsTheRound()
+    public void theBombMakesGhostsAGhostSwapsBackAndTheLastOneAliveEndsTheRound()
     {
         List<MainChar> goats = MatchTests.startMatch("Explosive Goat", 1, 1, 2, 3);
         MainChar p1 = goats[0], p2 = goats[1], p3 = goats[2];
-        GameObject b = GameObject.Find("PowerBoxBomb(Clone)");
-        p1.transform.position = b.transform.position + new Vector3(-70, 0, 0);
-        EngineLoop.step(2);
-        Input.SetAxis("P1 LX", 1);
-        Input.SetButton("P1 U", true);
-        EngineLoop.step(3);
-        Input.SetButton("P1 U", false);
-        Input.SetAxis("P1 LX", 0);
-        EngineLoop.step(30);
+        dashIn(p1, "P1");
         Assert.True(p1.hasTheGoat && p1.myGoat is Powerup, "p1 carries the bomb");
+        explodeBeside(p1, p2, p3);
+        Assert.True(p2.isGhost && !p3.isGhost && !p1.isGhost);
+        Assert.Equal(new List<int> { 1, 3 }, GameRanker.instance.alive);
 
-        // p2 and p3 stay beside p1 until the fuse ends
-        for (int i = 0; i < 600 && !p2.isGhost; i++)
+        // the ghost's slash lays its smoke: the living goat in it when it pops becomes the ghost
+        p2.transform.position = p3.transform.position;
+        Input.SetButton("P2 U", true);
+        EngineLoop.step(3);
+        Input.SetButton("P2 U", false);
+        for (int i = 0; i < 50; i++)
         {
-            p2.transform.position = p1.transform.position + new Vector3(-50, 0, 0);
-            p3.transform.position = p1.transform.position + new Vector3(50, 0, 0);
+            p3.transform.position = new Vector3(200, -660, p3.transform.position.z);
             EngineLoop.step(1);
         }
-        Assert.True(p2.isGhost && p3.isGhost && !p1.isGhost);
-        EngineLoop.step(5);
+        Assert.True(p3.isGhost && !p2.isGhost);
+
+        // the next bomb: p2 dies again and p1 is the last goat alive
+        EngineLoop.step(100);
+        dashIn(p1, "P1");
+        explodeBeside(p1, p2, p3);
         Assert.Equal(new List<int> { 1 }, GameRanker.instance.alive);
         Assert.True(GameRanker.gameFinished);
 

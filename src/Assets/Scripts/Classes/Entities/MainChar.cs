@@ -2328,6 +2328,8 @@ public class MainChar : PlatformingEntity
 		ss.myMaster = this;
 
         ss.init2(initial);
+        if (isGhost)
+            CurseSmoke.lay(this);
 
         vX *= .33f;
 
