@@ -2328,6 +2328,8 @@ public class MainChar : PlatformingEntity
 		ss.myMaster = this;
 
         ss.init2(initial);
+        if (isGhost)
+            CurseSmoke.lay(this);
 
         vX *= .33f;
 
@@ -6398,7 +6400,7 @@ public class MainChar : PlatformingEntity
         ider.interestWithoutGoat = -1;
         ider.interestWithGoat = -300;
         theOneWithTheGoat = null;
-        pup.GetTween("slowDown").Kill();
+        pup.GetTween("slowDown")?.Kill();
         cSpeed = normalSpeed;
         curSize = 1;
 
