@@ -2,7 +2,6 @@
 // UIToto and DebriefColumn look up, the page commands FPI's methods imply (by FPI method name), the four debrief
 // goats (UI goats with their UIToto and column) and the rewardStar pool prefab.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static class DebriefSkeleton
@@ -14,9 +13,9 @@ public static class DebriefSkeleton
         {
             byName[p].onShowFunction = "hideGoAfterTime";
         }
-        bind(byName["sc_pause"], InputType.Cancel, "pressBOnPause", InputType.Confirm, "resume");
-        bind(byName["sc_debrief"], InputType.Start, "endDebrief");
-        bind(byName["sc_noPageForBomb"], InputType.Start, "finishBombDebrief");
+        Skeleton.bind(byName["sc_pause"], InputType.Cancel, "pressBOnPause", InputType.Confirm, "resume");
+        Skeleton.bind(byName["sc_debrief"], InputType.Start, "endDebrief");
+        Skeleton.bind(byName["sc_noPageForBomb"], InputType.Start, "finishBombDebrief");
         // the finish and winner pop-ups close at the end of their timelines
         byName["pop_finish"].gameObject.AddComponent<FinishInterpreter>();
         byName["pop_Winner"].gameObject.AddComponent<FinishInterpreter>();
@@ -101,27 +100,5 @@ public static class DebriefSkeleton
         GameObject g = new GameObject(name);
         g.transform.parent = parent;
         return g;
-    }
-
-    // The page's pad commands: pairs of trigger and FPI method name.
-    static void bind(Page p, params object[] commands)
-    {
-        ControllerPage cp = p.gameObject.AddComponent<ControllerPage>();
-        List<InputType> triggers = new List<InputType>();
-        List<string> functions = new List<string>();
-        for (int i = 0; i < commands.Length; i += 2)
-        {
-            triggers.Add((InputType)commands[i]);
-            functions.Add((string)commands[i + 1]);
-        }
-        set(cp, "commandTriggers", triggers);
-        set(cp, "commandFunctions", functions);
-        p.gameObject.AddComponent<ControllerInterface>();
-        p.gameObject.AddComponent<MultiPlayerInterface>();
-    }
-
-    static void set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
     }
 }

@@ -1,7 +1,6 @@
 // The pooled effect prefabs that the game instantiates by name (Pooled.instantiate), as blank skeletons: names and
 // components only. A particle explosion is a root holding its explosion script and a few sprite bits, each given
 // its particle script by name (particleBehaviour) when it first explodes.
-using System.Reflection;
 using UnityEngine;
 
 public static class EffectPrefabs
@@ -54,8 +53,8 @@ public static class EffectPrefabs
         pooled("Toto_god_scream_wave", ActiveState.Play);
 
         MiniRaysChangeColor rays = pooled("raysMiniChangeColor", ActiveState.Generic).AddComponent<MiniRaysChangeColor>();
-        set(rays, "startScale", 1f);
-        set(rays, "endScale", 2.5f);
+        Skeleton.set(rays, "startScale", 1f);
+        Skeleton.set(rays, "endScale", 2.5f);
         pooled("IceCube", ActiveState.Play).AddComponent<FollowingEffect>();
         pooled("ElectricCube", ActiveState.Play).AddComponent<FollowingEffect>();
         pooled("hatchingEggPulse", ActiveState.Play).AddComponent<FollowingEggPulser>();
@@ -91,10 +90,5 @@ public static class EffectPrefabs
         e.explosionYForce = 1;
         e.randomFactor = 0.5f;
         return e;
-    }
-
-    static void set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
     }
 }

@@ -4,7 +4,6 @@
 // GameMode child per mode and its button, the carousel and its arrow buttons, and the pages' Start commands.
 // The menu pages sit 2000 apart, as FPI slides MainInterfaceParallax to -2000, -4000, -6000.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static class JoinSkeleton
@@ -19,6 +18,7 @@ public static class JoinSkeleton
         bind(byName["pressStartChars"], InputType.Start, "gotoModeSelectFromCharScreen");
         bind(byName["pressStartMode"], InputType.Start, "gotoLevelSelectFromMode");
         bind(byName["pressStartLevel"], InputType.Start, "BeginGameFromMainScreen");
+        bind(byName["sc_levelSelect"], InputType.Cancel, "pressBOnLevelSelect");
 
         // each "press start" belongs to its screen: it stops taking Start once the screen is gone
         byName["pressStartSplash"].transform.parent = byName["sc_splash"].transform;
@@ -61,12 +61,12 @@ public static class JoinSkeleton
             gm.cpuAllowed = modeLimits[m][2] == 1;
         }
         selecter.AddComponent<GameModeSelecter>();
-        set(reacter<PhysicalButton>("button_mode", mode, 160, -480), "function", "selectNextMode");
+        Skeleton.set(reacter<PhysicalButton>("button_mode", mode, 160, -480), "function", "selectNextMode");
 
         Transform level = byName["sc_levelSelect"].transform;
         level.localPosition = new Vector3(6000, 0, 0);
         goats(level);
-        set(reacter<LevelSelectButton>("button_left", level, 80, -585), "goLeft", true);
+        Skeleton.set(reacter<LevelSelectButton>("button_left", level, 80, -585), "goLeft", true);
         reacter<LevelSelectButton>("button_right", level, 240, -585);
         node("buttonSettings", level, 0, 0);
         Page car = byName["caroussel"];
@@ -78,7 +78,7 @@ public static class JoinSkeleton
         node("levelName", item.transform, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
         node("myHiScore", node("levelHiScore", item.transform, 0, 0).transform, 0, 0).AddComponent<tk2dTextMesh>();
         item.AddComponent<CarousselItem>();
-        set(car.gameObject.AddComponent<Caroussel2>(), "originalSymbol", item);
+        Skeleton.set(car.gameObject.AddComponent<Caroussel2>(), "originalSymbol", item);
         node("complement", car.transform, 640, -650).AddComponent<CarousselComplement>();
         GameObject token = EffectPrefabs.pooled("CarousselComplementItem", ActiveState.Interface);
         node("goat", token.transform, 0, 0).AddComponent<MeshRenderer>();
@@ -96,7 +96,7 @@ public static class JoinSkeleton
             cameos[i] = EngineLoop.prefab("FloatingGoatUI/" + cameoNames[i]).AddComponent<tk2dSpriteAnimation>();
         }
         node("goat", pack, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<tk2dSpriteAnimator>().Library = cameos[0];
-        set(balloon.AddComponent<BallonGoat>(), "cameoAnimationLibraries", cameos);
+        Skeleton.set(balloon.AddComponent<BallonGoat>(), "cameoAnimationLibraries", cameos);
         GameObject pointer = EffectPrefabs.pooled("PlayerPointer", ActiveState.Generic);
         pointer.AddComponent<PlayerPointer>();
         GameObject team = EffectPrefabs.pooled("teamSelecter", ActiveState.Interface);
@@ -164,27 +164,9 @@ public static class JoinSkeleton
         g.transform.localPosition = new Vector3(x, y, 0);
         return g;
     }
-
-    // A page's pad commands: pairs of trigger and FPI method name, in a selection layer of their own.
+    // A page's pad commands (Skeleton.bind), in a selection layer of their own.
     static void bind(Page p, params object[] commands)
     {
-        ControllerPage cp = p.gameObject.AddComponent<ControllerPage>();
-        List<InputType> triggers = new List<InputType>();
-        List<string> functions = new List<string>();
-        for (int i = 0; i < commands.Length; i += 2)
-        {
-            triggers.Add((InputType)commands[i]);
-            functions.Add((string)commands[i + 1]);
-        }
-        set(cp, "commandTriggers", triggers);
-        set(cp, "commandFunctions", functions);
-        cp.selectionLayer = 5;
-        p.gameObject.AddComponent<ControllerInterface>();
-        p.gameObject.AddComponent<MultiPlayerInterface>();
-    }
-
-    static void set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
+        Skeleton.bind(p, commands).selectionLayer = 5;
     }
 }

@@ -3,7 +3,6 @@
 // (ControllerPage triggers and ControllerSelectable functions, by FPI method name). Rows of a page stand
 // 100 apart in y, as ControllerPage moves the highlight by position.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static class MenuSkeleton
@@ -113,29 +112,12 @@ public static class MenuSkeleton
         item.max = 3;
         row(page, name, line, null, false, null);
     }
-
-    // The page's pad commands: pairs of trigger and FPI method name, in its own selection layer.
+    // The page's pad commands (Skeleton.bind), in its own selection layer, moving up and down its rows.
     static void bind(Page p, int layer, ControllerSelectable first, params object[] commands)
     {
-        ControllerPage cp = p.gameObject.AddComponent<ControllerPage>();
-        List<InputType> triggers = new List<InputType>();
-        List<string> functions = new List<string>();
-        for (int i = 0; i < commands.Length; i += 2)
-        {
-            triggers.Add((InputType)commands[i]);
-            functions.Add((string)commands[i + 1]);
-        }
-        set(cp, "commandTriggers", triggers);
-        set(cp, "commandFunctions", functions);
-        set(cp, "navigation", InputType.Vertical);
+        ControllerPage cp = Skeleton.bind(p, commands);
+        Skeleton.set(cp, "navigation", InputType.Vertical);
         cp.selectionLayer = layer;
         cp.defaultButton = first;
-        p.gameObject.AddComponent<ControllerInterface>();
-        p.gameObject.AddComponent<MultiPlayerInterface>();
-    }
-
-    static void set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
     }
 }

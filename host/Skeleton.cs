@@ -101,10 +101,10 @@ public static class Skeleton
         timeline(byName["pop_introToto"], "CamShake", 20, "shine", 40);
         timeline(byName["pop_finish"], "CamShake", 20);
         timeline(byName["pop_Winner"], "CamShake", 20);
-        controllerPage(byName["sc_AdjustScreen"], InputType.Confirm, "endAdjustment");
+        bind(byName["sc_AdjustScreen"], InputType.Confirm, "endAdjustment");
         foreach (string mode in new string[] { "Goat Chase", "Team Goat", "Explosive Goat", "Collector" })
         {
-            controllerPage(byName["sc_tuto_" + mode], InputType.Confirm, "closeMe");
+            bind(byName["sc_tuto_" + mode], InputType.Confirm, "closeMe");
         }
         Transform flashes = add<UI>("pageFlashh", byName["sc_AdjustScreen"].transform).transform;
         for (int i = 0; i < 2; i++)
@@ -152,17 +152,26 @@ public static class Skeleton
         }
     }
 
-    // A page that takes the pads: its triggers run FPI commands by name (scene data in Unity).
-    static void controllerPage(Page p, InputType trigger, string function)
+    // A page that takes the pads: its triggers run FPI commands by name (scene data in Unity), given as pairs of
+    // trigger and FPI method name.
+    public static ControllerPage bind(Page p, params object[] commands)
     {
         ControllerPage cp = p.gameObject.AddComponent<ControllerPage>();
-        set(cp, "commandTriggers", new List<InputType> { trigger });
-        set(cp, "commandFunctions", new List<string> { function });
+        List<InputType> triggers = new List<InputType>();
+        List<string> functions = new List<string>();
+        for (int i = 0; i < commands.Length; i += 2)
+        {
+            triggers.Add((InputType)commands[i]);
+            functions.Add((string)commands[i + 1]);
+        }
+        set(cp, "commandTriggers", triggers);
+        set(cp, "commandFunctions", functions);
         p.gameObject.AddComponent<ControllerInterface>();
         p.gameObject.AddComponent<MultiPlayerInterface>();
+        return cp;
     }
 
-    static void set(object o, string field, object value)
+    public static void set(object o, string field, object value)
     {
         o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
     }

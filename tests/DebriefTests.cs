@@ -27,17 +27,6 @@ public class DebriefTests
         }
     }
 
-    static List<MainChar> goats()
-    {
-        List<MainChar> l = new List<MainChar>();
-        foreach (MainChar[] team in GameRanker.instance.mainChars.Values)
-        {
-            l.AddRange(team);
-        }
-        l.Sort((a, b) => a.mp.myPlayer.CompareTo(b.mp.myPlayer));
-        return l;
-    }
-
     [Fact]
     public void menuPausesTheGoatsAndTheTimerAndHoldingStartOnTheQuitPageLeavesForLevelSelect()
     {
@@ -85,7 +74,7 @@ public class DebriefTests
         Assert.Equal("level_01_toto", Application.loadedLevelName);
         Assert.False(shown("sc_debrief"));
 
-        winMatch(goats());
+        winMatch(MatchTests.goats());
         Assert.Equal(2, UIToto.points[0].Count);
         Assert.True(FPI.last);
         Assert.True(shown("pop_Winner") && shown("coloredBG1"), "player 1 is crowned");

@@ -17,19 +17,6 @@ public class GoatTests
         Input.SetAxis(pad + " LX", 0);
     }
 
-    // Puts the goat beside the other and dashes it into it.
-    public static void dashInto(MainChar m, string pad, MainChar other)
-    {
-        m.transform.position = other.transform.position + new Vector3(-70, 0, 0);
-        EngineLoop.step(2);
-        Input.SetAxis(pad + " LX", 1);
-        Input.SetButton(pad + " U", true);
-        EngineLoop.step(3);
-        Input.SetButton(pad + " U", false);
-        Input.SetAxis(pad + " LX", 0);
-        EngineLoop.step(10);
-    }
-
     [Fact]
     public void theGoatIsCarriedScoresIsStolenByADashAndScattersCoins()
     {
@@ -48,7 +35,8 @@ public class GoatTests
         Assert.True(p1.cSpeed < 6 && p1.curSize > 1, "slows and grows");
 
         pts = p1.points;
-        dashInto(p2, "P2", p1);
+        MatchTests.dashInto(p2, "P2", p1.transform);
+        EngineLoop.step(10);
         Assert.True(p2.hasTheGoat);
         Assert.False(p1.hasTheGoat);
         Assert.True(p1.stunned);
@@ -104,7 +92,8 @@ public class TeamGoatTests
         GoatTests.grabTheGoat(p1, "P1");
         EngineLoop.step(40);
         Assert.True(p3.myGoat.team);
-        GoatTests.dashInto(p2, "P2", p1);
+        MatchTests.dashInto(p2, "P2", p1.transform);
+        EngineLoop.step(10);
         Assert.True(p2.hasTheGoat);
         Assert.Equal(p4, FollowingGoatTeam.inst.myMaster);
         Assert.Null(p3.myGoat);

@@ -18,13 +18,7 @@ public class LevelPiecesTests
         FPI.currentInfo = Caroussel2.currentlySelectedLevel = new LevelInfo(level, level, new int[4], new int[4], true);
         EngineLoop.step(400);
         Assert.Equal(level, Application.loadedLevelName);
-        List<MainChar> goats = new List<MainChar>();
-        foreach (MainChar[] team in GameRanker.instance.mainChars.Values)
-        {
-            goats.AddRange(team);
-        }
-        goats.Sort((a, b) => a.mp.myPlayer.CompareTo(b.mp.myPlayer));
-        return goats;
+        return MatchTests.goats();
     }
 
     static T field<T>(object o, string name)
@@ -102,7 +96,8 @@ public class LevelPiecesTests
         Input.SetAxis("P1 LX", 0);
         Assert.True(bubble.transform.position.x < x - 20, "steered left");
         Assert.Equal(bubble.transform.position.x, p1.transform.position.x, 0);
-        GoatTests.dashInto(goats[1], "P2", p1);
+        MatchTests.dashInto(goats[1], "P2", p1.transform);
+        EngineLoop.step(10);
         Assert.True(goats[1].hasTheGoat);
         Assert.Empty(EngineLoop.errors);
         // in Collector each goat lands in an electric bubble of its own
@@ -121,7 +116,8 @@ public class LevelPiecesTests
         EngineLoop.step(150);
         Assert.Null(find("eggDispenser").GetComponent<EggDispenser>().myEgg);
         Assert.True(p1.points > pts, "coins");
-        GoatTests.dashInto(goats[1], "P2", p1);
+        MatchTests.dashInto(goats[1], "P2", p1.transform);
+        EngineLoop.step(10);
         EngineLoop.step(30);
         Assert.NotNull(find("eggDispenser").GetComponent<EggDispenser>().myEgg);
         Assert.Empty(EngineLoop.errors);

@@ -41,6 +41,12 @@ public class MatchTests
         FPI.instance.beginGameplay(null);
         EngineLoop.step(frames);
         Assert.Empty(EngineLoop.errors);
+        return goats();
+    }
+
+    // The goats of the match, by player.
+    public static List<MainChar> goats()
+    {
         List<MainChar> goats = new List<MainChar>();
         foreach (MainChar[] team in GameRanker.instance.mainChars.Values)
         {
@@ -48,6 +54,18 @@ public class MatchTests
         }
         goats.Sort((a, b) => a.mp.myPlayer.CompareTo(b.mp.myPlayer));
         return goats;
+    }
+
+    // Puts the goat beside the target and dashes it into it.
+    public static void dashInto(MainChar m, string pad, Transform target)
+    {
+        m.transform.position = target.position + new Vector3(-70, 0, 0);
+        EngineLoop.step(2);
+        Input.SetAxis(pad + " LX", 1);
+        Input.SetButton(pad + " U", true);
+        EngineLoop.step(3);
+        Input.SetButton(pad + " U", false);
+        Input.SetAxis(pad + " LX", 0);
     }
 
     [Fact]

@@ -54,12 +54,6 @@ public class MenuTests
         Play.start(100);
         press("P1 O");
         EngineLoop.step(130);
-        // the level select's own pad commands (another job's) are not needed here; showGameParameters uses its ControllerPage
-        Page levelSelect = UI.getPage("sc_levelSelect");
-        if (levelSelect.GetComponent<ControllerPage>() == null)
-        {
-            typeof(Skeleton).GetMethod("controllerPage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { levelSelect, InputType.Other2, "nothing" });
-        }
         FPI.sessionStats.currentMode = "Goat Chase";
         GameObject up = new GameObject("settingsUp");
         up.AddComponent<Puppet>();

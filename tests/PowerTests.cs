@@ -19,18 +19,6 @@ public class PowerTests
         return box(name);
     }
 
-    // Puts the goat beside the box and dashes it in.
-    static void dashInto(MainChar m, string pad, GameObject b)
-    {
-        m.transform.position = b.transform.position + new Vector3(-70, 0, 0);
-        EngineLoop.step(2);
-        Input.SetAxis(pad + " LX", 1);
-        Input.SetButton(pad + " U", true);
-        EngineLoop.step(3);
-        Input.SetButton(pad + " U", false);
-        Input.SetAxis(pad + " LX", 0);
-    }
-
     static bool powerups()
     {
         return GameObject.Find("powerup(Clone)") != null || GameObject.Find("seeker(Clone)") != null;
@@ -51,7 +39,7 @@ public class PowerTests
         GoatTests.grabTheGoat(p1, "P1");
         GameObject b = waitForBox("PowerBox", 1600);
         Assert.NotNull(b);
-        dashInto(p2, "P2", b);
+        MatchTests.dashInto(p2, "P2", b.transform);
         EngineLoop.step(60);
         Assert.False(b.activeSelf, "the box is gone");
         Assert.NotEqual("", p2.lastPower);
@@ -79,14 +67,7 @@ public class BombModeTests
 {
     static void dashIn(MainChar m, string pad)
     {
-        GameObject b = GameObject.Find("PowerBoxBomb(Clone)");
-        m.transform.position = b.transform.position + new Vector3(-70, 0, 0);
-        EngineLoop.step(2);
-        Input.SetAxis(pad + " LX", 1);
-        Input.SetButton(pad + " U", true);
-        EngineLoop.step(3);
-        Input.SetButton(pad + " U", false);
-        Input.SetAxis(pad + " LX", 0);
+        MatchTests.dashInto(m, pad, GameObject.Find("PowerBoxBomb(Clone)").transform);
         EngineLoop.step(30);
     }
 
