@@ -46,6 +46,11 @@ public class Powerup : FollowingGoat
         {
             timeLeft = 600;
         }
+        if (type == "PiggyBank")
+        {
+            // not given to its goat (BonusBlock.popHat2), so no goat moves it: it moves itself
+            pup.SetUpdate(() => upd(), "piggyBankFollow");
+        }
     }
 
     public void stopMeInitFlashAndStuff()
