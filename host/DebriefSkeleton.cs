@@ -54,7 +54,10 @@ public static class DebriefSkeleton
             MainChar m = g.GetComponent<MainChar>();
             m.anims = new tk2dSpriteAnimation[] { m.anims[0], m.anims[1], m.anims[2], m.anims[3], m.anims[0], m.anims[1], m.anims[2], m.anims[3] };
         }
-        wall.gameObject.AddComponent<ReactionActivateTotos>().distributeSpan = 220;
+        // the debrief goats stand for the rooms' colours (a CPU on a free pad shows as its room's goat)
+        ReactionActivateTotos react = wall.gameObject.AddComponent<ReactionActivateTotos>();
+        react.distributeSpan = 220;
+        react.showTrueColor = true;
 
         GameObject star = EffectPrefabs.pooled("rewardStar", ActiveState.Generic);
         star.AddComponent<RewardStar>();
