@@ -52,7 +52,7 @@ public static class MenuSkeleton
         {
             new GameObject("trailer" + i).transform.parent = byName["attract"].transform;
         }
-        bind(byName["attract"], 0, null, InputType.Confirm, "quitTrailer", InputType.Start, "quitTrailer");
+        bind(byName["attract"], 5, null, InputType.Confirm, "quitTrailer", InputType.Start, "quitTrailer");
         new GameObject("holdBMeter1").AddComponent<Meter>().transform.parent = byName["sc_confirmQuit"].transform;
     }
 

@@ -87,7 +87,7 @@ public class MenuTests
         Assert.Contains("\n230: quit", r.output);
     }
 
-    // Nothing arms attract mode's idle timer (resetAttract has no caller): its engage is called here.
+    // Nothing arms attract mode's idle timer (resetAttract has no caller): its engage is called here; O ends it.
     [Fact]
     public void attractModeShowsATrailerOnTheAttractPage()
     {
@@ -100,6 +100,13 @@ public class MenuTests
         Assert.True(attract.shown);
         Assert.True(attract.transform.Find("trailer1").gameObject.activeSelf);
         Assert.False(attract.transform.Find("trailer2").gameObject.activeSelf);
+        EngineLoop.step(135);   // the menus' slide to the title blocks the pads for 130 frames
+        press("P1 O");
+        EngineLoop.step(3);
+        Assert.False(UI.getPage("pressStartSplash").shown, "a press ends the trailer");
+        EngineLoop.step(120);
+        Assert.True(UI.getPage("pressStartSplash").shown, "back to the title");
+        Assert.False(UI.getPage("sc_mainMenu").shown);
         Assert.Empty(EngineLoop.errors);
     }
 
