@@ -16,9 +16,9 @@ public static class CollectorSkeleton
         target.AddComponent<Target>().colIdentity = "target";
 
         GameObject combo = EffectPrefabs.pooled("MultiplierCombo", ActiveState.Play);
-        node("top", combo.transform, 0, 20);
-        node("mult", combo.transform, 0, 0).AddComponent<tk2dTextMesh>();
-        node("timer", combo.transform, 0, -12).AddComponent<tk2dClippedSprite>();
+        Skeleton.node("top", combo.transform, 0, 20);
+        Skeleton.node("mult", combo.transform, 0, 0).AddComponent<tk2dTextMesh>();
+        Skeleton.node("timer", combo.transform, 0, -12).AddComponent<tk2dClippedSprite>();
         combo.AddComponent<MultiplierShower>();
 
         foreach (string n in new List<string>(EngineLoop.scenes.Keys))
@@ -34,10 +34,10 @@ public static class CollectorSkeleton
     // ten spawn points, two rows across the arena
     static void targets()
     {
-        Transform layer = node("09_Targets_Layer", null, 0, 0).transform;
+        Transform layer = Skeleton.node("09_Targets_Layer", null, 0, 0).transform;
         for (int i = 0; i < 10; i++)
         {
-            node("TargetSpawnPoint" + (i + 1), layer, 160 + i % 5 * 240, i < 5 ? -640 : -420).AddComponent<TargetSpawnPoint>();
+            Skeleton.node("TargetSpawnPoint" + (i + 1), layer, 160 + i % 5 * 240, i < 5 ? -640 : -420).AddComponent<TargetSpawnPoint>();
         }
     }
 
@@ -46,10 +46,10 @@ public static class CollectorSkeleton
         // Collector's finish pop-up closes at the end of its timeline, as pop_finish does
         byName["pop_finish2"].gameObject.AddComponent<Timeline>();
         byName["pop_finish2"].gameObject.AddComponent<FinishInterpreter>();
-        Transform writings = node("writings", byName["sc_debriefCollector"].transform, 0, 0).transform;
+        Transform writings = Skeleton.node("writings", byName["sc_debriefCollector"].transform, 0, 0).transform;
         writings.gameObject.AddComponent<UI>();
-        node("token", writings, 0, 0).AddComponent<tk2dSprite>();
-        node("points", writings, 0, 0).AddComponent<tk2dTextMesh>();
+        Skeleton.node("token", writings, 0, 0).AddComponent<tk2dSprite>();
+        Skeleton.node("points", writings, 0, 0).AddComponent<tk2dTextMesh>();
         // Start ends the debrief (FPI.endDebrief: back to the level select)
         ControllerPage cp = byName["sc_debriefCollector"].gameObject.AddComponent<ControllerPage>();
         BindingFlags f = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -58,21 +58,13 @@ public static class CollectorSkeleton
         byName["sc_debriefCollector"].gameObject.AddComponent<ControllerInterface>();
         byName["sc_debriefCollector"].gameObject.AddComponent<MultiPlayerInterface>();
 
-        GameObject column = node("DebriefColumnCollector", byName["sc_debriefCollector"].transform.parent, 640, -1021);
+        GameObject column = Skeleton.node("DebriefColumnCollector", byName["sc_debriefCollector"].transform.parent, 640, -1021);
         column.AddComponent<Puppet>().activeState = ActiveState.Generic;
-        node("ColumnContainer", column.transform, 0, 0).AddComponent<ShakerPuppet>();
-        GameObject propeller = node("propeller", column.transform, 0, -200);
+        Skeleton.node("ColumnContainer", column.transform, 0, 0).AddComponent<ShakerPuppet>();
+        GameObject propeller = Skeleton.node("propeller", column.transform, 0, -200);
         propeller.AddComponent<PillarPropeller>();
         propeller.SetActive(false);
         DebriefColumnCollector c = column.AddComponent<DebriefColumnCollector>();
         typeof(DebriefColumnCollector).GetField("propeller", f).SetValue(c, propeller);
-    }
-
-    static GameObject node(string name, Transform parent, float x, float y)
-    {
-        GameObject g = new GameObject(name);
-        g.transform.parent = parent;
-        g.transform.localPosition = new Vector3(x, y, 0);
-        return g;
     }
 }

@@ -19,7 +19,7 @@ public static class DebriefSkeleton
         // the finish and winner pop-ups close at the end of their timelines
         byName["pop_finish"].gameObject.AddComponent<FinishInterpreter>();
         byName["pop_Winner"].gameObject.AddComponent<FinishInterpreter>();
-        GameObject finish = node("finish", byName["pop_Winner"].transform);
+        GameObject finish = Skeleton.node("finish", byName["pop_Winner"].transform);
         finish.AddComponent<tk2dSprite>();
         finish.AddComponent<TranslatorImage>();
 
@@ -29,12 +29,12 @@ public static class DebriefSkeleton
         {
             Transform avatar = bombRanker.Find("ingameRanking" + i);
             avatar.gameObject.AddComponent<MeshRenderer>();
-            GameObject band = node("band", avatar);
+            GameObject band = Skeleton.node("band", avatar);
             band.AddComponent<tk2dClippedSprite>();
             band.AddComponent<MeshRenderer>();
             for (int s = 1; s <= 10; s++)
             {
-                node("star" + s, band.transform).AddComponent<tk2dSprite>().gameObject.AddComponent<MeshRenderer>();
+                Skeleton.node("star" + s, band.transform).AddComponent<tk2dSprite>().gameObject.AddComponent<MeshRenderer>();
             }
             avatar.gameObject.AddComponent<BombDebriefLine>();
         }
@@ -61,47 +61,40 @@ public static class DebriefSkeleton
 
         GameObject star = EffectPrefabs.pooled("rewardStar", ActiveState.Generic);
         star.AddComponent<RewardStar>();
-        node("spinner", star.transform).AddComponent<SpinnerEmitter>().particle = "sparkle";
+        Skeleton.node("spinner", star.transform).AddComponent<SpinnerEmitter>().particle = "sparkle";
     }
 
     // ColumnContainer holds the medals page (two medals), the writings (points and one row of star slots per
     // number of matches to win) and the shadow.
     static DebriefColumn column(int i, Transform root)
     {
-        GameObject c = node("DebriefColumn" + (i + 1), root);
+        GameObject c = Skeleton.node("DebriefColumn" + (i + 1), root);
         c.AddComponent<Puppet>().activeState = ActiveState.Generic;
-        Transform container = node("ColumnContainer", c.transform).transform;
+        Transform container = Skeleton.node("ColumnContainer", c.transform).transform;
         container.gameObject.AddComponent<ShakerPuppet>();
-        Page medals = node("MedalDisplay", container).AddComponent<Page>();
+        Page medals = Skeleton.node("MedalDisplay", container).AddComponent<Page>();
         for (int m = 1; m <= 2; m++)
         {
-            GameObject d = node("medal" + m, medals.transform);
-            node("image", d.transform).AddComponent<tk2dSprite>();
-            GameObject text = node("text", d.transform);
+            GameObject d = Skeleton.node("medal" + m, medals.transform);
+            Skeleton.node("image", d.transform).AddComponent<tk2dSprite>();
+            GameObject text = Skeleton.node("text", d.transform);
             text.AddComponent<tk2dSprite>();
             text.AddComponent<TranslatorImage>();
             d.AddComponent<MedalDisplay>();
         }
-        Transform writings = node("writings", container).transform;
-        node("points", writings).AddComponent<tk2dTextMesh>().gameObject.AddComponent<MeshRenderer>();
+        Transform writings = Skeleton.node("writings", container).transform;
+        Skeleton.node("points", writings).AddComponent<tk2dTextMesh>().gameObject.AddComponent<MeshRenderer>();
         for (int n = 1; n <= 5; n++)
         {
-            Transform sockets = node("starSockets" + n, writings).transform;
+            Transform sockets = Skeleton.node("starSockets" + n, writings).transform;
             for (int s = 1; s <= n; s++)
             {
-                GameObject slot = node("star" + s, sockets);
+                GameObject slot = Skeleton.node("star" + s, sockets);
                 slot.AddComponent<tk2dSprite>();
                 slot.AddComponent<MeshRenderer>();
             }
         }
-        node("shadow", container).AddComponent<SpriteRenderer>().enabled = false;
+        Skeleton.node("shadow", container).AddComponent<SpriteRenderer>().enabled = false;
         return c.AddComponent<DebriefColumn>();
-    }
-
-    static GameObject node(string name, Transform parent)
-    {
-        GameObject g = new GameObject(name);
-        g.transform.parent = parent;
-        return g;
     }
 }

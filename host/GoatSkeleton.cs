@@ -22,7 +22,7 @@ public static class GoatSkeleton
         {
             GameObject g = EffectPrefabs.pooled(n, ActiveState.Play);
             g.AddComponent<tk2dSpriteAnimator>();
-            child("top", g, 0, 20);
+            Skeleton.node("top", g.transform, 0, 20);
             FollowingGoat f = n == "GoatFollowerTeam" ? g.AddComponent<FollowingGoatTeam>() : g.AddComponent<FollowingGoat>();
             f.team = n == "GoatFollowerTeam";
             f.fake = n == "GoatFollowerFake";
@@ -33,7 +33,7 @@ public static class GoatSkeleton
         foreach (string n in new string[] { "goatPts", "simplePts" })
         {
             GameObject p = EffectPrefabs.pooled(n, ActiveState.Play);
-            child("text", p, 0, 0).AddComponent<tk2dTextMesh>();
+            Skeleton.node("text", p.transform, 0, 0).AddComponent<tk2dTextMesh>();
             p.AddComponent<Timeline>().length = 40;
             p.AddComponent<FX_Anim>();
             p.AddComponent<GamePopup>();
@@ -55,15 +55,7 @@ public static class GoatSkeleton
     // The finish pop-up's token (its sprite named after the level).
     public static void ui(System.Collections.Generic.Dictionary<string, Page> pages)
     {
-        child("token", pages["pop_finish"].gameObject, 0, 0).AddComponent<tk2dSprite>();
-    }
-
-    static GameObject child(string name, GameObject parent, float x, float y)
-    {
-        GameObject c = new GameObject(name);
-        c.transform.parent = parent.transform;
-        c.transform.localPosition = new Vector3(x, y, 0);
-        return c;
+        Skeleton.node("token", pages["pop_finish"].gameObject.transform, 0, 0).AddComponent<tk2dSprite>();
     }
 
     static void trigger(GameObject g, float size)
@@ -78,12 +70,12 @@ public static class GoatSkeleton
         GameObject o = new GameObject("Orb");
         o.transform.position = new Vector3(700, -600, 0);
         trigger(o, 40);
-        GameObject goat = child("goatInside", o, 0, 0);
+        GameObject goat = Skeleton.node("goatInside", o.transform, 0, 0);
         goat.AddComponent<tk2dSprite>();
         goat.AddComponent<tk2dSpriteAnimator>();
         goat.AddComponent<Puppet>().activeState = ActiveState.Generic;
-        child("bubbleIntro", goat, 0, 0);
-        child("supportingToto", o, 0, 0);
+        Skeleton.node("bubbleIntro", goat.transform, 0, 0);
+        Skeleton.node("supportingToto", o.transform, 0, 0);
         o.AddComponent<Orb>().colIdentity = "orb";
         AIidentifier ai = o.AddComponent<AIidentifier>();
         ai.type = "altar";

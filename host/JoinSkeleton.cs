@@ -31,14 +31,14 @@ public static class JoinSkeleton
         for (int i = 1; i <= 4; i++)
         {
             float x = 160 + 320 * (i - 1);
-            Transform room = node("room" + i, join, x, 0).transform;
-            node("Statue", room, 0, -300).AddComponent<TotoStatue>().gameObject.AddComponent<tk2dSprite>();
-            node("JoinCheckMarkBox", room, 0, -200).AddComponent<JoinCheckmark>();
-            node("JoinCheckMarkBox2", room, 0, -200);
-            GameObject r = node("sc_enterPlayer" + i, room, 0, 0);
+            Transform room = Skeleton.node("room" + i, join, x, 0).transform;
+            Skeleton.node("Statue", room, 0, -300).AddComponent<TotoStatue>().gameObject.AddComponent<tk2dSprite>();
+            Skeleton.node("JoinCheckMarkBox", room, 0, -200).AddComponent<JoinCheckmark>();
+            Skeleton.node("JoinCheckMarkBox2", room, 0, -200);
+            GameObject r = Skeleton.node("sc_enterPlayer" + i, room, 0, 0);
             button("button_enter", r.transform, -90);
             button("button_enter_cpu", r.transform, 90);
-            node("bg", r.transform, 0, 0).AddComponent<SpriteRenderer>();
+            Skeleton.node("bg", r.transform, 0, 0).AddComponent<SpriteRenderer>();
             r.AddComponent<CharSelectRoom>().myIndex = i;
             goat("MainChars/MainChar", join, i, x, true);
         }
@@ -46,15 +46,15 @@ public static class JoinSkeleton
         Transform mode = byName["sc_modeSelect"].transform;
         mode.localPosition = new Vector3(4000, 0, 0);
         goats(mode);
-        node("backgroundMulti", mode, 0, 0).AddComponent<tk2dClippedSprite>();
-        node("vsBlock", node("vs", mode, 0, 0).transform, 0, 0).AddComponent<tk2dClippedSprite>();
-        GameObject selecter = node("modes", mode, 640, -100);
+        Skeleton.node("backgroundMulti", mode, 0, 0).AddComponent<tk2dClippedSprite>();
+        Skeleton.node("vsBlock", Skeleton.node("vs", mode, 0, 0).transform, 0, 0).AddComponent<tk2dClippedSprite>();
+        GameObject selecter = Skeleton.node("modes", mode, 640, -100);
         selecter.AddComponent<Puppet>().activeState = ActiveState.Interface;
         for (int m = 0; m < modes.Length; m++)
         {
-            GameObject g = node(modes[m], selecter.transform, 0, -100 * m);
-            node("background", g.transform, 0, 0).AddComponent<tk2dSprite>().SetSprite("mode_bg_0" + (m + 1));
-            node("name", g.transform, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
+            GameObject g = Skeleton.node(modes[m], selecter.transform, 0, -100 * m);
+            Skeleton.node("background", g.transform, 0, 0).AddComponent<tk2dSprite>().SetSprite("mode_bg_0" + (m + 1));
+            Skeleton.node("name", g.transform, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
             GameMode gm = g.AddComponent<GameMode>();
             gm.minimumPlayers = modeLimits[m][0];
             gm.maximumPlayers = modeLimits[m][1];
@@ -68,34 +68,34 @@ public static class JoinSkeleton
         goats(level);
         Skeleton.set(reacter<LevelSelectButton>("button_left", level, 80, -585), "goLeft", true);
         reacter<LevelSelectButton>("button_right", level, 240, -585);
-        node("buttonSettings", level, 0, 0);
+        Skeleton.node("buttonSettings", level, 0, 0);
         Page car = byName["caroussel"];
         car.gameObject.AddComponent<Puppet>().activeState = ActiveState.Interface;
         GameObject item = EngineLoop.prefab("carousselItem");
         item.AddComponent<Puppet>().activeState = ActiveState.Interface;
         item.AddComponent<ColorUnifier>();
-        node("levelImg", item.transform, 0, 0).AddComponent<tk2dSprite>();
-        node("levelName", item.transform, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
-        node("myHiScore", node("levelHiScore", item.transform, 0, 0).transform, 0, 0).AddComponent<tk2dTextMesh>();
+        Skeleton.node("levelImg", item.transform, 0, 0).AddComponent<tk2dSprite>();
+        Skeleton.node("levelName", item.transform, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<TranslatorImage>();
+        Skeleton.node("myHiScore", Skeleton.node("levelHiScore", item.transform, 0, 0).transform, 0, 0).AddComponent<tk2dTextMesh>();
         item.AddComponent<CarousselItem>();
         Skeleton.set(car.gameObject.AddComponent<Caroussel2>(), "originalSymbol", item);
-        node("complement", car.transform, 640, -650).AddComponent<CarousselComplement>();
+        Skeleton.node("complement", car.transform, 640, -650).AddComponent<CarousselComplement>();
         GameObject token = EffectPrefabs.pooled("CarousselComplementItem", ActiveState.Interface);
-        node("goat", token.transform, 0, 0).AddComponent<MeshRenderer>();
-        node("lock", node("token", token.transform, 0, 0).transform, 0, 0).AddComponent<lockedGraphic>();
+        Skeleton.node("goat", token.transform, 0, 0).AddComponent<MeshRenderer>();
+        Skeleton.node("lock", Skeleton.node("token", token.transform, 0, 0).transform, 0, 0).AddComponent<lockedGraphic>();
         token.transform.Find("token").gameObject.AddComponent<tk2dSprite>();
         token.AddComponent<CarousselComplementItem>();
 
         GameObject balloon = EffectPrefabs.pooled("FloatingGoatUI", ActiveState.Interface);
-        Transform pack = node("pack", balloon.transform, 0, 0).transform;
-        node("balloon", pack, 0, 0).AddComponent<MeshRenderer>().gameObject.AddComponent<tk2dSpriteAnimator>();
+        Transform pack = Skeleton.node("pack", balloon.transform, 0, 0).transform;
+        Skeleton.node("balloon", pack, 0, 0).AddComponent<MeshRenderer>().gameObject.AddComponent<tk2dSpriteAnimator>();
         tk2dSpriteAnimation[] cameos = new tk2dSpriteAnimation[3];
         string[] cameoNames = { "Goat", "GoatBomb", "Target" };
         for (int i = 0; i < cameos.Length; i++)
         {
             cameos[i] = EngineLoop.prefab("FloatingGoatUI/" + cameoNames[i]).AddComponent<tk2dSpriteAnimation>();
         }
-        node("goat", pack, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<tk2dSpriteAnimator>().Library = cameos[0];
+        Skeleton.node("goat", pack, 0, 0).AddComponent<tk2dSprite>().gameObject.AddComponent<tk2dSpriteAnimator>().Library = cameos[0];
         Skeleton.set(balloon.AddComponent<BallonGoat>(), "cameoAnimationLibraries", cameos);
         GameObject pointer = EffectPrefabs.pooled("PlayerPointer", ActiveState.Generic);
         pointer.AddComponent<PlayerPointer>();
@@ -108,7 +108,7 @@ public static class JoinSkeleton
     // The joined goats of a page (its "selEnv"): each pad's goat and each CPU's.
     static void goats(Transform page)
     {
-        Transform env = node("selEnv", page, 0, 0).transform;
+        Transform env = Skeleton.node("selEnv", page, 0, 0).transform;
         floor(page);
         for (int p = 1; p <= 4; p++)
         {
@@ -119,7 +119,7 @@ public static class JoinSkeleton
 
     static void floor(Transform page)
     {
-        node("floor", page, 640, -620).AddComponent<BoxCollider>().size = new Vector3(1280, 40, 400);
+        Skeleton.node("floor", page, 640, -620).AddComponent<BoxCollider>().size = new Vector3(1280, 40, 400);
     }
 
     // A UI-mode goat: the level's goat prefab, its Puppet in the Interface state, the sleeping art added.
@@ -146,7 +146,7 @@ public static class JoinSkeleton
     // A button the goats dash into: a solid box with its Puppet.
     static T reacter<T>(string name, Transform parent, float x, float y) where T : Component
     {
-        GameObject b = node(name, parent, x, y);
+        GameObject b = Skeleton.node(name, parent, x, y);
         b.AddComponent<Puppet>().activeState = ActiveState.Interface;
         b.AddComponent<BoxCollider>().size = new Vector3(40, 40, 400);
         return b.AddComponent<T>();
@@ -154,15 +154,7 @@ public static class JoinSkeleton
 
     static void button(string name, Transform room, float x)
     {
-        node("Manette", reacter<CharSelectButton>(name, room, x, -585).transform, 0, 0).AddComponent<tk2dSprite>();
-    }
-
-    static GameObject node(string name, Transform parent, float x, float y)
-    {
-        GameObject g = new GameObject(name);
-        g.transform.parent = parent;
-        g.transform.localPosition = new Vector3(x, y, 0);
-        return g;
+        Skeleton.node("Manette", reacter<CharSelectButton>(name, room, x, -585).transform, 0, 0).AddComponent<tk2dSprite>();
     }
     // A page's pad commands (Skeleton.bind), in a selection layer of their own.
     static void bind(Page p, params object[] commands)

@@ -111,9 +111,7 @@ public static class LevelPieces
     // A placeholder running with the game (a sprite and a Puppet).
     static GameObject piece(string name, Transform parent, float x, float y)
     {
-        GameObject g = new GameObject(name);
-        g.transform.parent = parent;
-        g.transform.localPosition = new Vector3(x, y, 0);
+        GameObject g = Skeleton.node(name, parent, x, y);
         g.AddComponent<tk2dSprite>();
         g.AddComponent<Puppet>().activeState = ActiveState.Play;
         return g;

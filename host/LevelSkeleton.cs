@@ -32,26 +32,18 @@ public static class LevelSkeleton
         AIPathSkeleton.register();
     }
 
-    static GameObject node(string name, Transform parent, float x, float y)
-    {
-        GameObject g = new GameObject(name);
-        g.transform.parent = parent;
-        g.transform.localPosition = new Vector3(x, y, 0);
-        return g;
-    }
-
     static void box(string name, float x, float y, float w, float h)
     {
-        node(name, null, x, y).AddComponent<BoxCollider>().size = new Vector3(w, h, 400);
+        Skeleton.node(name, null, x, y).AddComponent<BoxCollider>().size = new Vector3(w, h, 400);
     }
 
     // The screen is 1280 x 720 pixels, y going down from 0; the goats are kept within x 40..1240 and y -690..-35.
     static void level()
     {
-        GameObject shaker = node("GameplayCam", null, 0, 0);
+        GameObject shaker = Skeleton.node("GameplayCam", null, 0, 0);
         shaker.AddComponent<CamPuppet>();
         shaker.AddComponent<Shaker>();
-        GameObject cam = node("cam", shaker.transform, 640, -360);
+        GameObject cam = Skeleton.node("cam", shaker.transform, 640, -360);
         cam.AddComponent<Camera>();
         cam.AddComponent<tk2dCamera>();
         cam.AddComponent<AdjustmentCamera>();
@@ -60,23 +52,23 @@ public static class LevelSkeleton
         box("wallRight", 1260, -360, 40, 720);
         for (int i = 0; i < 4; i++)
         {
-            node("SpawnPoint" + (i + 1), null, 200 + i * 290, -660).AddComponent<SpawnPoint>();
+            Skeleton.node("SpawnPoint" + (i + 1), null, 200 + i * 290, -660).AddComponent<SpawnPoint>();
         }
-        node("Initializer", null, 0, 0).AddComponent<Initializer>();
+        Skeleton.node("Initializer", null, 0, 0).AddComponent<Initializer>();
     }
 
     // Built whole, then made a prefab (so that nothing in it wakes).
     static void goat(string path, System.Type type)
     {
         GameObject g = new GameObject(path.Substring(path.IndexOf('/') + 1));
-        GameObject sphere = node("Sphere", g.transform, 0, 0);
+        GameObject sphere = Skeleton.node("Sphere", g.transform, 0, 0);
         sphere.AddComponent<SphereCollider>().radius = 12;
-        GameObject attack = node("attackCollision", g.transform, 0, 0);
+        GameObject attack = Skeleton.node("attackCollision", g.transform, 0, 0);
         attack.layer = LayerMask.NameToLayer("attackCollision");
         BoxCollider a = attack.AddComponent<BoxCollider>();
         a.size = new Vector3(30, 36, 400);
         a.isTrigger = true;
-        GameObject collector = node("collectorCollision", g.transform, 0, 0);
+        GameObject collector = Skeleton.node("collectorCollision", g.transform, 0, 0);
         collector.layer = LayerMask.NameToLayer("collectorCollision");
         SphereCollider c = collector.AddComponent<SphereCollider>();
         c.radius = 18;
@@ -114,38 +106,38 @@ public static class LevelSkeleton
         ranker("GameRankerTeam", hudPage, typeof(GameRanker));
         ranker("GameRankerBomb", hudPage, typeof(BombModeRanker));
         ranker("TargetChallengeMode", hudPage, typeof(TargetChallengeMode));
-        GameObject pin = node("goatPin", hudPage.parent, 0, 0);
+        GameObject pin = Skeleton.node("goatPin", hudPage.parent, 0, 0);
         pin.AddComponent<Puppet>().activeState = ActiveState.Generic;
         pin.AddComponent<GoatPin>();
     }
 
     static void ranker(string name, Transform parent, System.Type type)
     {
-        GameObject r = node(name, parent, 0, 0);
+        GameObject r = Skeleton.node(name, parent, 0, 0);
         r.AddComponent<Puppet>().activeState = ActiveState.Generic;
-        GameObject leader = node("leader", r.transform, 0, 0);
+        GameObject leader = Skeleton.node("leader", r.transform, 0, 0);
         leader.AddComponent<tk2dSprite>();
         foreach (string t in new string[] { "timeline", "timeline2" })
         {
-            GameObject timeline = node(t, leader.transform, 0, 0);
+            GameObject timeline = Skeleton.node(t, leader.transform, 0, 0);
             timeline.AddComponent<tk2dClippedSprite>();
             timeline.AddComponent<Puppet>().activeState = ActiveState.Generic;
             timeline.AddComponent<Flasher>();
         }
-        node("points", leader.transform, 0, 0).AddComponent<tk2dTextMesh>();
-        node("edge", leader.transform, 0, 0).AddComponent<MeshRenderer>();
+        Skeleton.node("points", leader.transform, 0, 0).AddComponent<tk2dTextMesh>();
+        Skeleton.node("edge", leader.transform, 0, 0).AddComponent<MeshRenderer>();
         for (int i = 1; i <= 4; i++)
         {
-            GameObject avatar = node("ingameRanking" + i, r.transform, 0, -40 * i);
+            GameObject avatar = Skeleton.node("ingameRanking" + i, r.transform, 0, -40 * i);
             avatar.AddComponent<tk2dSprite>();
             avatar.AddComponent<Puppet>().activeState = ActiveState.Generic;
             avatar.AddComponent<Flasher>();
-            node("dead", avatar.transform, 0, 0).AddComponent<MeshRenderer>();
+            Skeleton.node("dead", avatar.transform, 0, 0).AddComponent<MeshRenderer>();
             if (name == "GameRankerTeam")
             {
                 avatar.AddComponent<GameRankerTeamAvatar>();
-                node("player1", avatar.transform, 0, 0).AddComponent<tk2dSprite>();
-                node("player2", avatar.transform, 0, 0).AddComponent<tk2dSprite>();
+                Skeleton.node("player1", avatar.transform, 0, 0).AddComponent<tk2dSprite>();
+                Skeleton.node("player2", avatar.transform, 0, 0).AddComponent<tk2dSprite>();
             }
         }
         r.AddComponent(type);

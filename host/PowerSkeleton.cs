@@ -13,13 +13,13 @@ public static class PowerSkeleton
             box.AddComponent<BoxCollider>().size = new Vector3(60, 60, 400);
             foreach (string c in new string[] { "spark", "center" })
             {
-                child(c, box).AddComponent<tk2dSprite>();
+                Skeleton.node(c, box.transform, 0, 0).AddComponent<tk2dSprite>();
             }
             foreach (string c in new string[] { "bgAppear", "frame", "bg" })
             {
-                child(c, box).AddComponent<tk2dSlicedSprite>().gameObject.AddComponent<MeshRenderer>();
+                Skeleton.node(c, box.transform, 0, 0).AddComponent<tk2dSlicedSprite>().gameObject.AddComponent<MeshRenderer>();
             }
-            GameObject shine = child("shine", box);
+            GameObject shine = Skeleton.node("shine", box.transform, 0, 0);
             shine.AddComponent<tk2dSpriteAnimator>();
             shine.AddComponent<MeshRenderer>();
             AIPathNode ider = box.AddComponent<AIPathNode>();
@@ -30,7 +30,7 @@ public static class PowerSkeleton
         foreach (string n in new string[] { "powerup", "powerupBomb" })
         {
             GameObject p = EffectPrefabs.pooled(n, ActiveState.Play);
-            child("top", p).transform.localPosition = new Vector3(0, 20, 0);
+            Skeleton.node("top", p.transform, 0, 0).transform.localPosition = new Vector3(0, 20, 0);
             p.AddComponent<BlinkingFlashInvisible>();
             p.AddComponent<Powerup>();
         }
@@ -45,16 +45,16 @@ public static class PowerSkeleton
         GameObject cross = EffectPrefabs.pooled("stealingMegaBoom", ActiveState.Play);
         trigger(cross, new Vector3(1400, 60, 400));
         trigger(cross, new Vector3(60, 800, 400));
-        child("center", cross).AddComponent<tk2dSprite>();
-        child("armH", cross).AddComponent<tk2dSprite>();
-        child("armV", cross).AddComponent<tk2dSprite>();
+        Skeleton.node("center", cross.transform, 0, 0).AddComponent<tk2dSprite>();
+        Skeleton.node("armH", cross.transform, 0, 0).AddComponent<tk2dSprite>();
+        Skeleton.node("armV", cross.transform, 0, 0).AddComponent<tk2dSprite>();
         cross.AddComponent<BlinkingFlashInvisible>();
         cross.AddComponent<StealingMegaBoom>();
 
         GameObject seeker = EffectPrefabs.pooled("seeker", ActiveState.Play);
         trigger(seeker, new Vector3(40, 40, 400));
         seeker.GetComponent<BoxCollider>().enabled = true;
-        child("followingEyes", seeker).AddComponent<tk2dSprite>();
+        Skeleton.node("followingEyes", seeker.transform, 0, 0).AddComponent<tk2dSprite>();
         seeker.AddComponent<AIidentifier>().type = "seeker";
         seeker.AddComponent<ColorUnifier>();
         seeker.AddComponent<BlinkingFlashInvisible>();
@@ -63,7 +63,7 @@ public static class PowerSkeleton
         EffectPrefabs.pooled("drill", ActiveState.Play).AddComponent<MeshRenderer>().gameObject.AddComponent<Drill>();
         GameObject aura = EffectPrefabs.pooled("aura", ActiveState.Play);
         aura.AddComponent<SphereCollider>().isTrigger = true;
-        child("inside", aura).AddComponent<MeshRenderer>();
+        Skeleton.node("inside", aura.transform, 0, 0).AddComponent<MeshRenderer>();
         aura.AddComponent<ColliderContainer>();
         GameObject thieving = EffectPrefabs.pooled("thievingAura", ActiveState.Play);
         trigger(thieving, new Vector3(120, 120, 400));
@@ -71,8 +71,8 @@ public static class PowerSkeleton
 
         GameObject smoke = EffectPrefabs.pooled("swapGhostSmoke", ActiveState.Play);
         trigger(smoke, new Vector3(120, 120, 400));
-        child("back", smoke).AddComponent<tk2dSprite>();
-        child("top", smoke).AddComponent<tk2dSprite>();
+        Skeleton.node("back", smoke.transform, 0, 0).AddComponent<tk2dSprite>();
+        Skeleton.node("top", smoke.transform, 0, 0).AddComponent<tk2dSprite>();
         smoke.AddComponent<SwapGhostSmoke>();
 
         foreach (string n in new System.Collections.Generic.List<string>(EngineLoop.scenes.Keys))
@@ -101,14 +101,6 @@ public static class PowerSkeleton
         t.AddComponent<tk2dSprite>();
         t.AddComponent<MeshRenderer>();
         t.AddComponent<BonusTarget>();
-    }
-
-    static GameObject child(string name, GameObject parent)
-    {
-        GameObject c = new GameObject(name);
-        c.transform.parent = parent.transform;
-        c.transform.localPosition = Vector3.zero;
-        return c;
     }
 
     static void trigger(GameObject g, Vector3 size)

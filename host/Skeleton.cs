@@ -46,13 +46,22 @@ public static class Skeleton
         LevelPieces.register();
     }
 
-    static GameObject node(string name, Transform parent)
+    // A blank placeholder: a GameObject under parent (none: at the root), where it is made (the world's origin).
+    public static GameObject node(string name, Transform parent)
     {
         GameObject g = new GameObject(name);
         if (parent != null)
         {
             g.transform.parent = parent;
         }
+        return g;
+    }
+
+    // The same at (x, y) in its parent.
+    public static GameObject node(string name, Transform parent, float x, float y)
+    {
+        GameObject g = node(name, parent);
+        g.transform.localPosition = new Vector3(x, y, 0);
         return g;
     }
 
