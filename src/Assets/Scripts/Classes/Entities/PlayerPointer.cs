@@ -1,47 +1,18 @@
 using UnityEngine;
 
-// The pointer over a goat of the join room that no one has joined with yet: it shows the pad's number
-// ("pointer_" + graph), follows the goat, and goes back to its pool when the goat joins or leaves the screen.
-public class PlayerPointer : MonoBehaviour, IPoolable
+// The pointer over a goat of the join room that no one has joined with yet: a following effect that shows the
+// pad's number ("pointer_" + graph) and stays on the goat until the goat joins or leaves the screen (finishEffect).
+public class PlayerPointer : FollowingEffect
 {
-    Transform target;
-    Vector3 offset;
-    Puppet pup;
-
-    public void init()
+    // i numbers the pointer; it is not a time: the pointer stays until finishEffect
+    public override void init2(Transform toFol, float i)
     {
-        pup = GetComponent<Puppet>();
-        similiInit();
-    }
-
-    public void similiInit()
-    {
-        pup.SetUpdate(follow, "follow");
-    }
-
-    public void init2(Transform t, int i)
-    {
-        target = t;
-        offset = transform.position - t.position;
+        toFollow = toFol;
+        diff = transform.position - toFol.position;
     }
 
     public void changeGraph(string g)
     {
-        GetComponent<tk2dSprite>().SetSprite("pointer_" + g);
-    }
-
-    void follow()
-    {
-        if (target != null)
-        {
-            transform.position = target.position + offset;
-        }
-    }
-
-    public void finishEffect()
-    {
-        pup.SetUpdate(null, "follow");
-        target = null;
-        GetComponent<Pooled>().pool();
+        spr.SetSprite("pointer_" + g);
     }
 }
