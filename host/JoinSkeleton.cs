@@ -18,7 +18,8 @@ public static class JoinSkeleton
         bind(byName["pressStartChars"], InputType.Start, "gotoModeSelectFromCharScreen");
         bind(byName["pressStartMode"], InputType.Start, "gotoLevelSelectFromMode");
         bind(byName["pressStartLevel"], InputType.Start, "BeginGameFromMainScreen");
-        bind(byName["sc_levelSelect"], InputType.Cancel, "pressBOnLevelSelect");
+        // the level select shares the layer of the pages opened over it (FPI.showGameParameters)
+        Skeleton.bind(byName["sc_levelSelect"], InputType.Cancel, "pressBOnLevelSelect");
 
         // each "press start" belongs to its screen: it stops taking Start once the screen is gone
         byName["pressStartSplash"].transform.parent = byName["sc_splash"].transform;
@@ -68,7 +69,7 @@ public static class JoinSkeleton
         goats(level);
         Skeleton.set(reacter<LevelSelectButton>("button_left", level, 80, -585), "goLeft", true);
         reacter<LevelSelectButton>("button_right", level, 240, -585);
-        Skeleton.node("buttonSettings", level, 0, 0);
+        Skeleton.set(reacter<LevelSelectButton>("buttonSettings", level, 160, -480), "goUp", true);
         Page car = byName["caroussel"];
         car.gameObject.AddComponent<Puppet>().activeState = ActiveState.Interface;
         GameObject item = EngineLoop.prefab("carousselItem");

@@ -15,10 +15,12 @@ public static class Skeleton
         new string[] { "pop_introToto", "sc_splash" }, new string[] { "sc_mainMenu", "MainInterfaceParallax" },
         new string[] { "sc_modeSelect", "MainInterfaceParallax" }, new string[] { "sc_levelSelect", "MainInterfaceParallax" },
     };
+    // In update order: a page opened over another (the screen fit over the settings) comes after it, so that
+    // the press that closes it is not taken again by the page below, enabled again in the same frame.
     static readonly string[] rootPages = {
-        "whiteFlash", "sc_AdjustScreen", "pressStartSplash", "pressToSettings", "pressBackSettings", "pressStartChars",
+        "whiteFlash", "pressStartSplash", "pressToSettings", "pressBackSettings", "pressStartChars",
         "pressStartMode", "pressStartLevel", "pressStart2", "pressStart2Collector", "sc_settings", "sc_settings_classicGame",
-        "sc_settings_explosiveGame", "bt_showCertificate", "caroussel", "attract", "buyLevel", "sc_thanksForBuying",
+        "sc_settings_explosiveGame", "sc_AdjustScreen", "bt_showCertificate", "caroussel", "attract", "buyLevel", "sc_thanksForBuying",
         "coloredBG1", "coloredBG2", "coloredBG3", "coloredBG4", "DarkBG", "DarkBG2", "DarkBG3", "Spotlight", "goatoverlay",
         "hud", "pop_blow", "pop_go", "pop_go_collector", "pop_finish", "pop_finish2", "pop_hiScore", "pop_Winner",
         "sc_confirmQuit", "sc_debrief", "sc_debriefCollector", "sc_debriefWall", "sc_noPageForBomb", "sc_pause",
@@ -101,6 +103,11 @@ public static class Skeleton
             byName[p] = page(p, root);
         }
         byName["hud"].group = "hud";
+        // one menu screen at a time: going to one hides the one it comes from
+        foreach (string s in new string[] { "sc_mainMenu", "sc_modeSelect", "sc_levelSelect" })
+        {
+            byName[s].group = "screens";
+        }
         LevelSkeleton.hud(byName["hud"].transform);
         GoatSkeleton.ui(byName);
         byName["sc_modeSelect"].onShowFunction = "onShowGameMode";

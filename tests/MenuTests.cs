@@ -48,34 +48,78 @@ public class MenuTests
         File.Delete(prefs);
     }
 
-    [Fact]
-    public void theMatchRulesPageOpenedFromTheLevelSelectSetsTheSessionRules()
+    static bool shown(string page)
     {
-        Play.start(100);
-        press("P1 O");
-        EngineLoop.step(130);
-        FPI.sessionStats.currentMode = "Goat Chase";
-        GameObject up = new GameObject("settingsUp");
-        up.AddComponent<Puppet>();
-        LevelSelectButton button = up.AddComponent<LevelSelectButton>();
-        typeof(LevelSelectButton).GetField("goUp", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(button, true);
-        button.touch(null, Vector3.up);
-        EngineLoop.step(15);
-        Assert.True(UI.getPage("sc_settings_classicGame").shown);
+        return UI.getPage(page).shown;
+    }
 
-        press("P1 LX", 1);
-        press("P1 LY", 1);
-        press("P1 LY", 1);
-        press("P1 LY", 1);
-        press("P1 LX", 1);
+    // The level select's pad commands, from the join room with pad 1 and a CPU: the goat dashes up into the
+    // match rules button (Explosive Goat: Last Man Standing; Goat Chase: matches, power-ups, AI), A closes the
+    // page over the level select and A on it goes back to the mode select; Y opens the settings, whose
+    // screen fit one O ends; Start begins a match, and again after quitting one.
+    [Fact]
+    public void theLevelSelectOpensTheMatchRulesAndSettingsGoesBackAndBeginsMatches()
+    {
+        JoinTests.join(1);
+        JoinTests.dash(2, "LX", 1, 40);
+        JoinTests.press(1, "MENU", 200);
+        JoinTests.dash(1, "LY", -1, 30);
+        Assert.Equal("Explosive Goat", FPI.sessionStats.currentMode);
+        JoinTests.press(1, "MENU", 200);
+        JoinTests.dash(1, "LY", -1, 30);
+        Assert.True(shown("sc_settings_explosiveGame"));
+        press("P1 LX", -1);
         press("P1 A");
-        Assert.False(UI.getPage("sc_settings_classicGame").shown);
+        Assert.False(FPI.sessionStats.headHunter);
+        Assert.False(shown("sc_settings_explosiveGame"));
+
+        press("P1 A");
+        Assert.True(shown("sc_modeSelect") && !shown("sc_levelSelect"));
+        EngineLoop.step(150);
+        Assert.Equal("Goat Chase", FPI.sessionStats.currentMode);
+        JoinTests.press(1, "MENU", 200);
+        Assert.True(shown("pressStartLevel"));
+        JoinTests.dash(1, "LY", -1, 30);
+        Assert.True(shown("sc_settings_classicGame"));
+        foreach (string a in new string[] { "LX", "LY", "LY", "LX", "LY", "LX" })
+        {
+            press("P1 " + a, 1);
+        }
+        JoinTests.press(1, "A", 10);
+        Assert.False(shown("sc_settings_classicGame"));
+        Assert.True(shown("sc_levelSelect"));
         Assert.Equal(3, FPI.sessionStats.numMatchesToWin);
-        Assert.Equal(1, FPI.sessionStats.aiDifficulty);
+        Assert.Equal(3000, FPI.sessionStats.numPointsToGet);
+        Assert.Equal(1, FPI.sessionStats.powerupFrequency);
         Assert.Equal(1, Master.stats.settingsStats.aiDiff);
-        press("P1 LX", 1);
-        Assert.Equal(3, FPI.sessionStats.numMatchesToWin);
-        Assert.Equal(0, FPI.sessionStats.powerupFrequency);
+
+        press("P1 Y");
+        EngineLoop.step(10);
+        press("P1 LY", 1);
+        press("P1 LY", 1);
+        press("P1 LY", 1);
+        press("P1 O");
+        Assert.True(shown("sc_AdjustScreen"));
+        EngineLoop.step(10);
+        press("P1 O");
+        Assert.False(shown("sc_AdjustScreen"));
+        Assert.True(shown("sc_settings"));
+        JoinTests.press(1, "A", 10);
+        Assert.False(shown("sc_settings"));
+        Assert.True(shown("sc_levelSelect"));
+
+        JoinTests.press(1, "MENU", 300);
+        Assert.Equal("level_01_toto", Application.loadedLevelName);
+        JoinTests.press(1, "MENU", 20);
+        JoinTests.press(1, "A", 2);
+        Input.SetButton("P1 MENU", true);
+        EngineLoop.step(100);
+        Input.SetButton("P1 MENU", false);
+        EngineLoop.step(200);
+        Assert.True(shown("sc_levelSelect"));
+        Assert.Equal("dummy", Application.loadedLevelName);
+        JoinTests.press(1, "MENU", 300);
+        Assert.Equal("level_01_toto", Application.loadedLevelName);
         Assert.Empty(EngineLoop.errors);
     }
 

@@ -25,7 +25,7 @@ public class SessionStats {
     public int numMatchesToWinBombHeadHunt = 5;
 
     public int[] playerBind = new int[4];
-    public int pointsToGetIndex = 0;
+    public int pointsToGetIndex = 2;
 
     public bool selectLevel = false;
     public bool selectLevelExplosive = false;
