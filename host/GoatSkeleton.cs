@@ -18,7 +18,7 @@ public static class GoatSkeleton
             gate.transform.parent = goat.transform;
             goat.GetComponent<MainChar>().goatSpeed = 6;
         }
-        foreach (string n in new string[] { "GoatFollower", "GoatFollowerUnderwater", "GoatFollowerFake", "GoatFollowerTeam" })
+        foreach (string n in new string[] { "GoatFollower", "GoatFollowerUnderwater", "GoatFollowerFake", "GoatFollowerTeam", "EggFollower" })
         {
             GameObject g = EffectPrefabs.pooled(n, ActiveState.Play);
             g.AddComponent<tk2dSpriteAnimator>();
@@ -30,6 +30,9 @@ public static class GoatSkeleton
         GameObject coin = EffectPrefabs.pooled("Coin", ActiveState.Play);
         trigger(coin, 24);
         coin.AddComponent<PointsOrb>();
+        AIidentifier ider = coin.AddComponent<AIidentifier>();
+        ider.type = "coin";
+        ider.interestWithGoat = ider.interestWithoutGoat = 40;
         foreach (string n in new string[] { "goatPts", "simplePts" })
         {
             GameObject p = EffectPrefabs.pooled(n, ActiveState.Play);
@@ -47,7 +50,8 @@ public static class GoatSkeleton
             System.Action level = EngineLoop.scenes[n];
             if (level != null && n.StartsWith("level_"))
             {
-                EngineLoop.scenes[n] = delegate { EngineLoop.build(delegate { level(); orb(); }); };
+                string name = n;
+                EngineLoop.scenes[n] = delegate { EngineLoop.build(delegate { level(); orb(name); }); };
             }
         }
     }
@@ -65,7 +69,8 @@ public static class GoatSkeleton
         b.isTrigger = true;
     }
 
-    static void orb()
+    // On Breeding Nest the orb is the egg (OrbEgg), which gives an EggFollower.
+    static void orb(string level)
     {
         GameObject o = new GameObject("Orb");
         o.transform.position = new Vector3(700, -600, 0);
@@ -76,7 +81,7 @@ public static class GoatSkeleton
         goat.AddComponent<Puppet>().activeState = ActiveState.Generic;
         Skeleton.node("bubbleIntro", goat.transform, 0, 0);
         Skeleton.node("supportingToto", o.transform, 0, 0);
-        o.AddComponent<Orb>().colIdentity = "orb";
+        (level == "level_13_BreedingNest" ? o.AddComponent<OrbEgg>() : o.AddComponent<Orb>()).colIdentity = "orb";
         AIidentifier ai = o.AddComponent<AIidentifier>();
         ai.type = "altar";
         ai.interestWithoutGoat = 150;

@@ -24,7 +24,7 @@ public static class LevelPieces
             goat.transform.FindChild("collectorCollision").GetComponent<ColliderContainer>().mediator = goat.GetComponent<MainChar>();
         }
         GameObject egg = EffectPrefabs.pooled("hatchingEgg", ActiveState.Play);
-        egg.AddComponent<BoxCollider>().isTrigger = true;
+        box(egg, 40, 40, true, 0);
         egg.AddComponent<FollowingEgg>();
         EffectPrefabs.pooled("ArrowTeleport", ActiveState.Play).AddComponent<ArrowTeleport>();
         bubble(EffectPrefabs.pooled("ElecBall", ActiveState.Play));

@@ -1,5 +1,5 @@
 // Unity's level scenes and goat prefabs, which are not in the repository: skeletons of blank placeholders. One generic
-// level (a floor, two walls, four spawn points, the cameras and the Initializer) stands for every level name; the
+// level (a floor, a ceiling, two walls, four spawn points, the cameras and the Initializer) stands for every level name; the
 // goat prefabs carry the children and components that MainChar looks up; the hud holds the three in-match rankers.
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,6 +48,7 @@ public static class LevelSkeleton
         cam.AddComponent<tk2dCamera>();
         cam.AddComponent<AdjustmentCamera>();
         box("floor", 640, -710, 1280, 40);
+        box("ceiling", 640, 165, 1280, 400); // its face at y -35; deep, as a geyser ride goes 38 a frame past it
         box("wallLeft", 20, -360, 40, 720);
         box("wallRight", 1260, -360, 40, 720);
         for (int i = 0; i < 4; i++)
@@ -63,6 +64,7 @@ public static class LevelSkeleton
         GameObject g = new GameObject(path.Substring(path.IndexOf('/') + 1));
         GameObject sphere = Skeleton.node("Sphere", g.transform, 0, 0);
         sphere.AddComponent<SphereCollider>().radius = 12;
+        sphere.layer = LayerMask.NameToLayer("mainChar"); // the goat's body when its box is off (a CPU, a ghost)
         GameObject attack = Skeleton.node("attackCollision", g.transform, 0, 0);
         attack.layer = LayerMask.NameToLayer("attackCollision");
         BoxCollider a = attack.AddComponent<BoxCollider>();
