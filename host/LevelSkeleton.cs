@@ -32,9 +32,9 @@ public static class LevelSkeleton
         AIPathSkeleton.register();
     }
 
-    static void box(string name, float x, float y, float w, float h)
+    static void box(string name, float x, float y, float w, float h, float d = 400)
     {
-        Skeleton.node(name, null, x, y).AddComponent<BoxCollider>().size = new Vector3(w, h, 400);
+        Skeleton.node(name, null, x, y).AddComponent<BoxCollider>().size = new Vector3(w, h, d);
     }
 
     // The screen is 1280 x 720 pixels, y going down from 0; the goats are kept within x 40..1240 and y -690..-35.
@@ -48,7 +48,9 @@ public static class LevelSkeleton
         cam.AddComponent<tk2dCamera>();
         cam.AddComponent<AdjustmentCamera>();
         box("floor", 640, -710, 1280, 40);
-        box("ceiling", 640, 165, 1280, 400); // its face at y -35; deep, as a geyser ride goes 38 a frame past it
+        // its face at y -35, as thick as a geyser ride's step (38 a frame) and deep enough for a goat's collider
+        // moved back through the level (MainChar.moveColliderBack): the ride ends on it
+        box("ceiling", 640, 165, 1280, 400, 1200);
         box("wallLeft", 20, -360, 40, 720);
         box("wallRight", 1260, -360, 40, 720);
         for (int i = 0; i < 4; i++)
