@@ -26,8 +26,8 @@ public class AIidentifier : MonoBehaviour
         trans = transform;
     }
 
-    // in a level it shows itself; the menu goats are not points of interest
-    protected virtual void Start()
+    // in a level it shows itself (again, when a pooled coin comes back); the menu goats are not points of interest
+    protected virtual void OnEnable()
     {
         Puppet p = GetComponent<Puppet>();
         if (p == null || p.activeState == ActiveState.Play)
@@ -36,8 +36,9 @@ public class AIidentifier : MonoBehaviour
         }
     }
 
-    // a destroyed point (the orb once its goat is taken, a broken block) is no goal any more
-    protected virtual void OnDestroy()
+    // a destroyed or put away point (the orb once its goat is taken, a broken block, a coin taken back to its
+    // pool) is no goal any more
+    protected virtual void OnDisable()
     {
         disappear();
     }
