@@ -81,6 +81,7 @@ public static class GoatSkeleton
         goat.AddComponent<Puppet>().activeState = ActiveState.Generic;
         Skeleton.node("bubbleIntro", goat.transform, 0, 0);
         Skeleton.node("supportingToto", o.transform, 0, 0);
+        o.AddComponent<Puppet>().activeState = ActiveState.Play; // the egg's timer and regrowth
         (level == "level_13_BreedingNest" ? o.AddComponent<OrbEgg>() : o.AddComponent<Orb>()).colIdentity = "orb";
         AIidentifier ai = o.AddComponent<AIidentifier>();
         ai.type = "altar";

@@ -104,18 +104,25 @@ public class LevelPiecesTests
         start("level_05_underwater", "Collector");
         Assert.NotNull(GameObject.Find("MainChar(Clone)").GetComponent<MainChar>().myBubble);
 
-        // breeding nest: the carrier's gem gives coins; when the goat changes hands it hatches and a new one comes
+        // breeding nest: the carrier walks to the gem, which gives coins; when the goat changes hands it hatches
+        // and a new one comes; the egg orb's timer runs down as the carrier scores
         goats = start("level_13_BreedingNest");
         p1 = goats[0];
         GoatTests.grabTheGoat(p1, "P1");
         EngineLoop.step(90);
-        FollowingEgg egg = find("eggDispenser").GetComponent<EggDispenser>().myEgg;
-        Assert.NotNull(egg);
+        EggDispenser dispenser = find("eggDispenser").GetComponent<EggDispenser>();
+        Assert.NotNull(dispenser.myEgg);
         int pts = p1.points;
-        p1.transform.position = egg.transform.position;
+        Input.SetAxis("P1 LX", 1);
+        for (n = 0; n < 300 && dispenser.myEgg != null; n++)
+        {
+            EngineLoop.step(1);
+        }
+        Input.SetAxis("P1 LX", 0);
         EngineLoop.step(150);
-        Assert.Null(find("eggDispenser").GetComponent<EggDispenser>().myEgg);
+        Assert.Null(dispenser.myEgg);
         Assert.True(p1.points > pts, "coins");
+        Assert.True(OrbEgg.inst.timer < 1200);
         MatchTests.dashInto(goats[1], "P2", p1.transform);
         EngineLoop.step(10);
         EngineLoop.step(30);
