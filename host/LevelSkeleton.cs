@@ -1,5 +1,5 @@
 // Unity's level scenes and goat prefabs, which are not in the repository: skeletons of blank placeholders. One generic
-// level (a floor, two walls, four spawn points, the cameras and the Initializer) stands for every level name; the
+// level (a floor, a ceiling, two walls, four spawn points, the cameras and the Initializer) stands for every level name; the
 // goat prefabs carry the children and components that MainChar looks up; the hud holds the three in-match rankers.
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,9 +32,9 @@ public static class LevelSkeleton
         AIPathSkeleton.register();
     }
 
-    static void box(string name, float x, float y, float w, float h)
+    static void box(string name, float x, float y, float w, float h, float d = 400)
     {
-        Skeleton.node(name, null, x, y).AddComponent<BoxCollider>().size = new Vector3(w, h, 400);
+        Skeleton.node(name, null, x, y).AddComponent<BoxCollider>().size = new Vector3(w, h, d);
     }
 
     // The screen is 1280 x 720 pixels, y going down from 0; the goats are kept within x 40..1240 and y -690..-35.
@@ -48,6 +48,9 @@ public static class LevelSkeleton
         cam.AddComponent<tk2dCamera>();
         cam.AddComponent<AdjustmentCamera>();
         box("floor", 640, -710, 1280, 40);
+        // its face at y -35, as thick as a geyser ride's step (38 a frame) and deep enough for a goat's collider
+        // moved back through the level (MainChar.moveColliderBack): the ride ends on it
+        box("ceiling", 640, 165, 1280, 400, 1200);
         box("wallLeft", 20, -360, 40, 720);
         box("wallRight", 1260, -360, 40, 720);
         for (int i = 0; i < 4; i++)
@@ -63,6 +66,7 @@ public static class LevelSkeleton
         GameObject g = new GameObject(path.Substring(path.IndexOf('/') + 1));
         GameObject sphere = Skeleton.node("Sphere", g.transform, 0, 0);
         sphere.AddComponent<SphereCollider>().radius = 12;
+        sphere.layer = LayerMask.NameToLayer("mainChar"); // the goat's body when its box is off (a CPU, a ghost)
         GameObject attack = Skeleton.node("attackCollision", g.transform, 0, 0);
         attack.layer = LayerMask.NameToLayer("attackCollision");
         BoxCollider a = attack.AddComponent<BoxCollider>();
