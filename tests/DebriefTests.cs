@@ -32,14 +32,16 @@ public class DebriefTests
     {
         MainChar p1 = MatchTests.startMatch("Goat Chase", 1, 1, 2)[0];
         EngineLoop.step(100);
+        GoatTests.grabTheGoat(p1, "P1");
         Input.SetAxis("P1 LX", 1);
         press("MENU", 2);
         Assert.True(shown("sc_pause"));
         float x = p1.transform.position.x;
-        int time = GameMaster.realTime;
+        int time = GameMaster.realTime, points = p1.points;
         EngineLoop.step(60);
         Assert.Equal(x, p1.transform.position.x);
         Assert.Equal(time, GameMaster.realTime);
+        Assert.Equal(points, p1.points);
         press("MENU", 2);
         EngineLoop.step(60);
         Assert.False(shown("sc_pause"));

@@ -226,8 +226,10 @@ public class Puppet : MonoBehaviour
         onRunChange(running);
     }
 
+    // The object's body is held with it (PlatformingEntity.onPuppetRun).
     protected virtual void onRunChange(bool running)
     {
+        SendMessage("onPuppetRun", running, SendMessageOptions.DontRequireReceiver);
     }
     #endregion
 
@@ -247,8 +249,12 @@ public class Puppet : MonoBehaviour
     {
         suspend(updates, null, false);
         suspend(waits, null, false);
-        wasRunning = true;
         heldTweens.Clear();
+        if (!wasRunning)
+        {
+            wasRunning = true;
+            onRunChange(true);
+        }
     }
 
     // Drops every update, wait and tween of this puppet.

@@ -77,6 +77,13 @@ public class PlatformingEntity : BasicEntity
         }
     }
 
+    // While its puppet is held the body's own frame work (LateUpdate, FixedUpdate) stops too, as a disabled
+    // behaviour's does; its puppet's updates and tweens stop in Puppet.
+    void onPuppetRun(bool running)
+    {
+        enabled = running;
+    }
+
     // Something under one of the feet, a few pixels down.
     bool groundUnder()
     {
