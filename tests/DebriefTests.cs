@@ -66,8 +66,11 @@ public class DebriefTests
     {
         List<MainChar> g = MatchTests.startMatch("Goat Chase", 1, 1, 2);
         FPI.sessionStats.numMatchesToWin = 2;
+        GoatTests.grabTheGoat(g[0], "P1");
+        MatchTests.dashInto(g[1], "P2", g[0].transform);
         winMatch(g);
         Assert.True(shown("pressStart2"));
+        Assert.Null(GameObject.Find("Coin(Clone)"));
         Assert.Single(UIToto.points[0]);
         Assert.Empty(UIToto.points[1]);
         Assert.Equal("3 000pts", UIToto.totos[0].column.columnWriting.Find("points").GetComponent<tk2dTextMesh>().text);

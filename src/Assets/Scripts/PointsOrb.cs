@@ -3,7 +3,8 @@ using UnityEngine;
 // A coin: spawn throws it from where it was put at (vx, vy) (pixels a second), slowed each frame by speed (none when
 // 0); it stays in the arena, drifts to the goat with the magnet (away from a goat with the reverse magnet), and a
 // goat's collector touching it takes it (MainChar.GetCoin) once it has flown a few frames. Its level (0 to 3) gives
-// pts. target is the goat whose points it carries; the static chars are all the goats of the match.
+// pts. target is the goat whose points it carries; the static chars are all the goats of the match. The coins left at
+// the finish go back to their pool with the match's remains ("destroyRemains").
 public class PointsOrb : MonoBehaviour, IPoolable
 {
     public static MainChar[] chars = new MainChar[0];
@@ -43,6 +44,15 @@ public class PointsOrb : MonoBehaviour, IPoolable
         age = 0;
         v = new Vector2(vx, vy) / 60f;
         frict = speed;
+        GameMaster.caller.CancelListen("destroyRemains", onFinishGame);
+        GameMaster.caller.Listen("destroyRemains", onFinishGame);
+    }
+
+    // A coin left at the end of the match is one of its remains: it goes back to its pool.
+    void onFinishGame()
+    {
+        GameMaster.caller.CancelListen("destroyRemains", onFinishGame);
+        GetComponent<Pooled>().pool();
     }
 
     void update()
