@@ -1565,7 +1565,7 @@ public class MainChar : PlatformingEntity
                 myOtherGoats[i].upd();
             }
         }
-        if(myStats != null && GameMaster.helper != null && FPI.sessionStats.currentMode != "Collector" && finalDash == false && isCloneOf == null 
+        if(myStats != null && FPI.sessionStats.currentMode != "Collector" && finalDash == false && isCloneOf == null 
             && GameRanker.instance.bestScore <= GameRanker.instance.teamScore(allegiance) && GameRanker.instance.bestScore > 10)
         {
             myStats.timeBeignFirst++;
