@@ -127,6 +127,15 @@ public class LevelPiecesTests
         EngineLoop.step(10);
         EngineLoop.step(30);
         Assert.NotNull(find("eggDispenser").GetComponent<EggDispenser>().myEgg);
+        // the egg bursts into points for its carrier when its timer runs out, and grows back
+        EngineLoop.step(60);
+        pts = goats[1].points;
+        OrbEgg.inst.timer = 20;
+        EngineLoop.step(60);
+        Assert.False(goats[1].hasTheGoat);
+        EngineLoop.step(200);
+        Assert.True(goats[1].points >= pts + 500, "the burst's points");
+        Assert.True(OrbEgg.inst.gameObject.activeSelf && OrbEgg.inst.collider.enabled, "grown back");
         Assert.Empty(EngineLoop.errors);
 
         // teleport: the gate closes behind the carrier who enters its area

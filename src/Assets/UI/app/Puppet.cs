@@ -5,7 +5,8 @@ using UnityEngine;
 
 // Per-object scheduler: named per-frame updates, frame-counted waits, HOTween tweens by id and
 // Listen on the Caller of its state. Updates and waits run only while its activeState runs
-// (see PuppetMaster.runs); its tweens are paused while it does not.
+// (see PuppetMaster.runs); its tweens are paused while it does not. The waits of a puppet whose object is
+// off still count down and run, stepped by the Generic puppet (an egg orb grows back, OrbEgg.growBack).
 // The int argument orders updates and waits (lower first); the bool says whether the job is
 // stepped in Update (true, the default) or in FixedUpdate, with the physics (false).
 public class Puppet : MonoBehaviour
@@ -13,6 +14,7 @@ public class Puppet : MonoBehaviour
     public ActiveState activeState = ActiveState.Play;
 
     private static Dictionary<ActiveState, Caller> callers = new Dictionary<ActiveState, Caller>();
+    private static List<Puppet> asleep = new List<Puppet>();
 
     private class Job
     {
@@ -281,6 +283,21 @@ public class Puppet : MonoBehaviour
         heldTweens.Clear();
     }
 
+    void OnEnable()
+    {
+        asleep.Remove(this);
+    }
+
+    void OnDisable()
+    {
+        asleep.Add(this);
+    }
+
+    void OnDestroy()
+    {
+        asleep.Remove(this);
+    }
+
     void FixedUpdate()
     {
         step(false);
@@ -312,6 +329,25 @@ public class Puppet : MonoBehaviour
                 run(j, ref error);
             }
         }
+        runWaits(ws, onUpdate, ref error);
+        if (this == PuppetMaster.getStaticPuppet(ActiveState.Generic))
+        {
+            foreach (Puppet p in asleep.ToArray())
+            {
+                if (p != null && PuppetMaster.runs(p.activeState))
+                {
+                    p.runWaits(p.waits.ToArray(), onUpdate, ref error);
+                }
+            }
+        }
+        if (error != null)
+        {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        }
+    }
+
+    private void runWaits(Job[] ws, bool onUpdate, ref Exception error)
+    {
         foreach (Job j in ws)
         {
             if (j.dead || j.suspended || j.onUpdate != onUpdate)
@@ -325,10 +361,6 @@ public class Puppet : MonoBehaviour
             j.dead = true;
             waits.Remove(j);
             run(j, ref error);
-        }
-        if (error != null)
-        {
-            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
     }
 
