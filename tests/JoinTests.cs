@@ -3,7 +3,7 @@ using Xunit;
 
 public class JoinTests
 {
-    public static void press(int player, string button, int frames = 1)
+    internal static void press(int player, string button, int frames = 1)
     {
         Input.SetButton("P" + player + " " + button, true);
         EngineLoop.step(1);
@@ -12,7 +12,7 @@ public class JoinTests
     }
 
     // The goat dashes along the stick (held a few frames, as a thumb does).
-    public static void dash(int player, string axis, float value, int after)
+    internal static void dash(int player, string axis, float value, int after)
     {
         Input.SetAxis("P" + player + " " + axis, value);
         EngineLoop.step(2);
@@ -22,7 +22,7 @@ public class JoinTests
     }
 
     // From the title to the join room; each of these pads dashes its goat left into its room's join button.
-    public static void join(params int[] players)
+    internal static void join(params int[] players)
     {
         Play.start(100);
         press(1, "O", 130);
