@@ -50,8 +50,7 @@ public static class GoatSkeleton
             System.Action level = EngineLoop.scenes[n];
             if (level != null && n.StartsWith("level_"))
             {
-                string name = n;
-                EngineLoop.scenes[n] = delegate { EngineLoop.build(delegate { level(); orb(name); }); };
+                EngineLoop.scenes[n] = delegate { EngineLoop.build(delegate { level(); orb(n); }); };
             }
         }
     }

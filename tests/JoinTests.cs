@@ -33,7 +33,7 @@ public class JoinTests
         }
     }
 
-    static bool shown(string page)
+    internal static bool shown(string page)
     {
         return UI.getPage(page).shown;
     }

@@ -48,11 +48,6 @@ public class MenuTests
         File.Delete(prefs);
     }
 
-    static bool shown(string page)
-    {
-        return UI.getPage(page).shown;
-    }
-
     // The level select's pad commands, from the join room with pad 1 and a CPU: the goat dashes up into the
     // match rules button (Explosive Goat: Last Man Standing; Goat Chase: matches, power-ups, AI), A closes the
     // page over the level select and A on it goes back to the mode select; Y opens the settings, whose
@@ -67,27 +62,27 @@ public class MenuTests
         Assert.Equal("Explosive Goat", FPI.sessionStats.currentMode);
         JoinTests.press(1, "MENU", 200);
         JoinTests.dash(1, "LY", -1, 30);
-        Assert.True(shown("sc_settings_explosiveGame"));
+        Assert.True(JoinTests.shown("sc_settings_explosiveGame"));
         press("P1 LX", -1);
         press("P1 A");
         Assert.False(FPI.sessionStats.headHunter);
-        Assert.False(shown("sc_settings_explosiveGame"));
+        Assert.False(JoinTests.shown("sc_settings_explosiveGame"));
 
         press("P1 A");
-        Assert.True(shown("sc_modeSelect") && !shown("sc_levelSelect"));
+        Assert.True(JoinTests.shown("sc_modeSelect") && !JoinTests.shown("sc_levelSelect"));
         EngineLoop.step(150);
         Assert.Equal("Goat Chase", FPI.sessionStats.currentMode);
         JoinTests.press(1, "MENU", 200);
-        Assert.True(shown("pressStartLevel"));
+        Assert.True(JoinTests.shown("pressStartLevel"));
         JoinTests.dash(1, "LY", -1, 30);
-        Assert.True(shown("sc_settings_classicGame"));
+        Assert.True(JoinTests.shown("sc_settings_classicGame"));
         foreach (string a in new string[] { "LX", "LY", "LY", "LX", "LY", "LX" })
         {
             press("P1 " + a, 1);
         }
         JoinTests.press(1, "A", 10);
-        Assert.False(shown("sc_settings_classicGame"));
-        Assert.True(shown("sc_levelSelect"));
+        Assert.False(JoinTests.shown("sc_settings_classicGame"));
+        Assert.True(JoinTests.shown("sc_levelSelect"));
         Assert.Equal(3, FPI.sessionStats.numMatchesToWin);
         Assert.Equal(3000, FPI.sessionStats.numPointsToGet);
         Assert.Equal(1, FPI.sessionStats.powerupFrequency);
@@ -99,14 +94,14 @@ public class MenuTests
         press("P1 LY", 1);
         press("P1 LY", 1);
         press("P1 O");
-        Assert.True(shown("sc_AdjustScreen"));
+        Assert.True(JoinTests.shown("sc_AdjustScreen"));
         EngineLoop.step(10);
         press("P1 O");
-        Assert.False(shown("sc_AdjustScreen"));
-        Assert.True(shown("sc_settings"));
+        Assert.False(JoinTests.shown("sc_AdjustScreen"));
+        Assert.True(JoinTests.shown("sc_settings"));
         JoinTests.press(1, "A", 10);
-        Assert.False(shown("sc_settings"));
-        Assert.True(shown("sc_levelSelect"));
+        Assert.False(JoinTests.shown("sc_settings"));
+        Assert.True(JoinTests.shown("sc_levelSelect"));
 
         JoinTests.press(1, "MENU", 300);
         Assert.Equal("level_01_toto", Application.loadedLevelName);
@@ -116,7 +111,7 @@ public class MenuTests
         EngineLoop.step(100);
         Input.SetButton("P1 MENU", false);
         EngineLoop.step(200);
-        Assert.True(shown("sc_levelSelect"));
+        Assert.True(JoinTests.shown("sc_levelSelect"));
         Assert.Equal("dummy", Application.loadedLevelName);
         JoinTests.press(1, "MENU", 300);
         Assert.Equal("level_01_toto", Application.loadedLevelName);

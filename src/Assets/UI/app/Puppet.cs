@@ -15,6 +15,8 @@ public class Puppet : MonoBehaviour
 
     private static Dictionary<ActiveState, Caller> callers = new Dictionary<ActiveState, Caller>();
     private static List<Puppet> asleep = new List<Puppet>();
+    // set on PuppetMaster's Generic puppet, which steps the asleep ones
+    internal bool stepsAsleep;
 
     private class Job
     {
@@ -330,11 +332,11 @@ public class Puppet : MonoBehaviour
             }
         }
         runWaits(ws, onUpdate, ref error);
-        if (this == PuppetMaster.getStaticPuppet(ActiveState.Generic))
+        if (stepsAsleep)
         {
             foreach (Puppet p in asleep.ToArray())
             {
-                if (p != null && PuppetMaster.runs(p.activeState))
+                if (p != null && p.waits.Count > 0 && PuppetMaster.runs(p.activeState))
                 {
                     p.runWaits(p.waits.ToArray(), onUpdate, ref error);
                 }

@@ -43,6 +43,7 @@ public static class PuppetMaster
         {
             pup = holder.AddComponent<Puppet>();
             pup.activeState = s;
+            pup.stepsAsleep = s == ActiveState.Generic;
             puppets[s] = pup;
         }
         return pup;
