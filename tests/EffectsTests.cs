@@ -73,6 +73,52 @@ public class EffectsTests
         Assert.Empty(EngineLoop.errors);
     }
 
+    // A shake stopped midway (the camera's, and a debrief column's) goes back to rest; a baked blink that fades
+    // its flash gives the sprite its own colour back; a round burst sends its bits at even steps round the circle.
+    [Fact]
+    public void stoppedShakesRestBlinksEndAndRoundBurstsSpread()
+    {
+        Play.start(30);
+        GameObject cam = new GameObject("cam");
+        cam.AddComponent<CamPuppet>();
+        Shaker shaker = cam.AddComponent<Shaker>();
+        GameObject column = new GameObject("ColumnContainer");
+        column.AddComponent<Puppet>().activeState = ActiveState.Generic;
+        ShakerPuppet shakerPuppet = column.AddComponent<ShakerPuppet>();
+        EngineLoop.step(1);
+        shaker.shake(60, 20, 10, 12, 0.8f);
+        shakerPuppet.shake(60, 20, 10, 12, 0.8f);
+        EngineLoop.step(5);
+        Assert.NotEqual(Vector3.zero, cam.transform.localPosition);
+        Assert.NotEqual(Vector3.zero, column.transform.localPosition);
+        shaker.stopShake();
+        shakerPuppet.stopShake();
+        EngineLoop.step(10);
+        Assert.Equal(Vector3.zero, cam.transform.localPosition);
+        Assert.Equal(Vector3.zero, column.transform.localPosition);
+
+        GameObject goat = new GameObject("goat");
+        goat.AddComponent<Puppet>().activeState = ActiveState.Generic;
+        tk2dSprite spr = goat.AddComponent<tk2dSprite>();
+        spr.color = new Color(1, 0.5f, 0.2f, 1);
+        BlinkingFlashBaked blink = goat.AddComponent<BlinkingFlashBaked>();
+        blink.flashStance = "flash";
+        blink.Blink(30, 2, true, 0.5f);
+        EngineLoop.step(3);
+        Assert.Equal(0.5f, spr.color.a);
+        EngineLoop.step(30);
+        Assert.False(blink.blinking);
+        Assert.Equal(new Color(1, 0.5f, 0.2f, 1), spr.color);
+
+        EffectPrefabs.explosion<RoundParticlesExplosion>("particles/round", "NormalParticle");
+        GameObject burst = Pooled.instantiate("particles/round");
+        burst.GetComponent<RoundParticlesExplosion>().explode(new Vector3(640, -342, 0));
+        float[] angles = Array.ConvertAll(burst.GetComponentsInChildren<BaseParticle>(), p => ((float)Math.Atan2(p.vY, p.vX) * Mathf.Rad2Deg + 360) % 360);
+        Array.Sort(angles);
+        Assert.Equal(new float[] { 0, 72, 144, 216 }, Array.ConvertAll(angles, a => Mathf.Round(a)));
+        Assert.Empty(EngineLoop.errors);
+    }
+
     static void until(Func<bool> done, int frames, string what)
     {
         for (int i = 0; i < frames && !done(); i++)

@@ -14,6 +14,7 @@ public class BlinkingFlashBaked : MonoBehaviour
 	private int flashId;
 	private static int ids = 0;
 	private float origZ;
+	private Color origColor;
 	public string flashStance;
 	public Puppet externalPuppet
 	{
@@ -45,6 +46,7 @@ public class BlinkingFlashBaked : MonoBehaviour
 			sprite = GetComponent<tk2dBaseSprite>();
 			flashId = sprite.GetSpriteIdByName (flashStance);
 			origId = sprite.spriteId;
+			origColor = sprite.color;
 			if (puppet == null)
 			{
 				puppet = GetComponent<Puppet>();
@@ -86,6 +88,7 @@ public class BlinkingFlashBaked : MonoBehaviour
 			else
 			{
 				sprite.spriteId = origId;
+				sprite.color = origColor;
 				pos.z = origZ;
 			}
 
@@ -125,6 +128,7 @@ public class BlinkingFlashBaked : MonoBehaviour
 		if (sprite)
 		{
 			sprite.spriteId = origId;
+			sprite.color = origColor;
 		}
 		puppet.SetUpdate(null, myUpdate);
 	}

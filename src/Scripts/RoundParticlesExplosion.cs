@@ -11,7 +11,7 @@ public class RoundParticlesExplosion : NormalParticleExplosion {
 		while ( i --> 0 )
 		{
 			BaseParticle part = parts[i];
-			angle = 360/num * i;
+			angle = 360f/num * i * Mathf.Deg2Rad;
 
 			float force = 12;
 			part.vX = Mathf.Cos(angle) * force;

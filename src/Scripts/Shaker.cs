@@ -215,7 +215,8 @@ public class Shaker : MonoBehaviour {
 		
 		TweenParms TPara = new TweenParms();
 		TPara.Ease(EaseType.EaseInOutSine);
-		TPara.Prop("localPosition",new Vector3(0,0,0),true);
+		TPara.Prop("localPosition",new Vector3(0,0,0));
+		shakeSequence2.Append(HOTween.To(tr,.1f,TPara));
 		shakeSequence2.Play();
 	}
 
