@@ -112,7 +112,7 @@ public class RotatingBGPane : MonoBehaviour {
 		min.RotateAround(new Vector3(transform.position.x, transform.position.y, transform.position.z), new Vector3(0,0,1),-angleBetweenSwitch*childs.Length);
 	}
 
-	private void Destroy()
+	private void OnDestroy()
 	{
 		OnChangeSpeed -= speedChanged;
 	}

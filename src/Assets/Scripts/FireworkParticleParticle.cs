@@ -20,8 +20,8 @@ public class FireworkParticleParticle : MonoBehaviour, IPoolable {
 		vY *= Random.Range(0.7f, 1.3f);
 		this.vX = vX * 0.1f;
 		this.vY = vY * 0.1f;
-		vX += Random.Range(-0.1f, 0.1f);
-		vY += Random.Range(-0.1f, 0.1f);
+		this.vX += Random.Range(-0.1f, 0.1f);
+		this.vY += Random.Range(-0.1f, 0.1f);
 		PuppetMaster.SetUpdate(update, "updateMe" + myId);
 		alpha = Random.Range(0.8f, 1);
 		scale = Random.Range(0.8f, 1f);

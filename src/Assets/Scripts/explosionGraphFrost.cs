@@ -38,7 +38,7 @@ public class explosionGraphFrost : MonoBehaviour, IPoolable
 	}
 	
 	public void similiInit(){
-		transform.rotation = new Quaternion(0,0,0,0);
+		transform.rotation = Quaternion.identity;
 		transform.localScale = Vector3.one;
 		anim.Sprite.color = new Color(0,0,0,1);
 		if (FPI.sessionStats.currentMode == "Explosive Goat") {

@@ -44,7 +44,7 @@ public class GodProjTrail : MonoBehaviour, IPoolable
 	
 	void trailUpd()
 	{
-		float z = transform.localRotation.z;
+		float z = 0;
 		z += 7*randRot;
 		transform.Rotate(0,0,z);
 	}

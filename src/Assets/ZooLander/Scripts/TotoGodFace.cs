@@ -71,7 +71,7 @@ public class TotoGodFace: MonoBehaviour{
 	}
 
 	void aWaveUpdate(GameObject theWave, float randRot){
-		float currRotZ = theWave.transform.localRotation.z;
+		float currRotZ = 0;
 		float vel = 0.5f;
 
 		if(randRot <0.5f){
