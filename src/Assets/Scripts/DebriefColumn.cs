@@ -67,6 +67,9 @@ public class DebriefColumn : MonoBehaviour {
 					slot = slots[i];
 				}
 			}
+			else if(slots[i].name == ("starSockets" + FPI.sessionStats.numMatchesToWin)) {
+				slot = slots[i];
+			}
 			slots[i].localPosition = pos;
 		}
 
