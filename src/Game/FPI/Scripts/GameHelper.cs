@@ -215,7 +215,7 @@ public class GameHelper
 			}
 			else
 			{
-				UIToto.points [GameRanker.instance.alive [0] - 1].Add (FPI.currentInfo.systemName);
+				UIToto.points [whoWon].Add (FPI.currentInfo.systemName);
 				FPI.last = UIToto.points [whoWon].Count >= FPI.sessionStats.numMatchesToWinBomb;
 			}
 
