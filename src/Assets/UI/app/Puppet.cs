@@ -253,6 +253,10 @@ public class Puppet : MonoBehaviour
     {
         suspend(updates, null, false);
         suspend(waits, null, false);
+        foreach (Tweener t in heldTweens)
+        {
+            t.Play();
+        }
         heldTweens.Clear();
         if (!wasRunning)
         {
