@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         public TouchPhase phase { get { return TouchPhase.Canceled; } }
         public Vector2 position { get { return Vector2.zero; } }
+        public int fingerId { get { return 0; } }
     }
 
     public static class Input

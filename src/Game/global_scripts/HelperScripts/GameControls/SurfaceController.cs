@@ -4,6 +4,7 @@ public class SurfaceController : MonoBehaviour {
     internal bool justPressed;
     internal bool isPressed;
     internal bool justUnpressed;
+    int finger = -1;
 
 	void Awake () {
         SurfaceControls.controls.Add(name, this);
@@ -50,14 +51,16 @@ public class SurfaceController : MonoBehaviour {
                     RaycastHit hit;
                     if (collider && collider.Raycast(ray, out hit, 1000))
                     {
+                        finger = touche.fingerId;
                         onMouseDown();
                         break;
                     }
                 }
-                else if (touche.phase == TouchPhase.Ended) {
+                else if (touche.phase == TouchPhase.Ended && touche.fingerId == finger) {
+                    finger = -1;
                     onMouseUp();
                 }
-                else
+                else if (touche.fingerId == finger)
                 {
                     onMouseDrag();
                 }
