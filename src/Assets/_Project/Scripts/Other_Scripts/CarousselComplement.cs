@@ -33,7 +33,7 @@ public class CarousselComplement : MonoBehaviour {
 		while (++i < cas.Length) {
 			LevelInfo inf = Caroussel2.inf(cas[i]);
 			if ((FPI.sessionStats.currentMode == "Collector" && inf.myStat().levelState < 2) || inf.myStat().levelState < 1) {
-				levelsTmp.Add(levs[i].systemName);
+				levelsTmp.Add(cas[i]);
 				GameObject obj = Pooled.instantiate("CarousselComplementItem");
 				obj.transform.parent = transform;
 				obj.transform.localPosition = new Vector3(wid,0,0);
