@@ -14,6 +14,7 @@ public class LevelInfo {
         this.medalScores = medalScores;
         this.coopMedalScores = coopMedalScores;
         this.lockedIfLocked = lockedIfLocked;
+        this.defaultState = defaultState;
     }
 
     public LevelStats myStat() {
