@@ -16,7 +16,7 @@ public class SpawnPoint : MonoBehaviour
 	
 	public static SpawnPoint spawnPointStart ()
 	{
-		int index = (int)(UnityEngine.Random.value * pointsForStart.Count);
+		int index = UnityEngine.Random.Range(0, pointsForStart.Count);
 		SpawnPoint spp = pointsForStart[index];
 		pointsForStart.RemoveAt(index);
 		return spp;

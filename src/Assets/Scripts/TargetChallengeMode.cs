@@ -110,6 +110,7 @@ public class TargetChallengeMode : MonoBehaviour
 
 		float max = 0;
 		int totalPts = 0;
+		mainChars.Sort(compareChars);
 		for (int i = mainChars.Count; i --> 0;){
 			MainChar player = mainChars[i];
 			totalPts += player.points;
@@ -203,7 +204,7 @@ public class TargetChallengeMode : MonoBehaviour
 		if (allowed.Count < 1){
 			return;
 		}
-		int index = (int)(UnityEngine.Random.value * allowed.Count);
+		int index = UnityEngine.Random.Range(0, allowed.Count);
 
 		pos = allowed [index];
 		targetSpawnPoints0.Remove(pos);

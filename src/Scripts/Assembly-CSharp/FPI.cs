@@ -2855,7 +2855,7 @@ public class FPI
             else if (medal == "bomb expert")
             {
                 ps.caughtWithExplosive = ps.caughtWithBomb + ps.caughtWithCross;
-                ps.caughtWithExplosive += ps2.caughtWithExplosive;
+                ps.caughtWithExplosive += ps2.caughtWithBomb + ps2.caughtWithCross;
                 ps.caughtWithExplosive *= 0.5f;
                 average.caughtWithExplosive += ps.caughtWithExplosive / 2f;
 

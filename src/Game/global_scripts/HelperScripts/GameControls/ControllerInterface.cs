@@ -50,6 +50,7 @@ public class ControllerInterface : MonoBehaviour {
             confirmBP = Input.GetButton("O");
             cancelBP = Input.GetButton("A");
             other1BP = Input.GetButton("Y");
+            other2BP = Input.GetButton("X");
         }
 		if (horizontalAxis != 0 && horizontalAxis != lastHorizontalAxis)
 		{
