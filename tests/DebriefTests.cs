@@ -114,4 +114,40 @@ public class DebriefTests
         }
         Assert.Empty(EngineLoop.errors);
     }
+    // Explosive Goat without head hunting, the match forced to an end for player 2: the point is player 2's, and
+    // the final debrief's columns (star sockets hidden in this mode) show without error.
+    [Fact]
+    public void aForcedBombWinWithoutHeadHuntingScoresTheChosenPlayerAndItsColumnsShow()
+    {
+        MatchTests.startMatch("Explosive Goat", 1, 1, 2, 3);
+        FPI.sessionStats.headHunter = false;
+        GameMaster.helper.finishGame(true, 1);
+        EngineLoop.step(200);
+        Assert.Empty(UIToto.points[0]);
+        Assert.Single(UIToto.points[1]);
+        typeof(FPI).GetMethod("showDebriefBombFinal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(FPI.instance, null);
+        EngineLoop.step(100);
+        Assert.True(shown("sc_debrief"));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    // A debrief-state puppet hidden while the match holds its tween, shown again in the debrief (UIToto.show's
+    // similiInit): the tween plays on.
+    [Fact]
+    public void aTweenHeldThroughTheMatchPlaysWhenItsPuppetIsShownInTheDebrief()
+    {
+        List<MainChar> g = MatchTests.startMatch("Goat Chase", 1, 1, 2);
+        GameObject o = new GameObject("held");
+        Puppet pup = o.AddComponent<Puppet>();
+        pup.activeState = ActiveState.Interface;
+        pup.Tween(o.transform, 0.5f, new Holoville.HOTween.TweenParms().Prop("position", new Vector3(100, 0, 0)), "move");
+        EngineLoop.step(2);
+        o.SetActive(false);
+        winMatch(g);
+        o.SetActive(true);
+        pup.similiInit();
+        EngineLoop.step(60);
+        Assert.Equal(100, o.transform.position.x, 1);
+        Assert.Empty(EngineLoop.errors);
+    }
 }

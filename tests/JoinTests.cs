@@ -134,4 +134,18 @@ public class JoinTests
         Assert.Equal(scene, Application.loadedLevelName);
         Assert.Empty(EngineLoop.errors);
     }
+    // A level whose saved state hides it is left out of the carousel: the complement's level names are the
+    // shown levels, those of the items it made.
+    [Fact]
+    public void theCarouselComplementNamesTheShownLevels()
+    {
+        join(1);
+        Caroussel2.inf("level_02_tigertrap").myStat().levelState = 2;
+        press(1, "MENU", 200);
+        press(1, "MENU", 160);
+        Assert.True(shown("sc_levelSelect"));
+        Assert.DoesNotContain("level_02_tigertrap", FPI.levelsShown);
+        Assert.Equal(FPI.levelsShown, CarousselComplement.inst.levels);
+        Assert.Empty(EngineLoop.errors);
+    }
 }
