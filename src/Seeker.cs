@@ -401,6 +401,10 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 		return null;
 	}
 
+	public void enterCollision(GameObject other, string type, Bounds bounds)
+	{
+	}
+
 	internal void returnToMaster()
 	{
 		AudioController.Play("Seeker Mask Attack");
