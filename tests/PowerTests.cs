@@ -33,7 +33,7 @@ public class PowerTests
         Assert.Null(waitForBox("PowerBox", 1600));
 
         goats = MatchTests.startMatch("Goat Chase", 1, 1, 2, 3);
-        MainChar p1 = goats[0], p2 = goats[1];
+        MainChar p1 = goats[0], p2 = goats[1], p3 = goats[2];
         FPI.sessionStats.powerupFrequency = 1;
         Master.stats.progressionStats.unlockedGame = true;
         GoatTests.grabTheGoat(p1, "P1");
@@ -59,6 +59,20 @@ public class PowerTests
         EngineLoop.step(40);
         Assert.True(p1.points < 900, "p1 lost points: " + p1.points);
         Assert.NotNull(GameObject.Find("Coin(Clone)"));
+
+        // the reverse magnet (a box's hat on p3): once it has worn off nobody holds it
+        Powerup hat = Pooled.instantiate("powerup").GetComponent<Powerup>();
+        hat.myMaster = p3;
+        hat.type = "ReverseMagnet";
+        hat.init2();
+        hat.beginFollow(p3.topOfHead);
+        hat.initForGood();
+        p3.acquireAPowerup(hat);
+        EngineLoop.step(60);
+        Assert.True(p3.inverseMagnet && MainChar.someoneHasInverseMagnet);
+        EngineLoop.step(620);
+        Assert.False(p3.inverseMagnet);
+        Assert.False(MainChar.someoneHasInverseMagnet, "nobody holds the reverse magnet");
         Assert.Empty(EngineLoop.errors);
     }
 }

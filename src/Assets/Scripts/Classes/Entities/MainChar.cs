@@ -5919,7 +5919,7 @@ public class MainChar : PlatformingEntity
                             j--;
                         }
                     }
-                    if (j <= 0)
+                    if (j == PointsOrb.chars.Length)
                     {
                         someoneHasInverseMagnet = false;
                     }
