@@ -48,6 +48,13 @@ public class GoatTests
         p1.transform.position = coin.transform.position;
         EngineLoop.step(3);
         Assert.True(p1.points > pts, "a coin picked up");
+
+        // a coin thrown with no slowing (speed 0) flies on
+        PointsOrb c = Pooled.instantiate("Coin").GetComponent<PointsOrb>();
+        c.transform.position = new Vector3(300, -400, 140);
+        c.spawn(120, 0, 0, 0, null);
+        EngineLoop.step(10);
+        Assert.True(c.transform.position.x > 315, "flies on: " + c.transform.position.x);
         Assert.Empty(EngineLoop.errors);
     }
 }

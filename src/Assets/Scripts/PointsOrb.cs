@@ -60,7 +60,10 @@ public class PointsOrb : MonoBehaviour, IPoolable
         age++;
         isYoung = age < 60;
         Vector3 pos = transform.position;
-        v *= frict;
+        if (frict != 0)
+        {
+            v *= frict;
+        }
         MainChar magnet = MainChar.theOneWithTheMagnet;
         if (magnet != null && magnet != target)
         {
