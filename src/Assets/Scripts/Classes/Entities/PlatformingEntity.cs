@@ -78,10 +78,14 @@ public class PlatformingEntity : BasicEntity
     }
 
     // While its puppet is held the body's own frame work (LateUpdate, FixedUpdate) stops too, as a disabled
-    // behaviour's does; its puppet's updates and tweens stop in Puppet.
+    // behaviour's does, so the body is stopped here; its puppet's updates and tweens stop in Puppet.
     void onPuppetRun(bool running)
     {
         enabled = running;
+        if (!running && rig != null)
+        {
+            rig.velocity = Vector3.zero;
+        }
     }
 
     // Something under one of the feet, a few pixels down.
