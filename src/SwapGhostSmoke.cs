@@ -61,7 +61,7 @@ public class SwapGhostSmoke : CurseSmoke, ICollidable
 		{
 			this.touchers.Add(other.transform);
 		}
-		this.pup.WaitToDo(new Action(this.enterCollision2), 2, null, 0, true);
+		this.pup.WaitToDo(new Action(this.enterCollision2), 2, "enterCollision2", 0, true);
 	}
 
 	private void enterCollision2()

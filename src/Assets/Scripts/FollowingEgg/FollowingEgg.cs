@@ -70,7 +70,7 @@ public class FollowingEgg : BasicSimpleEntity, IPoolable
 		myDispenser.myIder.appear();
 		pup.Tween(transform, 0.1f, new Holoville.HOTween.TweenParms().Prop("localScale", new Vector3(1.8f, 1.8f, 1)).Ease(Holoville.HOTween.EaseType.EaseInQuart).Delay(0.5f).OnComplete(eggNormalSize), "grow"+inst);
 		//sine!
-		sinePhase = UnityEngine.Random.Range (0,1);
+		sinePhase = UnityEngine.Random.Range (0f,1f);
 		pup.SetUpdate(updateSine, "mainUpdate");
 		transform.parent = myDispenser.transform;
 		

@@ -65,7 +65,7 @@ public class TrappingBubble : BasicEntity{
 			transform.position = new Vector3(-10000,-10000,transform.position.z);
 		}
 	}
-	void Destroy(){
+	void OnDestroy(){
 		instance = null;
 	}
 

@@ -3841,7 +3841,7 @@ public class MainChar : PlatformingEntity
             isCloneOf.myClones.Remove(this);
         }
         ider.disappear();
-        Destroy(myDashLine);
+        Destroy(myDashLine.gameObject);
         Destroy(gameObject);
         if(myMiniRays != null && myMiniRays.enabled)
         {
@@ -6102,7 +6102,7 @@ public class MainChar : PlatformingEntity
         pos.z += 170;
         pos.y -= 20;
         go.transform.position = pos;
-        float f = .5f + pts / 100;
+        float f = .5f + pts / 100f;
         if (f > 2)
         {
             f = 2;
