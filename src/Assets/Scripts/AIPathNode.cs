@@ -83,7 +83,7 @@ public class AIPathNode : AIidentifier
     public static float distance(AIPathNode a, AIPathNode b)
     {
         graph();
-        if (a.index < 0 || b.index < 0 || a.index >= nodes.Count || nodes[a.index] != a || nodes[b.index] != b)
+        if (a.index < 0 || b.index < 0 || a.index >= nodes.Count || b.index >= nodes.Count || nodes[a.index] != a || nodes[b.index] != b)
         {
             return float.PositiveInfinity;
         }

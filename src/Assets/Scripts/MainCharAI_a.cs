@@ -63,8 +63,8 @@ public class MainCharAI : MainChar {
         }
 
 
-        dashSpeedAI *= 0.75f + difficulty / 3 * 0.25f;
-        totalSpd *= 0.75f + difficulty / 3 * 0.25f;
+        dashSpeedAI *= 0.75f + difficulty / 3f * 0.25f;
+        totalSpd *= 0.75f + difficulty / 3f * 0.25f;
         totDashCooldown = totDashCooldown * (1 + (3 - difficulty));
         pup.Listen("reconfigurePath", onReconfigurePath);
         base.Start();
@@ -275,7 +275,7 @@ public class MainCharAI : MainChar {
                     immediateDestination = transform.position;
                     onReconfigurePath();
                 }
-                immediateDestinationIsChar = immediateDestination == ultimateTarget.trans.position && ultimateTarget.type == "character";
+                immediateDestinationIsChar = ultimateTarget != null && immediateDestination == ultimateTarget.trans.position && ultimateTarget.type == "character";
                 if (immediateDestinationIsChar) {
                     MainChar ch = ultimateTarget.GetComponent<MainChar>();
                     immediateDestination += new Vector3(ch.vX * 6, ch.vY * 6);
@@ -408,7 +408,7 @@ public class MainCharAI : MainChar {
 
     private void aiDashControl()
     {
-        if (feintDash || overheatOnDash) {
+        if (feintDash || overheatOnDash || ultimateTarget == null) {
             return;
         }
 
@@ -833,7 +833,7 @@ public class MainCharAI : MainChar {
 
     private int compareNearestMostUseful(AIidentifier x, AIidentifier y)
     {
-        return (int)(findInterest(y) - findInterest(x));
+        return findInterest(y).CompareTo(findInterest(x));
     }
 
     protected override void onLand(Collision collisionInfo, Vector3 normal)
@@ -899,7 +899,9 @@ public class MainCharAI : MainChar {
         if (ultimateTarget != null && checkIfSeesItem(ultimateTarget.trans)) {
             tempDest = ultimateTarget.trans.position;                       
             dist = (myTrans.position - tempDest).magnitude;
-            myPath.length = dist;
+            if (myPath != null) {
+                myPath.length = dist;
+            }
             currentTarget = null;
         } else {
             if (myPath == null) {
@@ -980,7 +982,7 @@ public class MainCharAI : MainChar {
             if (allTheWayFinalPath.path.Count > 2) {
                 AIPathInCalc derivateOne = findAlternative(allTheWayFinalPath);
                 AIPathInCalc derivateTwo = findAlternative(allTheWayFinalPath);
-                AIPathInCalc derivateThree = findAlternative(derivateOne);
+                AIPathInCalc derivateThree = derivateOne != null ? findAlternative(derivateOne) : null;
                 ok.Add(allTheWayFinalPath);
                 ok.Add(derivateOne);
                 ok.Add(derivateTwo);
@@ -1452,6 +1454,8 @@ public class MainCharAI : MainChar {
                             if (dist <= 1) {
                                 nearbyPOIs.Add(o);
                             } else {
+                                ray.origin = o.trans.position;
+                                ray.direction = (Vector3)(-diff2.normalized);
                                 bool hit;
                                 if (MainChar.theOneWithTheGoat == this) {
                                     hit = Physics.Raycast(ray, dist, 262144+32768);
