@@ -56,6 +56,18 @@ public class AITests
         }
     }
 
+    // the points of interest but the goats are taken away
+    static void noGoals()
+    {
+        foreach (AIidentifier o in AIidentifier.shown.ToArray())
+        {
+            if (o.type != "character")
+            {
+                o.disappear();
+            }
+        }
+    }
+
     static float apart(MainChar a, MainChar b)
     {
         return (a.transform.position - b.transform.position).magnitude;
@@ -97,5 +109,42 @@ public class AITests
         Assert.InRange(reached, 1, 400);
         chase(0, 60, out slow);
         Assert.True(fast > slow + 30, "difficulty 3 came " + fast + " nearer in 60 frames, difficulty 0 " + slow);
+    }
+
+    // a CPU goat with nowhere to go moves away from a goat beside it that it sees, and only from one it sees, and
+    // goes for a power box that appears; a path node gone is out of the path graph
+    [Fact]
+    public void aCpuGoatWithNoGoalShunsOnlyGoatsItSeesAndTakesANewBoxAndAGoneNodeIsOutOfTheGraph()
+    {
+        MainChar human, cpu;
+        begin(3, out human, out cpu);
+        noGoals();
+        human.transform.position = new Vector3(300, -675, 0);
+        cpu.transform.position = new Vector3(500, -675, 0);
+        EngineLoop.step(60);
+        Assert.True(cpu.transform.position.x > 560, "at " + cpu.transform.position);
+
+        // the goat on the ledge above it is out of its sight: it stays
+        human.transform.position = new Vector3(300, -305, 0);
+        cpu.transform.position = new Vector3(400, -675, 0);
+        EngineLoop.step(60);
+        Assert.True(cpu.transform.position.x < 410, "at " + cpu.transform.position);
+        Assert.Empty(EngineLoop.errors);
+
+        // a power box appears in its sight as it begins: it goes for it
+        begin(3, out human, out cpu);
+        noGoals();
+        human.transform.position = new Vector3(100, -675, 0);
+        cpu.transform.position = new Vector3(500, -675, 0);
+        EngineLoop.step(30);
+        Pooled.instantiate("PowerBox").transform.position = new Vector3(800, -640, 0);
+        EngineLoop.step(30);
+        Assert.True(cpu.transform.position.x > 700, "at " + cpu.transform.position);
+        Assert.Empty(EngineLoop.errors);
+
+        // the last path node goes (as a broken block's does): no way leads to it any more
+        AIPathNode first = GameObject.Find("pathNode0").GetComponent<AIPathNode>(), last = GameObject.Find("orbNode").GetComponent<AIPathNode>();
+        last.destroyMe();
+        Assert.Equal(float.PositiveInfinity, AIPathNode.distance(first, last));
     }
 }
