@@ -114,6 +114,7 @@ public class DebriefTests
         }
         Assert.Empty(EngineLoop.errors);
     }
+
     // Explosive Goat without head hunting, the match forced to an end for player 2: the point is player 2's, and
     // the final debrief's columns (star sockets hidden in this mode) show without error.
     [Fact]

@@ -134,6 +134,7 @@ public class JoinTests
         Assert.Equal(scene, Application.loadedLevelName);
         Assert.Empty(EngineLoop.errors);
     }
+
     // A level whose saved state hides it is left out of the carousel: the complement's level names are the
     // shown levels, those of the items it made.
     [Fact]

@@ -61,13 +61,10 @@ public class DebriefColumn : MonoBehaviour {
 		while(i-- > 0) {
 			Vector3 pos = slots[i].localPosition;
 			pos.z = -3000;
-			if(FPI.sessionStats.currentMode != "Explosive Goat") {
-				if(slots[i].name == ("starSockets" + FPI.sessionStats.numMatchesToWin)) {
+			if(slots[i].name == ("starSockets" + FPI.sessionStats.numMatchesToWin)) {
+				if(FPI.sessionStats.currentMode != "Explosive Goat") {
 					pos.z = slotZ;
-					slot = slots[i];
 				}
-			}
-			else if(slots[i].name == ("starSockets" + FPI.sessionStats.numMatchesToWin)) {
 				slot = slots[i];
 			}
 			slots[i].localPosition = pos;

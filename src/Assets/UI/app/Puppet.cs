@@ -253,16 +253,7 @@ public class Puppet : MonoBehaviour
     {
         suspend(updates, null, false);
         suspend(waits, null, false);
-        foreach (Tweener t in heldTweens)
-        {
-            t.Play();
-        }
-        heldTweens.Clear();
-        if (!wasRunning)
-        {
-            wasRunning = true;
-            onRunChange(true);
-        }
+        holdTweens(true);
     }
 
     // Drops every update, wait and tween of this puppet.
