@@ -1,4 +1,4 @@
-// The pieces of each level that act on the goats (issue 14), added to the generic level under the level's name: blank
+// The pieces of each level that act on the goats, added to the generic level under the level's name: blank
 // placeholders with the components and children their code looks up, away from the spawn points (floor y -690 top,
 // walls' faces at x 40 and 1240). Also the pooled prefabs they make, and the goats' collector's mediator (the goat).
 using System.Collections.Generic;

@@ -83,7 +83,7 @@ public class DebriefTests
         Assert.Equal(2, UIToto.points[0].Count);
         Assert.True(FPI.last);
         Assert.True(shown("pop_Winner") && shown("coloredBG1"), "player 1 is crowned");
-        // the free version nags before the end (J25), and its close ends the debrief as Start does
+        // the free version nags before the end, and its close ends the debrief as Start does
         EngineLoop.step(600);
         press("A", 2);
         EngineLoop.step(100);

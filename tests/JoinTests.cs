@@ -65,7 +65,7 @@ public class JoinTests
         Assert.Matches(@"\n10\d\d: goats P4 \(\d+,-?\d+\) 0pts \| P1 ", r.output);
     }
 
-    // J5: Start with nobody in does nothing; a pad joins its room and leaves it again by the same button; a
+    // Start with nobody in does nothing; a pad joins its room and leaves it again by the same button; a
     // CPU joins from another room's CPU button; Start goes on with the human on pad 1 and the CPU on a free pad.
     [Fact]
     public void padsJoinAndLeaveTheRoomsAndStartNeedsAHuman()
@@ -96,7 +96,7 @@ public class JoinTests
         Assert.Empty(EngineLoop.errors);
     }
 
-    // J6: four humans; the mode button goes to the next mode that four can play (Team Goat); the goats'
+    // Four humans; the mode button goes to the next mode that four can play (Team Goat); the goats'
     // sides make the teams (two left, two right: good); Start on the unpaid game asks to buy instead.
     [Fact]
     public void teamGoatMakesTeamsByTheSidesAndTheUnpaidGameAsksToBuyIt()
@@ -115,7 +115,7 @@ public class JoinTests
         Assert.Empty(EngineLoop.errors);
     }
 
-    // J7: the carousel turns right twice from Toto Temple to the locked Mini Miney Moles: Start on the unpaid
+    // The carousel turns right twice from Toto Temple to the locked Mini Miney Moles: Start on the unpaid
     // game shows buyLevel and loads nothing.
     [Fact]
     public void aLockedLevelOnTheUnpaidGameAsksToBuyIt()

@@ -149,7 +149,7 @@ public class MenuTests
         Assert.Empty(EngineLoop.errors);
     }
 
-    // The join and level select screens (another job's) run FPI.fuckoff each frame; it is started here.
+    // The join and level select screens run FPI.fuckoff each frame; it is started here.
     [Fact]
     public void holdingYR1AAndMenuTogetherShowsTheLockedLevels()
     {
