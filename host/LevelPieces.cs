@@ -14,8 +14,7 @@ public static class LevelPieces
             System.Action level = EngineLoop.scenes[n];
             if (level != null && n.StartsWith("level_"))
             {
-                string name = n;
-                EngineLoop.scenes[n] = delegate { EngineLoop.build(delegate { level(); pieces(name); }); };
+                EngineLoop.scenes[n] = delegate { EngineLoop.build(delegate { level(); pieces(n); }); };
             }
         }
         foreach (string path in new string[] { "MainChars/MainChar", "MainChars/AI Char" })

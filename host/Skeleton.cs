@@ -118,7 +118,7 @@ public static class Skeleton
         timeline(byName["pop_finish"], "CamShake", 20);
         timeline(byName["pop_Winner"], "CamShake", 20);
         bind(byName["sc_AdjustScreen"], InputType.Confirm, "endAdjustment");
-        foreach (string mode in new string[] { "Goat Chase", "Team Goat", "Explosive Goat", "Collector" })
+        foreach (string mode in JoinSkeleton.modes)
         {
             bind(byName["sc_tuto_" + mode], InputType.Confirm, "closeMe");
         }
