@@ -500,10 +500,10 @@ public class MainCharAI : MainChar {
 
         bool thougTheBox = false;
         if (!isPowerGhost) {
-            if (Physics.Raycast(new Ray(transform.position, difference.normalized), out hit, dist + 10f, 32768)) {
+            if (Physics.Raycast(new Ray(transform.position, difference.normalized), out hit, dist + 10f, AIPathNode.groundMask)) {
                 string hitName = hit.transform.name;
                 if (hitName == "PowerBox(Clone)" || hitName == "PowerBoxBomb(Clone)" || hitName == "supportingToto" || hitName == "geyserCenter" || hitName == "geyser") {
-                    if (Physics.Raycast(new Ray(transform.position, -hit.normal), out hit, dist + 10f, 32768) && hit.transform.name == hitName) {                    
+                    if (Physics.Raycast(new Ray(transform.position, -hit.normal), out hit, dist + 10f, AIPathNode.groundMask) && hit.transform.name == hitName) {                    
                         targetDash = (Vector2)hit.point;
                         return true;
                     }
@@ -1146,9 +1146,9 @@ public class MainCharAI : MainChar {
         RaycastHit hit = new RaycastHit();
         
         if (MainChar.theOneWithTheGoat == this) {
-            Physics.Raycast(ray, out hit, difference.magnitude, 262144 + 32768);
+            Physics.Raycast(ray, out hit, difference.magnitude, AIPathNode.goatBlockMask + AIPathNode.groundMask);
         } else {
-            Physics.Raycast(ray, out hit, difference.magnitude, 32768);
+            Physics.Raycast(ray, out hit, difference.magnitude, AIPathNode.groundMask);
 
         }
         return hit.normal == Vector3.zero || hit.transform == trans;
@@ -1167,9 +1167,9 @@ public class MainCharAI : MainChar {
         bool been;
         float radius = sphereCol.radius * curSize;
         if (MainChar.theOneWithTheGoat == this) {
-            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, 262144 + 32768);
+            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, AIPathNode.goatBlockMask + AIPathNode.groundMask);
         } else {
-            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, 32768);
+            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, AIPathNode.groundMask);
 
         }
         if (!been) {
@@ -1198,9 +1198,9 @@ public class MainCharAI : MainChar {
         bool been;
         float radius = sphereCol.radius * curSize * 0.8f;
         if (MainChar.theOneWithTheGoat == this) {
-            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, 262144+32768);
+            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, AIPathNode.goatBlockMask + AIPathNode.groundMask);
         } else {
-            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, 32768);
+            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, AIPathNode.groundMask);
 
         }
         if (!been) {
@@ -1301,9 +1301,9 @@ public class MainCharAI : MainChar {
                         ray.direction = (Vector3)(-diff.normalized);
                         bool hmm;
                         if (MainChar.theOneWithTheGoat == this) {
-                            hmm = Physics.Raycast(ray, dist, 262144+32768);
+                            hmm = Physics.Raycast(ray, dist, AIPathNode.goatBlockMask + AIPathNode.groundMask);
                         } else {
-                            hmm = Physics.Raycast(ray, dist, 32768);
+                            hmm = Physics.Raycast(ray, dist, AIPathNode.groundMask);
                         }
                         if (hmm) {
                             node.interest *= 0.75f;
@@ -1395,9 +1395,9 @@ public class MainCharAI : MainChar {
                             ray.direction = (Vector3)(-diff2.normalized);
                             bool hit3;
                             if (MainChar.theOneWithTheGoat == this) {
-                                hit3 = Physics.Raycast(ray, ((Vector3)(diff2)).magnitude, 262144+32768);
+                                hit3 = Physics.Raycast(ray, ((Vector3)(diff2)).magnitude, AIPathNode.goatBlockMask + AIPathNode.groundMask);
                             }else {
-                                hit3 = Physics.Raycast(ray, ((Vector3)(diff2)).magnitude, 32768);
+                                hit3 = Physics.Raycast(ray, ((Vector3)(diff2)).magnitude, AIPathNode.groundMask);
                             }
                             if (!hit3) {
                                 noObstacle = true;
@@ -1458,9 +1458,9 @@ public class MainCharAI : MainChar {
                                 ray.direction = (Vector3)(-diff2.normalized);
                                 bool hit;
                                 if (MainChar.theOneWithTheGoat == this) {
-                                    hit = Physics.Raycast(ray, dist, 262144+32768);
+                                    hit = Physics.Raycast(ray, dist, AIPathNode.goatBlockMask + AIPathNode.groundMask);
                                 } else {
-                                    hit = Physics.Raycast(ray, dist, 32768);
+                                    hit = Physics.Raycast(ray, dist, AIPathNode.groundMask);
                                 }
                                 if (!hit) {
                                     nearbyPOIs.Add(o);
