@@ -1088,9 +1088,9 @@ public class MainCharAI : MainChar {
     private void findPathFromPath(AIPathInCalc evaluatedPath)
     {
         AIidentifier start = evaluatedPath.path[evaluatedPath.path.Count - 1].link.node;
-        int ider = 25;
+        int stepsLeft = 25;
         AIPathNodeInfoInCalc bestBranch = null;
-        while (start != ultimateTargetNode && start != ultimateTarget && ider-- > 0) {
+        while (start != ultimateTargetNode && start != ultimateTarget && stepsLeft-- > 0) {
             bestBranch = start.getBestNode(ultimateTargetNode, evaluatedPath, ultimateTarget, myGoat != null, isTheOneKnocking, MainChar.theOneWithTheGoat == this);
             if (bestBranch == null) {
                 evaluatedPath.finishesRight = false;
@@ -1299,13 +1299,13 @@ public class MainCharAI : MainChar {
                         }
                         ray.origin = o.trans.position;
                         ray.direction = (Vector3)(-diff.normalized);
-                        bool hmm;
+                        bool blocked;
                         if (MainChar.theOneWithTheGoat == this) {
-                            hmm = Physics.Raycast(ray, dist, AIPathNode.goatBlockMask + AIPathNode.groundMask);
+                            blocked = Physics.Raycast(ray, dist, AIPathNode.goatBlockMask + AIPathNode.groundMask);
                         } else {
-                            hmm = Physics.Raycast(ray, dist, AIPathNode.groundMask);
+                            blocked = Physics.Raycast(ray, dist, AIPathNode.groundMask);
                         }
-                        if (hmm) {
+                        if (blocked) {
                             node.interest *= 0.75f;
                         }
                     } else {
@@ -1524,10 +1524,10 @@ public class MainCharAI : MainChar {
 
     private Vector2 closestPointOnLine(Vector2 vA, Vector2 vB, Vector2 vPoint) {
         var vVector1 = vPoint - vA;
-        var closestPoint = (vB - vA).normalized;
+        var lineDirection = (vB - vA).normalized;
 
         var d = Vector2.Distance(vA, vB);
-        var t = Vector2.Dot(closestPoint, vVector1);
+        var t = Vector2.Dot(lineDirection, vVector1);
 
         // Check to see if it’s beyond the beginning of the line
         if (t <= 0)
@@ -1538,7 +1538,7 @@ public class MainCharAI : MainChar {
             return vB;
 
         // Get the point along the line segment
-        var vVector2 = closestPoint * t;
+        var vVector2 = lineDirection * t;
         return vA + vVector2;
     }
 

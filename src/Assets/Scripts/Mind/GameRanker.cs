@@ -72,10 +72,10 @@ public class GameRanker : MonoBehaviour {
 		MainChar[] b;
 		GameObject gObj = transform.FindChild("ingameRanking" + (a+1)).gameObject;
 		if (mainChars.TryGetValue(a, out b)) {
-			List<MainChar> ll = new List<MainChar>(b);
-			ll.Add(player);
-			ll.Sort(compareChars);
-			mainChars[a] = ll.ToArray();
+			List<MainChar> teamChars = new List<MainChar>(b);
+			teamChars.Add(player);
+			teamChars.Sort(compareChars);
+			mainChars[a] = teamChars.ToArray();
 		} else {
 			mainChars.Add(a, new MainChar[]{player});
 		}
@@ -93,9 +93,9 @@ public class GameRanker : MonoBehaviour {
 			gObj.GetComponent<tk2dSprite>().SetSprite("ranking" + n+(FPI.sessionStats.computerBinds.Contains(Array.IndexOf(FPI.sessionStats.playerBind,n)+1)?"_cpu":string.Empty));
 		}
 		
-		List<MainChar> zz = new List<MainChar>(PointsOrb.chars);
-		zz.Add(player);
-		PointsOrb.chars = zz.ToArray();
+		List<MainChar> orbChars = new List<MainChar>(PointsOrb.chars);
+		orbChars.Add(player);
+		PointsOrb.chars = orbChars.ToArray();
 	}
 	
 	private void addPlayerToAvatar(GameObject avatar, int p) {
@@ -169,7 +169,7 @@ public class GameRanker : MonoBehaviour {
 		
 		float best = 0;
 		
-		int iterationsNumber = 0;
+		int scoreSum = 0;
 		
 		int i = ranks.Length;
 		float gap = targetScore - bestScore;
@@ -202,7 +202,7 @@ public class GameRanker : MonoBehaviour {
 				}
 			}
 			best = Mathf.Max(best, (float)allScore);
-			iterationsNumber += allScore;
+			scoreSum += allScore;
 			
 			if(comebackFlash){
 				float dif = (allScore - (targetScore-500))/500f;
@@ -233,7 +233,7 @@ public class GameRanker : MonoBehaviour {
 			}
 		}
 		
-		iterationsNumber = iterationsNumber / mainChars.Count;
+		scoreSum = scoreSum / mainChars.Count;
 		timeline.clipTopRight = new Vector2(Mathf.Min(best, targetScore) / targetScore, 1);
 		if (timeline2 != null) {
 			timeline2.clipTopRight = new Vector2(Mathf.Min(best, targetScore) / targetScore, 0.5f);
@@ -244,7 +244,7 @@ public class GameRanker : MonoBehaviour {
 		pos.x = timeline.renderer.bounds.max.x - 1.5f;
 		edge.position = pos;
 		
-		avgScore = iterationsNumber;
+		avgScore = scoreSum;
 		bestScore = (int)best;
 		pts.text = UI.spacify((int) Mathf.Min(best, targetScore));
 		if (best == 0) {
