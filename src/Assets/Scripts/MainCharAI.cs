@@ -425,7 +425,7 @@ public class MainCharAI : MainChar {
 
 
         if (DASH && !feintDash) {
-            Vector2 tempMD = ((Vector2)targetDash  - (Vector2)transform.position).normalized;
+            Vector2 tempMD = (targetDash - (Vector2)transform.position).normalized;
             tempMD.x = Mathf.Round(tempMD.x);
             tempMD.y = Mathf.Round(tempMD.y);
             if (tempMD == dashDirTo && dashing) {
@@ -454,7 +454,7 @@ public class MainCharAI : MainChar {
             }
                 
         } else if (!followingUltimate) {
-            if ((((Vector2)targetDash) - (Vector2)(transform.position)).sqrMagnitude < 30 * 30) {
+            if ((targetDash - (Vector2)(transform.position)).sqrMagnitude < 30 * 30) {
                 if (dashing) {
                     vY = 6;
                     vX = 0;
@@ -841,7 +841,6 @@ public class MainCharAI : MainChar {
         if (!canCol) {
             return;
         }
-        bool wasDashing = dashing;
         base.onLand(collisionInfo, normal);
        
             if (stunned) {
@@ -862,7 +861,6 @@ public class MainCharAI : MainChar {
         if (!canCol) {
             return;
         }
-        bool wasDashing = dashing;
         base.onCeiling(collisionInfo, normal);
         vY = Mathf.Min(0f, vY);
         if (dashing2) {
@@ -875,7 +873,6 @@ public class MainCharAI : MainChar {
         if (!canCol) {
             return;
         }
-        bool wasDashing = dashing;
         base.onWall(collisionInfo, normal);
         if (normal.x > 0) {
             vX = Mathf.Max(0f, vX);
@@ -1395,13 +1392,12 @@ public class MainCharAI : MainChar {
                             ray.direction = (Vector3)(-diff2.normalized);
                             bool hit3;
                             if (MainChar.theOneWithTheGoat == this) {
-                                hit3 = Physics.Raycast(ray, ((Vector3)(diff2)).magnitude, AIPathNode.goatBlockMask + AIPathNode.groundMask);
+                                hit3 = Physics.Raycast(ray, diff2.magnitude, AIPathNode.goatBlockMask + AIPathNode.groundMask);
                             }else {
-                                hit3 = Physics.Raycast(ray, ((Vector3)(diff2)).magnitude, AIPathNode.groundMask);
+                                hit3 = Physics.Raycast(ray, diff2.magnitude, AIPathNode.groundMask);
                             }
                             if (!hit3) {
                                 noObstacle = true;
-                                float prevI = myInterest;
                                 myInterest = myInterest * 0.8f + myInterest / dist * 10;
                                 nearbyPOIs.Add(o);
                                 
@@ -1553,13 +1549,8 @@ public class MainCharAI : MainChar {
         myTrans.rotation = Quaternion.Euler(angles);
         if (!stunned && canControl) {
             direction = new Vector2(vX, vY);
-            float acX, acY;
-
-            acX = direction.normalized.x;
-            acY = direction.normalized.y;
-
-            xN = acX;
-            yN = acY;
+            xN = direction.normalized.x;
+            yN = direction.normalized.y;
 
             if (xN != 0) {
                 if (xN > 0) {

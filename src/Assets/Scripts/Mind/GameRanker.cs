@@ -201,7 +201,7 @@ public class GameRanker : MonoBehaviour {
 					mCharL[0].myStats.comeback += (diff*0.75f + hdif*0.0015f*diff*0.25f)*0.001f;
 				}
 			}
-			best = Mathf.Max(best, (float)allScore);
+			best = Mathf.Max(best, allScore);
 			scoreSum += allScore;
 			
 			if(comebackFlash){
