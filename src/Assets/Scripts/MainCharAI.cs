@@ -425,7 +425,7 @@ public class MainCharAI : MainChar {
 
 
         if (DASH && !feintDash) {
-            Vector2 tempMD = ((Vector2)targetDash  - (Vector2)transform.position).normalized;
+            Vector2 tempMD = (targetDash - (Vector2)transform.position).normalized;
             tempMD.x = Mathf.Round(tempMD.x);
             tempMD.y = Mathf.Round(tempMD.y);
             if (tempMD == dashDirTo && dashing) {
@@ -454,7 +454,7 @@ public class MainCharAI : MainChar {
             }
                 
         } else if (!followingUltimate) {
-            if ((((Vector2)targetDash) - (Vector2)(transform.position)).sqrMagnitude < 30 * 30) {
+            if ((targetDash - (Vector2)(transform.position)).sqrMagnitude < 30 * 30) {
                 if (dashing) {
                     vY = 6;
                     vX = 0;
@@ -500,10 +500,10 @@ public class MainCharAI : MainChar {
 
         bool thougTheBox = false;
         if (!isPowerGhost) {
-            if (Physics.Raycast(new Ray(transform.position, difference.normalized), out hit, dist + 10f, 32768)) {
+            if (Physics.Raycast(new Ray(transform.position, difference.normalized), out hit, dist + 10f, AIPathNode.groundMask)) {
                 string hitName = hit.transform.name;
                 if (hitName == "PowerBox(Clone)" || hitName == "PowerBoxBomb(Clone)" || hitName == "supportingToto" || hitName == "geyserCenter" || hitName == "geyser") {
-                    if (Physics.Raycast(new Ray(transform.position, -hit.normal), out hit, dist + 10f, 32768) && hit.transform.name == hitName) {                    
+                    if (Physics.Raycast(new Ray(transform.position, -hit.normal), out hit, dist + 10f, AIPathNode.groundMask) && hit.transform.name == hitName) {                    
                         targetDash = (Vector2)hit.point;
                         return true;
                     }
@@ -841,7 +841,6 @@ public class MainCharAI : MainChar {
         if (!canCol) {
             return;
         }
-        bool wasDashing = dashing;
         base.onLand(collisionInfo, normal);
        
             if (stunned) {
@@ -862,7 +861,6 @@ public class MainCharAI : MainChar {
         if (!canCol) {
             return;
         }
-        bool wasDashing = dashing;
         base.onCeiling(collisionInfo, normal);
         vY = Mathf.Min(0f, vY);
         if (dashing2) {
@@ -875,7 +873,6 @@ public class MainCharAI : MainChar {
         if (!canCol) {
             return;
         }
-        bool wasDashing = dashing;
         base.onWall(collisionInfo, normal);
         if (normal.x > 0) {
             vX = Mathf.Max(0f, vX);
@@ -1088,9 +1085,9 @@ public class MainCharAI : MainChar {
     private void findPathFromPath(AIPathInCalc evaluatedPath)
     {
         AIidentifier start = evaluatedPath.path[evaluatedPath.path.Count - 1].link.node;
-        int ider = 25;
+        int stepsLeft = 25;
         AIPathNodeInfoInCalc bestBranch = null;
-        while (start != ultimateTargetNode && start != ultimateTarget && ider-- > 0) {
+        while (start != ultimateTargetNode && start != ultimateTarget && stepsLeft-- > 0) {
             bestBranch = start.getBestNode(ultimateTargetNode, evaluatedPath, ultimateTarget, myGoat != null, isTheOneKnocking, MainChar.theOneWithTheGoat == this);
             if (bestBranch == null) {
                 evaluatedPath.finishesRight = false;
@@ -1146,9 +1143,9 @@ public class MainCharAI : MainChar {
         RaycastHit hit = new RaycastHit();
         
         if (MainChar.theOneWithTheGoat == this) {
-            Physics.Raycast(ray, out hit, difference.magnitude, 262144 + 32768);
+            Physics.Raycast(ray, out hit, difference.magnitude, AIPathNode.goatBlockMask + AIPathNode.groundMask);
         } else {
-            Physics.Raycast(ray, out hit, difference.magnitude, 32768);
+            Physics.Raycast(ray, out hit, difference.magnitude, AIPathNode.groundMask);
 
         }
         return hit.normal == Vector3.zero || hit.transform == trans;
@@ -1167,9 +1164,9 @@ public class MainCharAI : MainChar {
         bool been;
         float radius = sphereCol.radius * curSize;
         if (MainChar.theOneWithTheGoat == this) {
-            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, 262144 + 32768);
+            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, AIPathNode.goatBlockMask + AIPathNode.groundMask);
         } else {
-            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, 32768);
+            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, AIPathNode.groundMask);
 
         }
         if (!been) {
@@ -1198,9 +1195,9 @@ public class MainCharAI : MainChar {
         bool been;
         float radius = sphereCol.radius * curSize * 0.8f;
         if (MainChar.theOneWithTheGoat == this) {
-            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, 262144+32768);
+            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, AIPathNode.goatBlockMask + AIPathNode.groundMask);
         } else {
-            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, 32768);
+            been = Physics.SphereCast(ray, radius, out hit, difference.magnitude - radius * 0.50f, AIPathNode.groundMask);
 
         }
         if (!been) {
@@ -1299,13 +1296,13 @@ public class MainCharAI : MainChar {
                         }
                         ray.origin = o.trans.position;
                         ray.direction = (Vector3)(-diff.normalized);
-                        bool hmm;
+                        bool blocked;
                         if (MainChar.theOneWithTheGoat == this) {
-                            hmm = Physics.Raycast(ray, dist, 262144+32768);
+                            blocked = Physics.Raycast(ray, dist, AIPathNode.goatBlockMask + AIPathNode.groundMask);
                         } else {
-                            hmm = Physics.Raycast(ray, dist, 32768);
+                            blocked = Physics.Raycast(ray, dist, AIPathNode.groundMask);
                         }
-                        if (hmm) {
+                        if (blocked) {
                             node.interest *= 0.75f;
                         }
                     } else {
@@ -1395,13 +1392,12 @@ public class MainCharAI : MainChar {
                             ray.direction = (Vector3)(-diff2.normalized);
                             bool hit3;
                             if (MainChar.theOneWithTheGoat == this) {
-                                hit3 = Physics.Raycast(ray, ((Vector3)(diff2)).magnitude, 262144+32768);
+                                hit3 = Physics.Raycast(ray, diff2.magnitude, AIPathNode.goatBlockMask + AIPathNode.groundMask);
                             }else {
-                                hit3 = Physics.Raycast(ray, ((Vector3)(diff2)).magnitude, 32768);
+                                hit3 = Physics.Raycast(ray, diff2.magnitude, AIPathNode.groundMask);
                             }
                             if (!hit3) {
                                 noObstacle = true;
-                                float prevI = myInterest;
                                 myInterest = myInterest * 0.8f + myInterest / dist * 10;
                                 nearbyPOIs.Add(o);
                                 
@@ -1458,9 +1454,9 @@ public class MainCharAI : MainChar {
                                 ray.direction = (Vector3)(-diff2.normalized);
                                 bool hit;
                                 if (MainChar.theOneWithTheGoat == this) {
-                                    hit = Physics.Raycast(ray, dist, 262144+32768);
+                                    hit = Physics.Raycast(ray, dist, AIPathNode.goatBlockMask + AIPathNode.groundMask);
                                 } else {
-                                    hit = Physics.Raycast(ray, dist, 32768);
+                                    hit = Physics.Raycast(ray, dist, AIPathNode.groundMask);
                                 }
                                 if (!hit) {
                                     nearbyPOIs.Add(o);
@@ -1524,10 +1520,10 @@ public class MainCharAI : MainChar {
 
     private Vector2 closestPointOnLine(Vector2 vA, Vector2 vB, Vector2 vPoint) {
         var vVector1 = vPoint - vA;
-        var closestPoint = (vB - vA).normalized;
+        var lineDirection = (vB - vA).normalized;
 
         var d = Vector2.Distance(vA, vB);
-        var t = Vector2.Dot(closestPoint, vVector1);
+        var t = Vector2.Dot(lineDirection, vVector1);
 
         // Check to see if it’s beyond the beginning of the line
         if (t <= 0)
@@ -1538,7 +1534,7 @@ public class MainCharAI : MainChar {
             return vB;
 
         // Get the point along the line segment
-        var vVector2 = closestPoint * t;
+        var vVector2 = lineDirection * t;
         return vA + vVector2;
     }
 
@@ -1553,13 +1549,8 @@ public class MainCharAI : MainChar {
         myTrans.rotation = Quaternion.Euler(angles);
         if (!stunned && canControl) {
             direction = new Vector2(vX, vY);
-            float acX, acY;
-
-            acX = direction.normalized.x;
-            acY = direction.normalized.y;
-
-            xN = acX;
-            yN = acY;
+            xN = direction.normalized.x;
+            yN = direction.normalized.y;
 
             if (xN != 0) {
                 if (xN > 0) {
