@@ -36,13 +36,12 @@ public class Shadow : MonoBehaviour {
 		myTrans = transform;
 		sprite = GetComponent<tk2dSprite>();
 		sprite.spriteId = sprite.GetSpriteIdByName(graph);
-		Bounds olbBounds = toFol.renderer.bounds;
-		Vector3 olbExtents = olbBounds.extents;
-		Vector3 myBounds = renderer.bounds.extents;
-		Vector3 centtt = olbBounds.center;
-		diff = centtt - toFol.position;
+		Bounds objBounds = toFol.renderer.bounds;
+		Vector3 objExtents = objBounds.extents;
+		Vector3 myExtents = renderer.bounds.extents;
+		diff = objBounds.center - toFol.position;
 
-		Vector3 scale = new Vector3(olbExtents.x/myBounds.x + 0.4f , olbExtents.y/myBounds.y + 0.4f, 1);
+		Vector3 scale = new Vector3(objExtents.x/myExtents.x + 0.4f , objExtents.y/myExtents.y + 0.4f, 1);
 		sprite.scale = scale;
 		toFol.rotation = rot;
 		update();
