@@ -6,11 +6,11 @@ using System;
 
     public class ActiveEvent : EventArgs
     {
-        public ActiveState str;
+        public ActiveState state;
 
-        public ActiveEvent(ActiveState str)
+        public ActiveEvent(ActiveState state)
         {
-            this.str = str;
+            this.state = state;
         }
     }
 
