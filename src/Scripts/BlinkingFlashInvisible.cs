@@ -47,7 +47,7 @@ public class BlinkingFlashInvisible : MonoBehaviour
 
 		if (sprite == null)
 		{
-			sprites = GetComponentsInChildren<tk2dBaseSprite>().Where(a => a.name != "shadow").Select(a => a).ToArray();
+			sprites = GetComponentsInChildren<tk2dBaseSprite>().Where(a => a.name != "shadow").ToArray();
 			
 			if (puppet == null)
 			{
