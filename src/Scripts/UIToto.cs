@@ -117,8 +117,8 @@ public class UIToto : MonoBehaviour
             {
                 Vector3 posV = transform.position;
                 float d = distribute;
-                float wiW = d * numSelected;
-                float beg = (wiW - d) * 0.5f;
+                float width = d * numSelected;
+                float beg = (width - d) * 0.5f;
                 if (FPI.sessionStats.currentMode == "Team Goat")
                 {
                     int team = -1;
