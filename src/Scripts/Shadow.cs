@@ -9,11 +9,11 @@ public class Shadow : MonoBehaviour {
 
 	private Vector3 diff;
 	public static Vector3 shadowDistNormal = new Vector2(13,-13)*2;
-	public static Vector3 shadowDist = new Vector2(13,-13)*2;
+	public static Vector3 shadowDist = shadowDistNormal;
 	public static Vector3 shadowDistLava = new Vector2(0,30)*2;
 
 	public static float opacityNormal = 0.2745f;
-	public static float opacity = 0.2745f;
+	public static float opacity = opacityNormal;
 	public static float opacityLava = 0.35f;
 
 	public string graph;
