@@ -9,11 +9,11 @@ public class Shadow : MonoBehaviour {
 
 	private Vector3 diff;
 	public static Vector3 shadowDistNormal = new Vector2(13,-13)*2;
-	public static Vector3 shadowDist = new Vector2(13,-13)*2;
+	public static Vector3 shadowDist = shadowDistNormal;
 	public static Vector3 shadowDistLava = new Vector2(0,30)*2;
 
 	public static float opacityNormal = 0.2745f;
-	public static float opacity = 0.2745f;
+	public static float opacity = opacityNormal;
 	public static float opacityLava = 0.35f;
 
 	public string graph;
@@ -36,13 +36,12 @@ public class Shadow : MonoBehaviour {
 		myTrans = transform;
 		sprite = GetComponent<tk2dSprite>();
 		sprite.spriteId = sprite.GetSpriteIdByName(graph);
-		Bounds olbBounds = toFol.renderer.bounds;
-		Vector3 olbExtents = olbBounds.extents;
-		Vector3 myBounds = renderer.bounds.extents;
-		Vector3 centtt = olbBounds.center;
-		diff = centtt - toFol.position;
+		Bounds objBounds = toFol.renderer.bounds;
+		Vector3 objExtents = objBounds.extents;
+		Vector3 myExtents = renderer.bounds.extents;
+		diff = objBounds.center - toFol.position;
 
-		Vector3 scale = new Vector3(olbExtents.x/myBounds.x + 0.4f , olbExtents.y/myBounds.y + 0.4f, 1);
+		Vector3 scale = new Vector3(objExtents.x/myExtents.x + 0.4f , objExtents.y/myExtents.y + 0.4f, 1);
 		sprite.scale = scale;
 		toFol.rotation = rot;
 		update();
