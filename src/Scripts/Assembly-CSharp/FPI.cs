@@ -1328,7 +1328,7 @@ public class FPI
         AudioController.PauseMusic(0);
         Master.caller.Call("transitBeginExit");
         Master.caller.Call("flashMyAwesomeSelectedThumb");
-        AudioObject toBePlayed = AudioController.Play("Percussion_Stinger");
+        AudioController.Play("Percussion_Stinger");
         PuppetMaster.WaitToDo(delegate
         {
             beginGameplay(page);
@@ -1860,7 +1860,6 @@ public class FPI
         }
         float heightFromMedal = (comparedScore / comparedMedalScore) * comparedMedalHeight;
         heightVal = Mathf.Min(medalHeights[Mathf.Max(currentStep, 0)] + heightFromMedal, medalHeights[4]+20);
-        Vector3 pos = section.transform.position;
         PuppetMaster.WaitToDo(delegate()
         {
             section.GetComponentInChildren<ShakerPuppet>().shake(-1, 0, 0, 10, 0.8f);
@@ -2139,7 +2138,6 @@ public class FPI
         foreach (KeyValuePair<MainChar, int> kvp in points)
         {
             DebriefColumn section = UIToto.totos[kvp.Key.mpmyPlayer - 1].column;
-            Vector3 pos = section.transform.position;
             float toHeight = -790 + ((float)(kvp.Value - worstScore) / (bestScore - worstScore)) * (1100 - 790);
             if (FPI.sessionStats.currentMode == "Explosive Goat")
             {
@@ -2420,7 +2418,6 @@ public class FPI
 
     public static void OnBigWinner(int myIndex)
     {
-        float startX = UIToto.totos[myIndex].transform.position.x;
     }
 
     internal void showGo()
@@ -2758,7 +2755,6 @@ public class FPI
     {
         PlayerStats ps = sessionStats.playerStats[player - 1];
         PlayerStats ps2 = sessionStats.playerStats[player2 - 1];
-        int totalPlayers = players.Count;
         int iterator = medals.Length;
         while (iterator-- > 0)
         {

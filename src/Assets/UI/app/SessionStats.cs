@@ -68,14 +68,13 @@ public class SessionStats {
         int i = computerNumbers.Count;
         while (i-- > 0) {
             int computerPlayerNumber = -1;
-            int numb = -100;
 
             int j = playerBind.Length;
             while (j-- > 0)
             {
                 if (playerBind[j] == 0)
                 {
-                    numb = playerBind[j] = computerNumbers[i];
+                    playerBind[j] = computerNumbers[i];
                     computerPlayerNumber = j + 1;
                     computerBinds.Add(computerPlayerNumber);
                     UIToto.selectedTotos[j] = true;

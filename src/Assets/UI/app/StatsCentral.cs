@@ -45,7 +45,6 @@ public class StatsCentral : MonoBehaviour {
     }
     public static void save() {
         if (canSave){
-            GameStats gs = instance.GetComponent<GameStats>();
             string data = JSONLevelSerializer.SaveObjectTree(instance.gameObject);
             PlayerPrefs.SetString(LevelSerializer.PlayerName, data);
             PuppetMaster.WaitToDo(PlayerPrefs.Save, 2, "saveGame");

@@ -176,7 +176,6 @@ public class GameHelper
 
 	void updateTime ()
 	{
-		int timeLeft = GameMaster.realTime;
 	}
 
 	public void finishGame (bool forceLast = false, int charToWin = 0)

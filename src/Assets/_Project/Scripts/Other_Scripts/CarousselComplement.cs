@@ -24,7 +24,6 @@ public class CarousselComplement : MonoBehaviour {
 		Master.caller.Call("deleteAllComplements");
 		transform.localPosition = origPos;
 		List<string> levelsTmp = new List<string>();
-		LevelInfo[] levs = FPI.levels;
 		string[] cas = FPI.levelsShown;
 
 

@@ -102,9 +102,6 @@ public class CharSelectRoom : UI {
 		FPI.instance.addPlayer(myPlayer, dontAnimate);
 
 
-		Vector3 buttonPos = joinButton.transform.localPosition;
-		Transform parent = transform.parent;
-
 		mchar.myRoom = this;
 		mchar.setColor0(myIndex);
 		joinButton.nowQuitButton();
@@ -141,9 +138,6 @@ public class CharSelectRoom : UI {
 			bgSprite.sprite = defaultSprite;
 			FPI.sessionStats.playerBind[myPlayer-1] = 0;
 			FPI.instance.removePlayer(myPlayer, instant, false);
-
-			Vector3 buttonPos = joinButton.transform.localPosition;
-			Transform parent = transform.parent;
 
 			myChar.setColor(isSwapping);
 			myChar.myRoom = null;

@@ -27,8 +27,6 @@ public class CoinsDistributor : MonoBehaviour
 		}
 		this.target = target;
 
-		int totalPoints = pointsLost;
-
 		List<int> pointsLostList = new List<int>();
 		int numHundred = pointsLost / 50;
 		pointsLost -= numHundred * 50;
@@ -52,8 +50,6 @@ public class CoinsDistributor : MonoBehaviour
 			target.stolenPoints = pointsLost;
 		}
 		this.target = target;
-
-		int totalPoints = pointsLost;
 
 		List<int> pointsLostList = new List<int>();
 		int numHundred = (pointsLost - 25)/ 50;

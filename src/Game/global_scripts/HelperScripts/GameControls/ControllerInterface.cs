@@ -33,8 +33,7 @@ public class ControllerInterface : MonoBehaviour {
         bool other2BP = false;
         if (mp != null)
         {
-            float axix = (mp.GetAxis(ControllerAxis.LX) + mp.GetAxis(ControllerAxis.DPX)) * 0.75f;
-            horizontalAxis = Mathf.RoundToInt(axix);
+            horizontalAxis = Mathf.RoundToInt((mp.GetAxis(ControllerAxis.LX) + mp.GetAxis(ControllerAxis.DPX)) * 0.75f);
             verticalAxis = Mathf.RoundToInt((mp.GetAxis(ControllerAxis.LY) + mp.GetAxis(ControllerAxis.DPY)) * 0.75f);
             startBP = mp.GetButton(ControllerButton.START) || mp.GetButton(ControllerButton.SELECT);
             confirmBP = mp.GetButton(ControllerButton.O);
