@@ -1831,7 +1831,7 @@ public class FPI
                 .OnUpdate(updateDebriefCollector).OnComplete(finishRaiseCollector), "debriefTween2");
             return;
         }
-        float timeToTween = 2f + 2f * Mathf.Min(1f, (float)bestScore / (float)medalChart[3]);
+        float timeToTween = 2f + 2f * Mathf.Min(1f, (float)bestScore / medalChart[3]);
         if (bestScore > medalChart[3])
         {
             timeToTween += 1f;

@@ -24,7 +24,7 @@ public class ControllerPage : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-        List<ControllerSelectable> tmpList = new List<ControllerSelectable>(this.GetComponentsInChildren<ControllerSelectable>() as ControllerSelectable[]);
+        List<ControllerSelectable> tmpList = new List<ControllerSelectable>(this.GetComponentsInChildren<ControllerSelectable>());
         List<ControllerSelectable> tmpList2 = new List<ControllerSelectable>();
         uiElem = GetComponent<UI>();
         foreach (ControllerSelectable tmp in tmpList) {

@@ -35,7 +35,7 @@ public class CoinsDistributor : MonoBehaviour
 		this.pointsLostList = pointsLostList;
 		numToDistributeToDate = 0;
 		shoots = true;
-		numCoinsToDistributePerFrame = ((float)pointsLostList.Count/((float) time));
+		numCoinsToDistributePerFrame = ((float)pointsLostList.Count/time);
 
 		pup.WaitToDo(()=>{
 			this.beginLoseCoins(time);
@@ -61,7 +61,7 @@ public class CoinsDistributor : MonoBehaviour
 			pointsLostList.Add(1);
 		this.pointsLostList = pointsLostList;
 		numToDistributeToDate = 0;
-		numCoinsToDistributePerFrame = ((float)pointsLostList.Count/((float) time));
+		numCoinsToDistributePerFrame = ((float)pointsLostList.Count/time);
 
 		pup.WaitToDo(()=>{
 			this.beginLoseCoins(time);
