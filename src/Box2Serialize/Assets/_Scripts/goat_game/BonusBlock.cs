@@ -286,8 +286,6 @@ public class BonusBlock : DashReacter, IPoolable
 		float addLuck = 0f;
 		float tempLuck = UnityEngine.Random.value;
 
-		float startR = 2.0f;
-
 		if(tempLuck <= 0.025f)
 		{
 			Debug.Log("SUPER LUCKY BASTARD, as a reward, you get an awesome power-up!");
