@@ -27,8 +27,6 @@ public class CoinsDistributor : MonoBehaviour
 		}
 		this.target = target;
 
-		int totalPoints = pointsLost;
-
 		List<int> pointsLostList = new List<int>();
 		int numHundred = pointsLost / 50;
 		pointsLost -= numHundred * 50;
@@ -37,7 +35,7 @@ public class CoinsDistributor : MonoBehaviour
 		this.pointsLostList = pointsLostList;
 		numToDistributeToDate = 0;
 		shoots = true;
-		numCoinsToDistributePerFrame = ((float)pointsLostList.Count/((float) time));
+		numCoinsToDistributePerFrame = ((float)pointsLostList.Count/time);
 
 		pup.WaitToDo(()=>{
 			this.beginLoseCoins(time);
@@ -53,8 +51,6 @@ public class CoinsDistributor : MonoBehaviour
 		}
 		this.target = target;
 
-		int totalPoints = pointsLost;
-
 		List<int> pointsLostList = new List<int>();
 		int numHundred = (pointsLost - 25)/ 50;
 		pointsLost -= numHundred * 50;
@@ -65,7 +61,7 @@ public class CoinsDistributor : MonoBehaviour
 			pointsLostList.Add(1);
 		this.pointsLostList = pointsLostList;
 		numToDistributeToDate = 0;
-		numCoinsToDistributePerFrame = ((float)pointsLostList.Count/((float) time));
+		numCoinsToDistributePerFrame = ((float)pointsLostList.Count/time);
 
 		pup.WaitToDo(()=>{
 			this.beginLoseCoins(time);
