@@ -2,13 +2,12 @@ using UnityEngine;
 
 // One bit of a particle explosion (NormalParticleExplosion), moved by its own code: the explosion gives it its
 // speeds vX, vY (per frame) and its spin vR, calls begin() once, then update() each frame until every bit
-// answers false (done). tran and qx are the transform moved, par the space it moves in: the particle camera's
+// answers false (done). tran is the transform moved, par the space it moves in: the particle camera's
 // (UI.Cam in the menus, the level's camera in a match), so that the bits fall down the screen that shows them.
 public class BaseParticle : MonoBehaviour
 {
     public static Camera particleCam;
     public Transform tran;
-    public Transform qx;
     public Transform par;
     public float vX;
     public float vY;
@@ -19,14 +18,14 @@ public class BaseParticle : MonoBehaviour
     {
         if (tran == null)
         {
-            tran = qx = transform;
+            tran = transform;
             setSpace();
         }
     }
 
     public virtual void begin()
     {
-        tran = qx = transform;
+        tran = transform;
         setSpace();
     }
 

@@ -5,13 +5,13 @@ public class FadingParticle : NormalParticle
 	private float scaleDecrease;
 	public override bool update() 
 	{
-		float scale = qx.localScale.x;
+		float scale = tran.localScale.x;
 		scale -= scaleDecrease;
 		if (scale < 0)
 		{
 			scale = 0;
 		}
-		qx.localScale = new Vector3(scale, scale, 1);
+		tran.localScale = new Vector3(scale, scale, 1);
 		vX *= 0.98f;
 		vY *= 0.98f;
 		vY += 0.25f;

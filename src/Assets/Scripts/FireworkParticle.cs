@@ -11,7 +11,7 @@ public class FireworkParticle : NormalParticle
 	
 	public override void begin() 
 	{
-        qx = transform;
+        tran = transform;
         renderer.enabled = true;
         timeIgnited = Random.Range(20, 26);
         timeIgnited2 = 60;

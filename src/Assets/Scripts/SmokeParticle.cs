@@ -70,8 +70,8 @@ public class SmokeParticle : NormalParticle
 		vY *= 0.92f;
 		forceX*=fX;
 		forceY*=fY;
-		qx.Translate(vX,vY,0,par);
-		qx.Rotate (0, 0, vR);
+		tran.Translate(vX,vY,0,par);
+		tran.Rotate (0, 0, vR);
 		vR*=0.965f;
 		return spr.scale.y >= 0.01f;
 	}
