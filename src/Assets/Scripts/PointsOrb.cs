@@ -67,14 +67,14 @@ public class PointsOrb : MonoBehaviour, IPoolable
         MainChar magnet = MainChar.theOneWithTheMagnet;
         if (magnet != null && magnet != target)
         {
-            Vector2 to = (Vector2)(magnet.transform.position - pos);
+            Vector2 to = magnet.transform.position - pos;
             v += to.normalized * Mathf.Clamp(3000f / (to.magnitude + 1), .5f, 4);
         }
         foreach (MainChar m in chars)
         {
             if (m != null && m.inverseMagnet && m != magnet)
             {
-                Vector2 from = (Vector2)(pos - m.transform.position);
+                Vector2 from = pos - m.transform.position;
                 v += from.magnitude < 200 ? from.normalized * 2 : Vector2.zero;
             }
         }

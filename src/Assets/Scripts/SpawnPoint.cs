@@ -34,7 +34,7 @@ public class SpawnPoint : MonoBehaviour
 			spawnChances[i]++;
 		}
 		
-		int num2 = (int)(UnityEngine.Random.value * (float)num);
+		int num2 = (int)(UnityEngine.Random.value * num);
 		int index = 0;
 		i = spawnPoints.Length;
 		num = 0;

@@ -25,7 +25,7 @@ public class Target : BasicCollectible, IPoolable {
 		GameMaster.helper.targetMode.targetTouched (this);
 		MainChar m = (MainChar)toucher;
 
-		GameObject g = (GameObject)Pooled.instantiate ("particles/targetShatters");
+		GameObject g = Pooled.instantiate ("particles/targetShatters");
 		NormalParticleExplosion g2 = g.GetComponent<NormalParticleExplosion>();
 		g2.explosionXForce = m.vX*3;
 		g2.explosionYForce = m.vY*3 + 8;
@@ -85,7 +85,7 @@ public class Target : BasicCollectible, IPoolable {
 			int point = pts[index];
 			pts.RemoveAt(index);
 			
-			GameObject po = (GameObject)Pooled.instantiate("Coin");
+			GameObject po = Pooled.instantiate("Coin");
 			Vector3 newPos = transform.position;
 			newPos.z+=(5 -point);
 			po.transform.position = (newPos);

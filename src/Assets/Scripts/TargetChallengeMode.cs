@@ -217,7 +217,7 @@ public class TargetChallengeMode : MonoBehaviour
 
 	void spawnTargetWithCoords (Transform pos)
 	{
-		GameObject go = (GameObject)Pooled.instantiate("Target");
+		GameObject go = Pooled.instantiate("Target");
 		go.transform.parent = pos.parent;
 		go.transform.localPosition = pos.localPosition;
 		go.GetComponent<Target>().init2(pos);

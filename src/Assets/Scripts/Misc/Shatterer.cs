@@ -14,13 +14,13 @@ public class Shatterer : MonoBehaviour {
 	
 	void onShatter (Vector3 direction){
 		GameMaster.camShaker.shock(30,25,25,8,0.5f);
-		GameObject g = (GameObject)Pooled.instantiate("particles/" + shatterClip);
+		GameObject g = Pooled.instantiate("particles/" + shatterClip);
 		NormalParticleExplosion g2 = g.GetComponent<NormalParticleExplosion>();
 		g2.explosionXForce = direction.x;
 		g2.explosionYForce = direction.y;
 		g2.explode(transform.position);
 		
-		GameObject b = (GameObject)Pooled.instantiate("particles/bubbles/" + bubbleClip);
+		GameObject b = Pooled.instantiate("particles/bubbles/" + bubbleClip);
 		NormalParticleExplosion b2 = b.GetComponent<NormalParticleExplosion>();
 		b2.explosionXForce = direction.x;
 		b2.explosionYForce = 30;

@@ -36,7 +36,7 @@ public class OrbMaybe: Orb{
 	}
 
 	public static void chooseGoodOrb(){
-		goodOrb =(int)Random.Range(0,numOrbs);
+		goodOrb =Random.Range(0,numOrbs);
 		GameMaster.caller.Call("setGoodOrb");
 	}
 	public FollowingGoat followingGoatFake;
