@@ -44,7 +44,6 @@ public class SmokeParticle : NormalParticle
 			fY = 0.92f;
 			fX = 1;
 		}
-		Vector2 vds = new Vector2(vX,vY);
 		if (vX < 0){
 			vR *= -1;
 		}
