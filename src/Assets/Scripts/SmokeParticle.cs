@@ -44,7 +44,6 @@ public class SmokeParticle : NormalParticle
 			fY = 0.92f;
 			fX = 1;
 		}
-		Vector2 vds = new Vector2(vX,vY);
 		if (vX < 0){
 			vR *= -1;
 		}
@@ -70,8 +69,8 @@ public class SmokeParticle : NormalParticle
 		vY *= 0.92f;
 		forceX*=fX;
 		forceY*=fY;
-		myTrans.Translate(vX,vY,0,par);
-		myTrans.Rotate (0, 0, vR);
+		tran.Translate(vX,vY,0,par);
+		tran.Rotate (0, 0, vR);
 		vR*=0.965f;
 		return spr.scale.y >= 0.01f;
 	}
