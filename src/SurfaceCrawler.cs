@@ -95,7 +95,7 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 		Vector3 vector = this.lastContactPoint - this.ray.origin;
 		this.ray.direction = vector.normalized;
 		RaycastHit raycastHit;
-		if (Physics.Raycast(this.ray, out raycastHit, this.rayLen, 32768))
+		if (Physics.Raycast(this.ray, out raycastHit, this.rayLen, AIPathNode.groundMask))
 		{
 			this.angle = raycastHit.normal;
 		}
@@ -114,7 +114,7 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 			this.ray.origin = vector;
 			this.ray.direction = -this.angle;
 			RaycastHit raycastHit;
-			if (!Physics.Raycast(this.ray, out raycastHit, this.rayLen, 32768))
+			if (!Physics.Raycast(this.ray, out raycastHit, this.rayLen, AIPathNode.groundMask))
 			{
 				this.primeCol = null;
 				this.stickBackToCollider(colInfos.collider, colInfos.contacts[0]);
@@ -132,7 +132,7 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 		Vector3 vector4 = vector2 - vector3;
 		this.ray.direction = vector4.normalized;
 		RaycastHit raycastHit;
-		if (Physics.Raycast(this.ray, out raycastHit, vector4.magnitude * 2f, 32768))
+		if (Physics.Raycast(this.ray, out raycastHit, vector4.magnitude * 2f, AIPathNode.groundMask))
 		{
 			this.angle = raycastHit.normal;
 			this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (float)((!this.clockwise) ? (-90) : 90))) * this.angle * this.speed;
