@@ -120,7 +120,7 @@ public class SlashDash : MonoBehaviour, ICollidable, IPoolable
 			PartyBall component = inf.toucher.GetComponent<PartyBall>();
 			if (component != null)
 			{
-				Vector2 vector2 = (Vector2)(component.transform.position - base.transform.position);
+				Vector2 vector2 = component.transform.position - base.transform.position;
 				vector2.Normalize();
 				vector2 *= 20f;
 				component.getKicked(this.myMaster, vector2);

@@ -64,7 +64,7 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 			this.vX = this.speeds.x;
 			this.vY = this.speeds.y;
 		}
-		this.myTrans.Rotate(new Vector3(0f, 0f, (float)((!this.clockwise) ? (-13) : 13)));
+		this.myTrans.Rotate(new Vector3(0f, 0f, (!this.clockwise) ? (-13) : 13));
 		base.update();
 		this.switched = false;
 	}
@@ -99,7 +99,7 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 		{
 			this.angle = raycastHit.normal;
 		}
-		this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (float)((!this.clockwise) ? (-90) : 90))) * this.angle * this.speed;
+		this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (!this.clockwise) ? (-90) : 90)) * this.angle * this.speed;
 	}
 
 	private void OnCollisionExit(Collision colInfos)
@@ -135,7 +135,7 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 		if (Physics.Raycast(this.ray, out raycastHit, vector4.magnitude * 2f, AIPathNode.groundMask))
 		{
 			this.angle = raycastHit.normal;
-			this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (float)((!this.clockwise) ? (-90) : 90))) * this.angle * this.speed;
+			this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (!this.clockwise) ? (-90) : 90)) * this.angle * this.speed;
 			float magnitude = (this.lastContactPoint - raycastHit.point).magnitude;
 			num -= magnitude;
 			this.myTrans.position = raycastHit.point + this.speeds * magnitude / this.speed + this.angle * this.rayLen * 0.45f;

@@ -1712,8 +1712,8 @@ public class MainChar : PlatformingEntity
             if (--spawnBubbleTimer <= 0)
             {
                 int bubNum = UnityEngine.Random.Range(1, 7);
-                ((NormalParticleExplosion)Pooled.instantiate("particles/bubbles/bubbleParticle_" + bubNum)
-                    .GetComponent<NormalParticleExplosion>()).explode(transform, new Vector3(10, -15, 177));
+                Pooled.instantiate("particles/bubbles/bubbleParticle_" + bubNum)
+                    .GetComponent<NormalParticleExplosion>().explode(transform, new Vector3(10, -15, 177));
                 spawnBubbleTimer = UnityEngine.Random.Range(60, 150);
             }
         }
@@ -2344,7 +2344,7 @@ public class MainChar : PlatformingEntity
         pup.WaitToDo(() =>
         {
             isBubbling = false;
-        }, (int)((3 + val) + (int)(calculateAdvantage(null) * 1.5f)));
+        }, (3 + val) + (int)(calculateAdvantage(null) * 1.5f));
         forceUnground();
         vY = 6;
         pup.SetUpdate(floatFriction, "floatFriction", 0, false);
@@ -4815,7 +4815,7 @@ public class MainChar : PlatformingEntity
             int num50 = (pointsLost - 25) / 50;
             pointsLost -= num50 * 50;
 
-            int num10 = (int)((pointsLost) / 10);
+            int num10 = pointsLost / 10;
             while (num200-- > 0)
             {
                 pointsLostList.Add(3);
@@ -5212,7 +5212,7 @@ public class MainChar : PlatformingEntity
             }
             if (OrbEgg.inst != null)
             {
-                goatPoints = (int)(goatPoints / 2);
+                goatPoints = goatPoints / 2;
             }
             AudioController.Play("Goat_Collect");
 
@@ -5854,7 +5854,7 @@ public class MainChar : PlatformingEntity
     {
         string particle = "particles/drillParticle_0" + UnityEngine.Random.Range(1,7).ToString();
 
-        ((NormalParticleExplosion)Pooled.instantiate(particle).GetComponent<NormalParticleExplosion>())
+        Pooled.instantiate(particle).GetComponent<NormalParticleExplosion>()
             .explode(transform, new Vector3(0, 0, -10));
     }
 
@@ -5950,7 +5950,7 @@ public class MainChar : PlatformingEntity
                 case "Tomb":
                     if (myDrill != null)
                     {
-                        ((Drill)myDrill.GetComponent<Drill>()).getPooled();
+                        myDrill.GetComponent<Drill>().getPooled();
 
                         myDrill = null;
                         isPowerGhost = false;
@@ -6462,7 +6462,7 @@ public class MainChar : PlatformingEntity
         }
         else
         {
-            myOtherGoats.Add((FollowingGoat)followingToken);
+            myOtherGoats.Add(followingToken);
         }
     }
 
