@@ -75,7 +75,7 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 
 	private AIidentifier aiIder;
 
-	private static Action ik;
+	private static Action playSpawnSoundAction;
 
 	public void init()
 	{
@@ -114,43 +114,43 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 			this.retire();
 			return;
 		}
-		Transform transform = MainChar.theOneWithTheGoat.transform;
-		Vector2 vector = (Vector2)(transform.position - base.transform.position).normalized;
-		this.followingEyes.localPosition = this.origPosEye + (Vector3)vector * 3.3f;
-		float num = this.friction;
-		float num2 = this.forceNormal;
+		Transform carrier = MainChar.theOneWithTheGoat.transform;
+		Vector2 dir = (carrier.position - base.transform.position).normalized;
+		this.followingEyes.localPosition = this.origPosEye + (Vector3)dir * 3.3f;
+		float curFriction = this.friction;
+		float curForce = this.forceNormal;
 		switch (this.state)
 		{
 		case 0:
-			num2 = this.forceZero;
-			num = this.friction;
+			curForce = this.forceZero;
+			curFriction = this.friction;
 			break;
 		case 1:
-			num = this.frictionPrepare;
+			curFriction = this.frictionPrepare;
 			this.cForcePrepare -= 0.02f;
-			num2 = this.cForcePrepare;
+			curForce = this.cForcePrepare;
 			break;
 		case 2:
-			num2 = this.forceDash;
-			num = this.frictionDash;
+			curForce = this.forceDash;
+			curFriction = this.frictionDash;
 			break;
 		case 3:
-			num2 = this.forceZero;
-			num = this.frictionSlowDown;
+			curForce = this.forceZero;
+			curFriction = this.frictionSlowDown;
 			break;
 		case 4:
-			num2 = this.forceZero;
-			num = this.frictionSlowDown;
+			curForce = this.forceZero;
+			curFriction = this.frictionSlowDown;
 			break;
 		}
-		num2 += this.myMaster.bonusAdvantage * 0.005f;
-		vector *= num2;
-		float num3 = 1.2f + bonusAdvantage * 0.3f;
-		float num4 = 1.02f - bonusAdvantage * 0.008f;
-		this.vX += vector.x * num3;
-		this.vY += vector.y * num3;
-		this.vX *= num * num4;
-		this.vY *= num * num4;
+		curForce += this.myMaster.bonusAdvantage * 0.005f;
+		dir *= curForce;
+		float forceScale = 1.2f + bonusAdvantage * 0.3f;
+		float frictionScale = 1.02f - bonusAdvantage * 0.008f;
+		this.vX += dir.x * forceScale;
+		this.vY += dir.y * forceScale;
+		this.vX *= curFriction * frictionScale;
+		this.vY *= curFriction * frictionScale;
 		Vector3 position = base.transform.position;
 		position.x += this.vX;
 		position.y += this.vY;
@@ -182,11 +182,11 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 		{
 			return;
 		}
-		GameObject gameObject = Pooled.instantiate("powerup");
+		GameObject go = Pooled.instantiate("powerup");
 		Vector3 position = base.transform.position;
 		position.z += 10f;
-		gameObject.transform.position = position;
-		Powerup powerup = this.myPowerupVersion = gameObject.GetComponent<Powerup>();
+		go.transform.position = position;
+		Powerup powerup = this.myPowerupVersion = go.GetComponent<Powerup>();
 		powerup.myMaster = this.myMaster;
 		if (this.myMaster.myGoat != null)
 		{
@@ -339,10 +339,9 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 		base.transform.Translate(0f, 0f, -20f);
 		this.numStolen = 0;
 		this.numTime = 840;
-		tk2dSprite tk2dSprite = this.colorEye;
 		Color color = new Color(0f, 0f, 0f, 1f);
 		this.spr.color = color;
-		tk2dSprite.color = color;
+		this.colorEye.color = color;
 		this.showCalm();
 		this.colorEye.SetSprite("mask_eye_p" + this.myMaster.mpmyPlayer);
 	}
@@ -366,8 +365,8 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 
 	protected void attackCollision(CollisionInfo inf)
 	{
-		MainChar component = inf.toucher.GetComponent<MainChar>();
-		if (component && component.touchSeeker(this))
+		MainChar goat = inf.toucher.GetComponent<MainChar>();
+		if (goat && goat.touchSeeker(this))
 		{
 		}
 	}
@@ -376,16 +375,16 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 	{
 		if (inf.tag == "bubble" && inf.toucher != this.myMaster && this.timeSpawned >= 10)
 		{
-			SlashDash component = inf.toucher.GetComponent<SlashDash>();
-			if (component != null)
+			SlashDash shield = inf.toucher.GetComponent<SlashDash>();
+			if (shield != null)
 			{
-				Vector3 vector = (base.transform.position - component.collider.bounds.center).normalized;
+				Vector3 vector = (base.transform.position - shield.collider.bounds.center).normalized;
 				vector *= 15f;
 				this.vX = vector.x;
 				this.vY = vector.y;
-				if (!component.initial)
+				if (!shield.initial)
 				{
-					component.myMaster.myStats.SeekerRepelled++;
+					shield.myMaster.myStats.SeekerRepelled++;
 				}
 				this.state = 4;
 				base.collider.enabled = false;
@@ -446,7 +445,7 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 		this.pup.ResumeUpdate(null);
 	}
 
-	private static void im()
+	private static void playSpawnSound()
 	{
 		AudioController.Play("Seeker Mask Spawn");
 	}
