@@ -67,15 +67,14 @@ public class SlashDash : MonoBehaviour, ICollidable, IPoolable
 		}
 		else
 		{
-			float num = this.myMaster.calculateAdvantage(null);
+			float advantage = this.myMaster.calculateAdvantage(null);
 			if (FPI.sessionStats.currentMode == "Assassin Goat" || FPI.sessionStats.currentMode == "Explosive Goat")
 			{
-				num = -0.1f;
+				advantage = -0.1f;
 			}
-			float num2 = 1.15f + num * 0.15f;
-			int num3 = 4;
-			base.transform.localScale = new Vector3(num2, num2, num2);
-			this.pup.WaitToDo(new Action(this.disableCollider), num3, null, 0, true);
+			float scale = 1.15f + advantage * 0.15f;
+			base.transform.localScale = new Vector3(scale, scale, scale);
+			this.pup.WaitToDo(new Action(this.disableCollider), 4, null, 0, true);
 		}
 		this.spr.color = this.myMaster.SaturatedColor;
 	}
@@ -117,13 +116,13 @@ public class SlashDash : MonoBehaviour, ICollidable, IPoolable
 		}
 		else if (inf.tag == "ball")
 		{
-			PartyBall component = inf.toucher.GetComponent<PartyBall>();
-			if (component != null)
+			PartyBall ball = inf.toucher.GetComponent<PartyBall>();
+			if (ball != null)
 			{
-				Vector2 vector2 = component.transform.position - base.transform.position;
-				vector2.Normalize();
-				vector2 *= 20f;
-				component.getKicked(this.myMaster, vector2);
+				Vector2 kick = ball.transform.position - base.transform.position;
+				kick.Normalize();
+				kick *= 20f;
+				ball.getKicked(this.myMaster, kick);
 			}
 		}
 	}
