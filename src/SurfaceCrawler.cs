@@ -110,8 +110,7 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 		}
 		if (colInfos.collider == this.primeCol)
 		{
-			Vector3 vector = this.col.bounds.center + this.angle * 2f;
-			this.ray.origin = vector;
+			this.ray.origin = this.col.bounds.center + this.angle * 2f;
 			this.ray.direction = -this.angle;
 			RaycastHit raycastHit;
 			if (!Physics.Raycast(this.ray, out raycastHit, this.rayLen, AIPathNode.groundMask))
@@ -124,20 +123,20 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 
 	private void stickBackToCollider(Collider collider, ContactPoint contactPoint)
 	{
-		Vector3 vector = this.lastContactPoint - contactPoint.point;
-		float num = (this.speeds - vector).magnitude;
-		Vector3 vector2 = contactPoint.point + this.speeds * 0.1f;
-		Vector3 vector3 = this.col.bounds.center + this.speeds * 0.1f;
-		this.ray.origin = vector3;
-		Vector3 vector4 = vector2 - vector3;
-		this.ray.direction = vector4.normalized;
+		Vector3 moved = this.lastContactPoint - contactPoint.point;
+		float distLeft = (this.speeds - moved).magnitude;
+		Vector3 aim = contactPoint.point + this.speeds * 0.1f;
+		Vector3 start = this.col.bounds.center + this.speeds * 0.1f;
+		this.ray.origin = start;
+		Vector3 toAim = aim - start;
+		this.ray.direction = toAim.normalized;
 		RaycastHit raycastHit;
-		if (Physics.Raycast(this.ray, out raycastHit, vector4.magnitude * 2f, AIPathNode.groundMask))
+		if (Physics.Raycast(this.ray, out raycastHit, toAim.magnitude * 2f, AIPathNode.groundMask))
 		{
 			this.angle = raycastHit.normal;
 			this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (!this.clockwise) ? (-90) : 90)) * this.angle * this.speed;
 			float magnitude = (this.lastContactPoint - raycastHit.point).magnitude;
-			num -= magnitude;
+			distLeft -= magnitude;
 			this.myTrans.position = raycastHit.point + this.speeds * magnitude / this.speed + this.angle * this.rayLen * 0.45f;
 			this.primeCol = raycastHit.collider;
 		}
