@@ -28,16 +28,16 @@ public class StealingMegaBoom : MegaBoom
 		int num = this.sprs.Length;
 		while (num-- > 0)
 		{
-			tk2dSprite tk2dSprite = this.sprs[num];
-			if (tk2dSprite.name.IndexOf("center") == -1)
+			tk2dSprite sprite = this.sprs[num];
+			if (sprite.name.IndexOf("center") == -1)
 			{
-				tk2dSprite.transform.localScale = new Vector3(1f, 0.1f, 1f);
-				this.pup.Tween(tk2dSprite.transform, 0.1f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutBack).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom0)), "showArea" + tk2dSprite.name);
-				tk2dSprite.color = new Color(1f, 1f, 1f, 1f);
+				sprite.transform.localScale = new Vector3(1f, 0.1f, 1f);
+				this.pup.Tween(sprite.transform, 0.1f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f)).Ease(EaseType.EaseOutBack).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom0)), "showArea" + sprite.name);
+				sprite.color = new Color(1f, 1f, 1f, 1f);
 			}
 			else
 			{
-				tk2dSprite.transform.localScale = new Vector3(1f, 1f, 1f);
+				sprite.transform.localScale = new Vector3(1f, 1f, 1f);
 			}
 		}
 		this.pup.WaitToDo(new Action(this.collide), 2, null, 0, true);
@@ -56,15 +56,15 @@ public class StealingMegaBoom : MegaBoom
 		int num = this.sprs.Length;
 		while (num-- > 0)
 		{
-			tk2dSprite tk2dSprite = this.sprs[num];
-			if (tk2dSprite.name.IndexOf("center") == -1)
+			tk2dSprite sprite = this.sprs[num];
+			if (sprite.name.IndexOf("center") == -1)
 			{
-				this.pup.Tween(tk2dSprite.transform, 0.15f, new TweenParms().Prop("localScale", new Vector3(1f, 0f, 1f)).Ease(EaseType.EaseOutQuart).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom)), "showArea" + tk2dSprite.name);
-				tk2dSprite.color = new Color(1f, 1f, 1f, 1f);
+				this.pup.Tween(sprite.transform, 0.15f, new TweenParms().Prop("localScale", new Vector3(1f, 0f, 1f)).Ease(EaseType.EaseOutQuart).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom)), "showArea" + sprite.name);
+				sprite.color = new Color(1f, 1f, 1f, 1f);
 			}
 			else
 			{
-				this.pup.Tween(tk2dSprite.transform, 0.15f, new TweenParms().Prop("localScale", new Vector3(0f, 0f, 1f)).Ease(EaseType.EaseOutQuart).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom)), "showArea" + tk2dSprite.name);
+				this.pup.Tween(sprite.transform, 0.15f, new TweenParms().Prop("localScale", new Vector3(0f, 0f, 1f)).Ease(EaseType.EaseOutQuart).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom)), "showArea" + sprite.name);
 			}
 		}
 		this.blink.stop();
