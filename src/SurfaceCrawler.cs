@@ -64,7 +64,7 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 			this.vX = this.speeds.x;
 			this.vY = this.speeds.y;
 		}
-		this.myTrans.Rotate(new Vector3(0f, 0f, (float)((!this.clockwise) ? (-13) : 13)));
+		this.myTrans.Rotate(new Vector3(0f, 0f, (!this.clockwise) ? (-13) : 13));
 		base.update();
 		this.switched = false;
 	}
@@ -95,11 +95,11 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 		Vector3 vector = this.lastContactPoint - this.ray.origin;
 		this.ray.direction = vector.normalized;
 		RaycastHit raycastHit;
-		if (Physics.Raycast(this.ray, out raycastHit, this.rayLen, 32768))
+		if (Physics.Raycast(this.ray, out raycastHit, this.rayLen, AIPathNode.groundMask))
 		{
 			this.angle = raycastHit.normal;
 		}
-		this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (float)((!this.clockwise) ? (-90) : 90))) * this.angle * this.speed;
+		this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (!this.clockwise) ? (-90) : 90)) * this.angle * this.speed;
 	}
 
 	private void OnCollisionExit(Collision colInfos)
@@ -110,11 +110,10 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 		}
 		if (colInfos.collider == this.primeCol)
 		{
-			Vector3 vector = this.col.bounds.center + this.angle * 2f;
-			this.ray.origin = vector;
+			this.ray.origin = this.col.bounds.center + this.angle * 2f;
 			this.ray.direction = -this.angle;
 			RaycastHit raycastHit;
-			if (!Physics.Raycast(this.ray, out raycastHit, this.rayLen, 32768))
+			if (!Physics.Raycast(this.ray, out raycastHit, this.rayLen, AIPathNode.groundMask))
 			{
 				this.primeCol = null;
 				this.stickBackToCollider(colInfos.collider, colInfos.contacts[0]);
@@ -124,20 +123,20 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 
 	private void stickBackToCollider(Collider collider, ContactPoint contactPoint)
 	{
-		Vector3 vector = this.lastContactPoint - contactPoint.point;
-		float num = (this.speeds - vector).magnitude;
-		Vector3 vector2 = contactPoint.point + this.speeds * 0.1f;
-		Vector3 vector3 = this.col.bounds.center + this.speeds * 0.1f;
-		this.ray.origin = vector3;
-		Vector3 vector4 = vector2 - vector3;
-		this.ray.direction = vector4.normalized;
+		Vector3 moved = this.lastContactPoint - contactPoint.point;
+		float distLeft = (this.speeds - moved).magnitude;
+		Vector3 aim = contactPoint.point + this.speeds * 0.1f;
+		Vector3 start = this.col.bounds.center + this.speeds * 0.1f;
+		this.ray.origin = start;
+		Vector3 toAim = aim - start;
+		this.ray.direction = toAim.normalized;
 		RaycastHit raycastHit;
-		if (Physics.Raycast(this.ray, out raycastHit, vector4.magnitude * 2f, 32768))
+		if (Physics.Raycast(this.ray, out raycastHit, toAim.magnitude * 2f, AIPathNode.groundMask))
 		{
 			this.angle = raycastHit.normal;
-			this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (float)((!this.clockwise) ? (-90) : 90))) * this.angle * this.speed;
+			this.speeds = Quaternion.Euler(new Vector3(0f, 0f, (!this.clockwise) ? (-90) : 90)) * this.angle * this.speed;
 			float magnitude = (this.lastContactPoint - raycastHit.point).magnitude;
-			num -= magnitude;
+			distLeft -= magnitude;
 			this.myTrans.position = raycastHit.point + this.speeds * magnitude / this.speed + this.angle * this.rayLen * 0.45f;
 			this.primeCol = raycastHit.collider;
 		}
