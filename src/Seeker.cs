@@ -241,8 +241,8 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 		}
 		this.state = 0;
 		Vector3 position = this.myPowerupVersion.transform.position;
-		Vector3 position2 = base.transform.position;
-		position.z = position2.z;
+		Vector3 myPos = base.transform.position;
+		position.z = myPos.z;
 		base.transform.position = position;
 		this.vX = (this.vY = 0f);
 		this.force0 = 0f;
@@ -378,10 +378,10 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 			SlashDash shield = inf.toucher.GetComponent<SlashDash>();
 			if (shield != null)
 			{
-				Vector3 vector = (base.transform.position - shield.collider.bounds.center).normalized;
-				vector *= 15f;
-				this.vX = vector.x;
-				this.vY = vector.y;
+				Vector3 away = (base.transform.position - shield.collider.bounds.center).normalized;
+				away *= 15f;
+				this.vX = away.x;
+				this.vY = away.y;
 				if (!shield.initial)
 				{
 					shield.myMaster.myStats.SeekerRepelled++;
@@ -417,9 +417,9 @@ public class Seeker : BasicSimpleEntity, ICollidable, IPoolable
 			this.centerer = new GameObject().transform;
 		}
 		this.centerer.localPosition = base.transform.localPosition;
-		Vector3 vector = base.renderer.bounds.center - base.transform.position;
+		Vector3 centerOffset = base.renderer.bounds.center - base.transform.position;
 		base.transform.parent = this.centerer;
-		base.transform.localPosition = -vector;
+		base.transform.localPosition = -centerOffset;
 		this.spr.color = Color.white;
 		this.centerer.localScale = new Vector3(0.5f, 0.5f, 1f);
 		this.pup.Tween(this.spr, 0.15f, new TweenParms().Prop("color", Color.black).Delay(0.1f), "col");

@@ -25,10 +25,10 @@ public class StealingMegaBoom : MegaBoom
 	protected override void commonInit()
 	{
 		this.alpha = 1f;
-		int num = this.sprs.Length;
-		while (num-- > 0)
+		int i = this.sprs.Length;
+		while (i-- > 0)
 		{
-			tk2dSprite sprite = this.sprs[num];
+			tk2dSprite sprite = this.sprs[i];
 			if (sprite.name.IndexOf("center") == -1)
 			{
 				sprite.transform.localScale = new Vector3(1f, 0.1f, 1f);
@@ -53,10 +53,10 @@ public class StealingMegaBoom : MegaBoom
 
 	private void finishBoom00()
 	{
-		int num = this.sprs.Length;
-		while (num-- > 0)
+		int i = this.sprs.Length;
+		while (i-- > 0)
 		{
-			tk2dSprite sprite = this.sprs[num];
+			tk2dSprite sprite = this.sprs[i];
 			if (sprite.name.IndexOf("center") == -1)
 			{
 				this.pup.Tween(sprite.transform, 0.15f, new TweenParms().Prop("localScale", new Vector3(1f, 0f, 1f)).Ease(EaseType.EaseOutQuart).OnComplete(new TweenDelegate.TweenCallback(this.finishBoom)), "showArea" + sprite.name);

@@ -92,8 +92,8 @@ public class SurfaceCrawler : BasicSimpleEntity, IPoolable
 		this.lastContactPoint = colInfos.contacts[0].point;
 		this.angle = colInfos.contacts[0].normal;
 		this.ray.origin = this.col.bounds.center + this.angle * 2f;
-		Vector3 vector = this.lastContactPoint - this.ray.origin;
-		this.ray.direction = vector.normalized;
+		Vector3 toContact = this.lastContactPoint - this.ray.origin;
+		this.ray.direction = toContact.normalized;
 		RaycastHit raycastHit;
 		if (Physics.Raycast(this.ray, out raycastHit, this.rayLen, AIPathNode.groundMask))
 		{

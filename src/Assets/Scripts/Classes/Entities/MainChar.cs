@@ -1260,26 +1260,26 @@ public class MainChar : PlatformingEntity
             }
         }
         
-        string gg = string.Empty;
+        string colorName = string.Empty;
         switch (p)
         {
             case 1:
-                gg = "blue";
+                colorName = "blue";
                 break;
             case 2:
-                gg = "red";
+                colorName = "red";
                 break;
             case 3:
-                gg = "yellow";
+                colorName = "yellow";
                 break;
             case 4:
-                gg = "green";
+                colorName = "green";
                 break;
             case 5:
-                gg = "brown";
+                colorName = "brown";
                 break;
         }
-        myDashLine.GetComponent<tk2dSprite>().SetSprite("dash_" + gg);
+        myDashLine.GetComponent<tk2dSprite>().SetSprite("dash_" + colorName);
 
         if (initial)
         {
@@ -4211,9 +4211,9 @@ public class MainChar : PlatformingEntity
 
             float coinVX = Mathf.Cos(alpha) * speed2;
             float coinVY = Mathf.Sin(alpha) * speed2;
-            float gg = speed + UnityEngine.Random.Range(-.01f, .01f);
+            float coinSpeed = speed + UnityEngine.Random.Range(-.01f, .01f);
 
-            go.GetComponent<PointsOrb>().spawn(coinVX, coinVY, gg, pts, target, true, false, hitByCross, false, false);
+            go.GetComponent<PointsOrb>().spawn(coinVX, coinVY, coinSpeed, pts, target, true, false, hitByCross, false, false);
         }
     }
 
@@ -4864,10 +4864,10 @@ public class MainChar : PlatformingEntity
 
             float vX = Mathf.Cos(alpha) * speed2;
             float vY = Mathf.Sin(alpha) * speed2;
-            float gg = speed + UnityEngine.Random.Range(-.01f, .01f);
+            float coinSpeed = speed + UnityEngine.Random.Range(-.01f, .01f);
             
             go.GetComponent<tk2dSprite>().color = Color.black;
-            go.GetComponent<PointsOrb>().spawn(vX, vY, gg, pts, target, false, false, false, false, false);
+            go.GetComponent<PointsOrb>().spawn(vX, vY, coinSpeed, pts, target, false, false, false, false, false);
             
         }
 	}
