@@ -313,8 +313,8 @@ public class BonusBlock : DashReacter, IPoolable
 		int theChoosenOne = Mathf.RoundToInt(aimFor(agressiveNess+addLuck, range, (int)(2.6f + Mathf.Abs(adRatio)*1.1f), 0, _powerUps.Count-1));
 
 		
-		float lol = GameRanker.instance.mainChars.Count*0.5f;
-		mainChar.luck += (0.06f+0.040f * adRatio)*(_powerUps.Count-theChoosenOne)*lol*0.15f;
+		float halfSideCount = GameRanker.instance.mainChars.Count*0.5f;
+		mainChar.luck += (0.06f+0.040f * adRatio)*(_powerUps.Count-theChoosenOne)*halfSideCount*0.15f;
 
 
 		Debug.Log("Player: " + mainChar.mp.myPlayer + "(ADV: " + adRatio + ") LuckBase: " + agressiveNess + " AddLuck: " + addLuck + " RANGE: " + range + " FINAL: " + theChoosenOne + " " + _powerUps[theChoosenOne] + " new Luck =" + mainChar.luck);
@@ -325,7 +325,7 @@ public class BonusBlock : DashReacter, IPoolable
 			MainChar mc = PointsOrb.chars[i];
 			if(mc != mainChar)
 			{
-				mc.luck += (0.06f+0.040f * mc.calculateAdvantage())*_powerUps.Count*lol*0.05f;
+				mc.luck += (0.06f+0.040f * mc.calculateAdvantage())*_powerUps.Count*halfSideCount*0.05f;
 			}
 		}
 
